@@ -1,0 +1,13 @@
+using System;
+using System.Windows.Controls;
+
+namespace DriveAssistant_1_7_1.pages
+{
+    /// <summary>
+    /// Carries the page that a switch should show.
+    /// </summary>
+    public class PageSwitchEventArgs : EventArgs
+    {
+        public UserControl page;
+    }
+}

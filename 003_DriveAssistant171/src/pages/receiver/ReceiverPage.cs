@@ -1,0 +1,51 @@
+using System.Windows.Media;
+using System.Windows.Controls;
+using System.Windows;
+using DriveAssistant_1_7_1.util;
+
+namespace DriveAssistant_1_7_1.pages.receiver
+{
+    public class ReceiverPage : PageInterface
+    {
+        private ReceiverEasy easy;
+        public static PageSwitchInterface pageSwitch;
+
+        public ReceiverPage(PageSwitchInterface pageSwitch)
+        {
+            // Static: each new ReceiverPage replaces it for everyone. Assigned before ReceiverEasy
+            // is built so it is already set then.
+            ReceiverPage.pageSwitch = pageSwitch;
+            easy = new ReceiverEasy();
+        }
+        public string getID()
+        {
+            return "PAGE_RECEIVER";
+        }
+
+        public string getName()
+        {
+            return StringResource.getResourceString("PAGE_RECEIVER");
+        }
+
+        public ImageSource getImage()
+        {
+            return UITool.getImageResource("res/toolbar/receiver.png");
+        }
+
+        public UserControl getEasyPage()
+        {
+            return easy;
+        }
+
+        public UserControl getExpertPage()
+        {
+            // Only a simple view; expert page and sidebar are null.
+            return null;
+        }
+
+        public UserControl getSidebar()
+        {
+            return null;
+        }
+    }
+}

@@ -1,0 +1,127 @@
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Shapes;
+using DriveAssistant_2_0_1.communication;
+using DriveAssistant_2_0_1.communication.messages;
+using DriveAssistant_2_0_1.component;
+using DriveAssistant_2_0_1.util;
+using System.Net;
+using System.Collections.Specialized;
+using System.Text;
+using System.IO;
+
+namespace DriveAssistant_2_0_1.gui.database
+{
+    /// <summary>
+    /// Interaktionslogik für DeviceRegisterWindow.xaml
+    /// </summary>
+    public partial class DeviceRegisterWindow : Window
+    {
+
+        public DeviceRegisterWindow()
+        {
+            InitializeComponent();
+            new NoBorderWindowResizeHandler(this, header);
+            this.Loaded += OnLoaded;
+            
+            DeviceInfoMessage message = DriveAssistantDevice.getInstance().deviceInfo;
+            if (message != null)
+            {
+                deviceName.Content = message.name;
+            }
+            VersionMessage version = DriveAssistantDevice.getInstance().versionInfo;
+            if (version != null)
+            {
+                serial.Content = VersionHelper.getDeviceSerialStringDisplay(version);
+            }
+            
+            // Load database account from registry
+            username.Text = DeviceInterface.regkey.GetValue("Username", "").ToString();
+            password.Password = DeviceInterface.regkey.GetValue("Password", "").ToString();
+        }
+
+        private void OnLoaded(object sender, EventArgs e)
+        {
+            if (Owner != null)
+            {
+                Point database = UITool.getDisplayScaling(Owner);
+                Point p = Owner.PointToScreen(new Point(0, 0));
+                Left = p.X / database.X + (Owner.ActualWidth / 2) - (this.ActualWidth / 2);
+                Top = p.Y / database.Y + (Owner.ActualHeight / 2) - (this.ActualHeight / 2);
+                Top += 50;
+            }
+        }
+
+        private void OnOKClick(object sender, RoutedEventArgs e)
+        {
+            // Write account to registry
+            DriveAssistant_2_0_1.communication.messages.DeviceInfoMessage deviceInfo = DriveAssistantDevice.getInstance().deviceInfo;
+            DriveAssistant_2_0_1.communication.messages.VersionMessage version = DriveAssistantDevice.getInstance().versionInfo;
+            if (deviceInfo != null && version != null)
+            {
+                try
+                {
+                    using (var client = new System.Net.WebClient())
+                    {
+                        // Read DeviceInfo.txt
+                        ConfigurationDatabase.writeDeviceInfo(deviceInfo.name, deviceInfo.description, username.Text);
+                        String message = File.ReadAllText(System.IO.Path.Combine(ConfigurationDatabase.getDeviceDatabaseDirectory(), "DeviceInfo.txt"), Encoding.UTF8);
+                    
+                        var values = new NameValueCollection();
+                        values["username"] = username.Text;
+                        values["password"] = password.Password;
+                        values["device_type"] = "DriveAssistant";
+                        values["device_serial"] = VersionHelper.getDeviceSerialString(version);
+                        values["device_info"] = message;
+
+                        var response = client.UploadValues("http://device-registry.example/syncronize/register.php", values);
+
+                        var responseString = Encoding.UTF8.GetString(response);
+
+                        if (responseString.StartsWith("Device Registration\n"))
+                        {
+                            bool error = true;
+                            String resKey = "DEVICEREGISTER_ERROR";
+                            if (responseString.EndsWith("result: error, login failed\n"))
+                            {
+                                resKey = "DEVICEREGISTER_ERROR_LOGIN";
+                            }
+                            else if (responseString.EndsWith("result: error, device already registered\n"))
+                            {
+                                resKey = "DEVICEREGISTER_ERROR_ALREADYREGISTERED";
+                            }
+                            else if (responseString.EndsWith("result: ok\n"))
+                            {
+                                resKey = "DEVICEREGISTER_SUCCESS";
+                                error = false;
+                            }
+                            MessageToast toast = new MessageToast((String)FindResource(resKey), Window.GetWindow(Owner), error);
+                            toast.Show();
+                        }
+                        else
+                        {
+                            MessageToast toast = new MessageToast((String)FindResource("DEVICEREGISTER_ERROR_COMMUNICATION"), Window.GetWindow(Owner), true);
+                            toast.Show();
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                    MessageToast toast = new MessageToast((String)FindResource("DEVICEREGISTER_ERROR"), Window.GetWindow(Owner), true);
+                    toast.Show();
+                }
+            }
+            DeviceInterface.regkey.SetValue("Username", username.Text);
+            DeviceInterface.regkey.SetValue("Password", password.Password);
+            this.DialogResult = true;
+            this.Close();
+        }
+
+        private void OnCancelClick(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+    }
+}

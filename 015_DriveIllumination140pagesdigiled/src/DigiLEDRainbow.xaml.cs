@@ -1,0 +1,21 @@
+using DriveIllumination_1_4_0.interfaces;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DriveIllumination_1_4_0.pages.digiled.configpages
+{
+    /// <summary>
+    /// Logica di interazione per DigiLEDRainbow.xaml
+    /// </summary>
+    public partial class DigiLEDRainbow : UserControl
+    {
+        public DigiLEDRainbow()
+        {
+            // Merged after InitializeComponent so the shared resource keys resolve inside this
+            // rainbow page.
+            InitializeComponent();
+            //carico il dizionario dei global resource
+            this.Resources.MergedDictionaries.Add(DeviceInterface.dict);
+        }
+    }
+}

@@ -1,0 +1,25 @@
+#region
+
+using System.Windows.Controls;
+using DriveIllumination_1_7_1.pages.digiled.function.management;
+using STHControlsDI_1_7_1.util;
+
+#endregion
+
+namespace DriveIllumination_1_7_1.pages.digiled.configpages {
+
+    ///<summary>
+    /// Interaction logic for DigiLEDExhaust.xaml
+    ///</summary>
+    public partial class DigiLEDExhaust : UserControl {
+
+        public DigiLEDExhaust() {
+
+            InitializeComponent();
+
+            // Merges the shared DeviceInterface dictionary so resource lookups from the foldable
+            // group resolve through this control.
+            this.Resources.MergedDictionaries.Add( DeviceInterface.dict );
+        }
+    }
+}

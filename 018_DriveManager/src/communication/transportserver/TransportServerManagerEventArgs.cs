@@ -1,0 +1,13 @@
+using System;
+using DriveManager.device;
+
+namespace DriveManager.communication.transportserver
+{
+    /// <summary>
+    /// Carries the manager task that an event concerns.
+    /// </summary>
+    public class TransportServerManagerEventArgs : EventArgs
+    {
+        public TransportServerManagerTask CurrentTask { get; internal set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using DriveManager.device;
+
+namespace DriveManager.communication.transportserver
+{
+    public class TransportServerManagerTaskEventArgs : EventArgs
+    {
+        public TransportServerManagerTask Task { get; internal set; }
+    }
+}

@@ -1,0 +1,12 @@
+using Soukoku.ExpressionParser;
+
+namespace Soukoku.ExpressionParser.Parsing
+{
+    /// <summary>
+    /// Turns expression text into an ordered array of tokens.
+    /// </summary>
+    public interface IExpressionTokenizer
+    {
+        ExpressionToken[] Tokenize(string input);
+    }
+}
