@@ -6,7 +6,7 @@ using Soukoku.ExpressionParser;
 
 namespace FenroNor.component.data
 {
-  class DataVisibilityCondition
+  public class DataVisibilityCondition
   {
 	private string condition;
 

@@ -1,8 +1,8 @@
 using System;
 using System.Windows;
-using DriveAssistant_2_1_0.util;
+using FenroNor.util;
 
-namespace DriveAssistant_2_1_0
+namespace FenroNor.component
 {
     public class VALLATECControlManager
     {

@@ -2,17 +2,19 @@ using System;
 using System.Windows;
 using Microsoft.Win32;
 
-namespace DatabaseSync.util {
+namespace FenroNor.util {
 	/// <summary>
 	/// Restores a window's position, and optionally its size, from HKCU on creation and saves it
 	/// when the window closes.
 	/// </summary>
-	class FramePositionSaver {
+	public class FramePositionSaver {
 
 		private RegistryKey newKey = null;
 		private Window positionWindow = null;
 		private String name = null;
 		private Boolean storeSize = false;
+		private int defaultWidth = 1000;
+		private int defaultHeight = 820;
 
 		public FramePositionSaver(Window positionWindow, String regpath, Boolean storeSize, String name) {
 			this.positionWindow = positionWindow;
@@ -20,6 +22,20 @@ namespace DatabaseSync.util {
 			this.name = name;
 			// CreateSubKey opens the key when it already exists, so the first run and later runs
 			// go through the same path.
+			this.newKey = Registry.CurrentUser.CreateSubKey(regpath);
+			this.positionWindow.Closed += new EventHandler(this.onClosed);
+			this.setFramePosition();
+		}
+
+		public FramePositionSaver(Window positionWindow, String regpath, String name) : this(positionWindow, regpath, false, name) {
+		}
+
+		public FramePositionSaver(Window positionWindow, String regpath, int defaultWidth, int defaultHeight, String name) {
+			this.defaultWidth = defaultWidth;
+			this.defaultHeight = defaultHeight;
+			this.positionWindow = positionWindow;
+			this.storeSize = true;
+			this.name = name;
 			this.newKey = Registry.CurrentUser.CreateSubKey(regpath);
 			this.positionWindow.Closed += new EventHandler(this.onClosed);
 			this.setFramePosition();
@@ -61,10 +77,10 @@ namespace DatabaseSync.util {
 			this.positionWindow.Top = frameY;
 
 			if (this.storeSize) {
-				var frameWidth = Convert.ToInt32(this.newKey.GetValue(getRegistryKeyName("W"), "1000").ToString());
-				var frameHeight = Convert.ToInt32(this.newKey.GetValue(getRegistryKeyName("H"), "820").ToString());
+				var frameWidth = Convert.ToInt32(this.newKey.GetValue(getRegistryKeyName("W"), defaultWidth.ToString()).ToString());
+				var frameHeight = Convert.ToInt32(this.newKey.GetValue(getRegistryKeyName("H"), defaultHeight.ToString()).ToString());
 
-				// An oversized value falls back to 400 x 300, not to the 1000 x 820 used when
+				// An oversized value falls back to 400 x 300, not to the default size used when
 				// nothing is stored.
 				if (frameWidth < 0 || frameWidth > (SystemParameters.PrimaryScreenWidth)) {
 					frameWidth = 400;

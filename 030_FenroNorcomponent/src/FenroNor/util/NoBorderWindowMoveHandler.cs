@@ -1,9 +1,9 @@
-using DatabaseSync.util;
+using FenroNor.util;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace DatabaseSync.util
+namespace FenroNor.util
 {
     /// <summary>
     /// Drags a borderless window by one or more header elements, keeping its top-left corner on

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace DatabaseSync.util
+namespace FenroNor.util
 {
     /// <summary>
     /// Combines header dragging with resizing from the right edge, bottom edge and bottom-right
@@ -28,6 +28,10 @@ namespace DatabaseSync.util
         public int BorderWidth { get; set; }
         // --------------------------------------------------------------------
         public NoBorderWindowResizeHandler(Window window, FrameworkElement header) : this(window, new FrameworkElement[] { header })
+        {
+        }
+        // --------------------------------------------------------------------
+        public NoBorderWindowResizeHandler(Window window, FrameworkElement header, FrameworkElement secondHeader) : this(window, secondHeader == null ? new FrameworkElement[] { header } : new FrameworkElement[] { header, secondHeader })
         {
         }
         // --------------------------------------------------------------------
