@@ -288,6 +288,29 @@ namespace FenroNor.component
         }
 
         /// <summary>
+        /// Expands this group and every group nested in its content.
+        /// </summary>
+        public void expandAll()
+        {
+            Expand = true;
+            foreach (FoldableGroup group in UITool.findLogicalChildren<FoldableGroup>(this))
+            {
+                group.Expand = true;
+            }
+        }
+
+        /// <summary>
+        /// The elements of the content StackPanel, in their order.
+        /// </summary>
+        public System.Collections.Generic.IEnumerable<UIElement> getChildren()
+        {
+            foreach (UIElement element in ((StackPanel)this.Content).Children)
+            {
+                yield return element;
+            }
+        }
+
+        /// <summary>
         /// Index into the inner content panel's Children; an index out of range throws from the
         /// collection.
         /// </summary>

@@ -42,6 +42,8 @@ namespace FenroNor.component.data
 			// ValueChange.
 			value1.ValueChange += OnValueChange1;
 			value2.ValueChange += OnValueChange2;
+			value1.ToolTipSetup += OnToolTipOpening1;
+			value2.ToolTipSetup += OnToolTipOpening2;
 			// displayed in the tooltip object
 			value1.setToolTip(" ", "", "");
 			value2.setToolTip(" ", "", "");
@@ -131,6 +133,8 @@ namespace FenroNor.component.data
 				if ( communicationName1 != null && communicationName1 != "" && communicationProvider != null ) {
 					long min = communicationProvider.getMinValue(communicationName1);
 					long max = communicationProvider.getMaxValue(communicationName1);
+					value1.MinValue = (int)min;
+					value1.MaxValue = (int)max;
 
 					// register on change
 					communicationProvider.ValueAvailable += OnSystemConfiguration; // may be called more the once (after each ValueAvailable)!
@@ -152,6 +156,8 @@ namespace FenroNor.component.data
 				if ( communicationName2 != null && communicationName2 != "" ) {
 					long min = communicationProvider.getMinValue(communicationName2);
 					long max = communicationProvider.getMaxValue(communicationName2);
+					value2.MinValue = (int)min;
+					value2.MaxValue = (int)max;
 
 					// register on change
 					communicationProvider.ValueAvailable += OnSystemConfiguration; // may be called more the once (after each ValueAvailable)!
@@ -251,7 +257,7 @@ namespace FenroNor.component.data
 		private void OnToolTipOpening2(object sender, System.Windows.Controls.ToolTipEventArgs e) {
 			if ( communicationName2 != null && communicationName2 != "" ) {
 				long min = communicationProvider.getMinValue(communicationName2);
-				long max = communicationProvider.getMinValue(communicationName2);
+				long max = communicationProvider.getMaxValue(communicationName2);
 				long def = communicationProvider.getDefaultValue(communicationName2);
 				// Integer halving as for box 1, e.g. a stored 101 is shown as 50.
 				if ( InputType2 == "servo" ) { // divide by two

@@ -35,6 +35,7 @@ namespace FenroNor.component.data
 		{
 			InitializeComponent();
 			value.ValueChange += OnValueChange;
+			value.ToolTipSetup += OnToolTipOpening;
 			// displayed in the tooltip object
 			value.setToolTip(" ", "", "");
 			
@@ -110,6 +111,8 @@ namespace FenroNor.component.data
 				if ( communicationName != null && communicationName != "" && communicationProvider != null ) {
 					long min = communicationProvider.getMinValue(communicationName);
 					long max = communicationProvider.getMaxValue(communicationName);
+					this.value.MinValue = (int)min;
+					this.value.MaxValue = (int)max;
 
 					// register on change
 					communicationProvider.ValueAvailable += OnSystemConfiguration; // may be called more the once (after each ValueAvailable)!

@@ -41,6 +41,7 @@ namespace FenroNor.component.data
             updating = true;
             InitializeComponent();
             updating = false;
+            value.ValueChange += OnTextBoxValueChange;
 
             // Placeholder range 0..100 until CommunicationName loads the real limits from the
             // provider.

@@ -37,6 +37,7 @@ namespace FenroNor.component.data {
             // The curve is scaled to 100 here, independent of PointMaxValue on the number boxes,
             // so boxes set above 100 can exceed the drawn range.
             pointcurve.PointMaxValue = 100;
+            pointcurve.PointCount = 5;
 
             // assign control in array for easier use
             numerbox[0] = point1;

@@ -29,6 +29,7 @@ namespace FenroNor.component.data
         {
             InitializeComponent();
             this.value.ValueChange += new EventHandler(OnValueChange);
+            this.value.ToolTipSetup += new ToolTipEventHandler(OnToolTipOpening);
             this.value.setToolTip(" ","","");
 
             AlternameResourceName = "";
@@ -177,10 +178,6 @@ namespace FenroNor.component.data
             communicationProvider.ValueAvailable -= OnSystemConfiguration;
         }
 
-        /// <summary>
-        /// Nothing attaches this handler to the number box's tooltip event, so the tooltip keeps
-        /// the placeholder from the constructor.
-        /// </summary>
         private void OnToolTipOpening(object sender, ToolTipEventArgs e)
         {
             if (CommunicationName != null && CommunicationName != "" && communicationProvider != null)

@@ -35,6 +35,7 @@ namespace FenroNor.component.data
             // Default upper bound for the curve only; the boxes keep their own limits until
             // PointMaxValue is set.
             pointcurve.PointMaxValue = 100;
+            pointcurve.PointCount = 3;
             this.numerbox[0] = this.point1;
             this.numerbox[1] = this.point2;
             this.numerbox[2] = this.point3;

@@ -361,6 +361,44 @@ namespace FenroNor.util
 			return returnValue;
 		}
 
+		/// <summary>
+		/// The pack URI of a resource in the owner's assembly, so that a plug-in loads its own files.
+		/// </summary>
+		public static Uri getResourceURI(object owner, string psResourceName)
+		{
+			return new Uri("pack://application:,,,/" + owner.GetType().Assembly.GetName().Name + ";component/" + psResourceName, UriKind.RelativeOrAbsolute);
+		}
+
+		public static string getStringResource(object owner, string psResourceName)
+		{
+			try
+			{
+				using (StreamReader loStreamReader = new StreamReader(Application.GetResourceStream(getResourceURI(owner, psResourceName)).Stream))
+				{
+					return loStreamReader.ReadToEnd();
+				}
+			}
+			catch (Exception ex)
+			{
+				throw new Exception("Error getting StringResource (" + psResourceName + ") from (" + owner.GetType().Assembly.GetName().Name + ")", ex);
+			}
+		}
+
+		public static Size measureString(string text, FontFamily fontFamily, FontStyle fontStyle, FontWeight fontWeight, FontStretch fontStretch, double fontSize)
+		{
+			FormattedText formatted = new FormattedText(text, System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface(fontFamily, fontStyle, fontWeight, fontStretch), fontSize, Brushes.Black);
+			return new Size(formatted.Width, formatted.Height);
+		}
+
+		/// <summary>
+		/// Maps a value linearly from one range onto another, e.g. 3000 of 1800..4200 onto 0..240
+		/// gives 120.
+		/// </summary>
+		public static int map(int value, int fromLow, int fromHigh, int toLow, int toHigh)
+		{
+			return (int)((long)(value - fromLow) * (toHigh - toLow) / (fromHigh - fromLow)) + toLow;
+		}
+
 		public static Uri getResourceURI(string psResourceName)
 		{
 			Uri returnValue = new Uri("pack://application:,,,/" + AssemblyName + ";component/" + psResourceName, UriKind.RelativeOrAbsolute);
