@@ -16,6 +16,7 @@ namespace DatabaseSync
         public static ResourceDictionary dict;
         public static double scale = 1;
         public static String dataPath;
+        public static String serverURL;
 
         public void registerTool(LauncherToolInterface launcher)
         {
@@ -24,6 +25,7 @@ namespace DatabaseSync
             dict = new ResourceDictionary();
             dict.Source = UITool.getResourceURI("res\\lang\\" + launcher.getData()["locale"] + ".xaml");
             dataPath = launcher.getData()["user_data_dir"];
+            serverURL = System.IO.File.ReadAllText(System.IO.Path.Combine(launcher.getData()["app_dir"], "DatabaseSync.url")).Trim();
 
             launcher.addToolMenuItem("databasesync", dict["MENU_DATABASESYNC"].ToString());
 

@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 
 using DatabaseSync.util;
+using NoBorderWindowResizeHandler = FenroNor.util.NoBorderWindowResizeHandler;
 
 namespace DatabaseSync
 {
@@ -15,7 +16,7 @@ namespace DatabaseSync
 	/// </summary>
 	public partial class DatabaseSyncWindow : Window
 	{
-		private const String SERVER_URL = "http://devicesync.example/syncronize/";
+		private static readonly String SERVER_URL = DatabaseSyncInterface.serverURL;
 
 		public DatabaseSyncWindow()
 		{
@@ -139,7 +140,7 @@ namespace DatabaseSync
 
 					if (db.deviceInfo.Count == 0)
 					{
-						Byte[] file = DatabaseSyncronize.downloadFile("http://devicesync.example/syncronize/download.php", deviceType, db.deviceSerial, "DeviceInfo.txt", username, password);
+						Byte[] file = DatabaseSyncronize.downloadFile(SERVER_URL + "download.php", deviceType, db.deviceSerial, "DeviceInfo.txt", username, password);
 						File.WriteAllBytes(Path.Combine(db.path, "DeviceInfo.txt"), file);
 						db = ConfigurationDatabase.getDatabase(databasePath, deviceSerial, fileExtensions);
 					}

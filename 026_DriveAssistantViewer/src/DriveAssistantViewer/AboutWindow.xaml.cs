@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
-using DriveAssistantViewer.util;
+using FenroNor.util;
 
 namespace DriveAssistantViewer
 {

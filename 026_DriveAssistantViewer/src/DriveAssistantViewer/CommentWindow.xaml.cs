@@ -1,10 +1,9 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.IO.Ports;
 using System.Windows.Threading;
 using DriveAssistant.util;
-using DriveAssistantViewer.util;
+using FenroNor.util;
 
 namespace DriveAssistantViewer
 {

@@ -1,11 +1,11 @@
 using DriveAssistant.util;
 using DriveAssistantViewer.Properties;
 using DriveAssistantViewer.util;
+using FenroNor.util;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Ports;
 using System.Linq;
 using System.Reflection;
 using System.Windows;
