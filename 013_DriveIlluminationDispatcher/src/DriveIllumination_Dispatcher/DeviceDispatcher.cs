@@ -8,8 +8,8 @@ using DriveIllumination_Dispatcher.pages;
 using DriveIllumination_Dispatcher.communication;
 using DriveIllumination_Dispatcher.util;
 using DriveIllumination_Dispatcher.communication.messages;
-using STHControlsDIDISPATCHER;
-using STHControlsDIDISPATCHER.util;
+using STHControlManager = FenroNor.component.VALLATECControlManager;
+using FenroNor.util;
 using System.Windows;
 using DriveAssistant_Dispatcher.gui;
 
@@ -97,7 +97,7 @@ namespace DriveIllumination_Dispatcher
             ErrorLogger.setPath(Path.Combine(launcher.getData()["user_data_dir"], "Logfiles\\"));
             scale = Convert.ToDouble(launcher.getData()["scale"]) / 100.0;
 
-            STHControlsDIDISPATCHER.STHControlManager.init(launcher.getData()["locale"]);
+            STHControlManager.init(launcher.getData()["locale"]);
 
             // Any other device name falls through to return null.
             if (device.name == "DI")

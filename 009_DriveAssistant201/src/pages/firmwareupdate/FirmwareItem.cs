@@ -1,4 +1,9 @@
+#if DIDISPATCHER
+// also built into the DriveIllumination dispatcher, with its dictionary
+using DeviceInterface = DriveIllumination_Dispatcher.DeviceDispatcher;
+#else
 using DriveAssistant_2_0_1.util;
+#endif
 using System;
 using System.Windows.Media;
 using System.Windows;

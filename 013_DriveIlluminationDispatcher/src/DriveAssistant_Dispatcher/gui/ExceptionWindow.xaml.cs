@@ -4,7 +4,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using STHControlsDIDISPATCHER.util;
+using FenroNor.util;
 using DriveIllumination_Dispatcher.communication.messages;
 using DriveIllumination_Dispatcher.util;
 

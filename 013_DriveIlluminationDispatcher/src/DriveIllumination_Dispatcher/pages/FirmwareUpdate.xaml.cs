@@ -1,8 +1,7 @@
 using DriveIllumination_Dispatcher.communication;
 using DriveIllumination_Dispatcher.communication.messages;
 using DriveIllumination_Dispatcher.util;
-using VALLATECControlsDIDISPATCHER.dialog;
-using VALLATECControlsDIDISPATCHER.window;
+using FenroNor.component;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -21,7 +20,7 @@ namespace DriveIllumination_Dispatcher.pages
   {
     private Label newSoftware;
     private Label action;
-    private VALLATECControlsDIDISPATCHER.component.ProgressComponent progress;
+    private FenroNor.component.ProgressComponent progress;
     private String directory;
     private DispatcherTimer statusTimer = new DispatcherTimer();
     private String targetVersion;
@@ -58,7 +57,7 @@ namespace DriveIllumination_Dispatcher.pages
         BootloaderVersionMessage deviceVersion = new BootloaderVersionMessage(data.data);
         newSoftware = rootExpander.getChild<Label>("NEWSOFTWARE");
         action = rootExpander.getChild<Label>("ACTION");
-        progress = rootExpander.getChild<VALLATECControlsDIDISPATCHER.component.ProgressComponent>("PROGRESS");
+        progress = rootExpander.getChild<FenroNor.component.ProgressComponent>("PROGRESS");
         Label device = rootExpander.getChild<Label>("DEVICE");
         Label hardware = rootExpander.getChild<Label>("HARDWARE");
         Label software = rootExpander.getChild<Label>("SOFTWARE");
@@ -69,9 +68,8 @@ namespace DriveIllumination_Dispatcher.pages
         TextBlock softwareBlock = new TextBlock();
         softwareBlock.Inlines.Add(new Bold(new Run(VersionHelper.getSoftwareVersionString(deviceVersion) + ",   ")));
         String softwareDate = VersionHelper.getSoftwareDateString(deviceVersion);
-        // Keeps the text before the first comma; the date string must contain a comma, or
-        // Substring throws.
-        softwareDate = softwareDate.Substring(0, softwareDate.IndexOf(','));
+        // Keeps the text before the first comma; "-" (no timestamp) has none and stays as is.
+        if (softwareDate.IndexOf(',') > 0) softwareDate = softwareDate.Substring(0, softwareDate.IndexOf(','));
         softwareBlock.Inlines.Add(new Run(softwareDate));
         software.Content = softwareBlock;
         serial.Content = VersionHelper.getDeviceSerialString(deviceVersion);

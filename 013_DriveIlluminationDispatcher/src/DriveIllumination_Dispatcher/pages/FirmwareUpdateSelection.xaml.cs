@@ -1,8 +1,8 @@
 using DriveIllumination_Dispatcher.communication;
 using DriveIllumination_Dispatcher.communication.messages;
 using DriveIllumination_Dispatcher.util;
-using VALLATECControlsDIDISPATCHER.dialog;
-using VALLATECControlsDIDISPATCHER.window;
+using FenroNor.component;
+using DriveAssistant_2_0_1.pages.firmwareupdate;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -86,7 +86,7 @@ namespace DriveIllumination_Dispatcher.pages
 				TextBlock softwareBlock = new TextBlock();
 				softwareBlock.Inlines.Add(new Bold(new Run(VersionHelper.getSoftwareVersionString(deviceVersion) + ",   ")));
 				String softwareDate = VersionHelper.getSoftwareDateString(deviceVersion);
-				softwareDate = softwareDate.Substring(0, softwareDate.IndexOf(','));
+				if (softwareDate.IndexOf(',') > 0) softwareDate = softwareDate.Substring(0, softwareDate.IndexOf(','));
 				softwareBlock.Inlines.Add(new Run(softwareDate));
 				software.Content = softwareBlock;
 				serial.Content = VersionHelper.getDeviceSerialString(deviceVersion);

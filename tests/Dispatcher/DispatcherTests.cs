@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using DriveIllumination_Dispatcher.communication;
+using DriveIllumination_Dispatcher.communication.messages;
+using DriveIllumination_Dispatcher.util;
+using Launcher.Communication;
+using Launcher.Device;
+using Tests.util;
+using Xunit;
+
+namespace Tests.Dispatcher
+{
+    public class DispatcherTests : FirmwareUpdater.FirmwareUpdateProgress
+    {
+        private readonly List<string> actions = new List<string>();
+
+        public void setFirmwareUpdateAction(string text, string replacement = "") { actions.Add(text + " " + replacement); }
+        public void setFirmwareUpdateProgress(int progress) { }
+        public void setFirmwareUpdateProgressMaximum(int progressMax) { }
+
+        private static string hexLine(int address, int type, byte[] data)
+        {
+            List<byte> record = new List<byte> { (byte)data.Length, (byte)(address >> 8), (byte)address, (byte)type };
+            record.AddRange(data);
+            record.Add((byte)(-record.Sum(b => b)));
+            return ":" + string.Concat(record.Select(b => b.ToString("X2")));
+        }
+
+        private static string hexFile(byte[] image, int chunk = 16)
+        {
+            StringBuilder file = new StringBuilder();
+            for (int i = 0; i < image.Length; i += chunk)
+                file.AppendLine(hexLine(i, 0, image.Skip(i).Take(chunk).ToArray()));
+            file.AppendLine(hexLine(0, 1, new byte[0]));
+            return file.ToString();
+        }
+
+        /// <summary>the GETVERSION reply of a device in its bootloader, as the pages read it</summary>
+        private static BootloaderVersionMessage bootloader(int device, int major, int minor)
+        {
+            BootloaderVersionMessage v = new BootloaderVersionMessage { device = device, bootloader_major = major, bootloader_minor = minor };
+            return new BootloaderVersionMessage(v.getBuffer());
+        }
+
+        private static byte[] ack(int page, int result)
+        {
+            return ScriptedConnection.frame(BootloaderWriteFlashMessageResponse.WRITEFLASH, new byte[] { (byte)page, (byte)(page >> 8), (byte)result });
+        }
+
+        private static List<Message> sent(ScriptedConnection link)
+        {
+            ScriptedConnection readBack = new ScriptedConnection();
+            readBack.queue(link.Written.ToArray());
+            List<Message> messages = new List<Message>();
+            while (readBack.available())
+                messages.Add(new MessageCoder(readBack).readMessage(false));
+            return messages;
+        }
+
+        private bool update(ScriptedConnection link, BootloaderVersionMessage version, string file)
+        {
+            DriveIlluminationDevice.dispose();
+            DriveIlluminationDevice.getInstance().open(link);
+            FirmwareUpdater.PAGESIZE = VersionHelper.getDeviceFirmwarePageSize(version);
+            return FirmwareUpdater.updateFromFile(this, file);
+        }
+
+        [Fact]
+        public void AHexFileIsWrittenPageByPageWithTheMaxiPageSize()
+        {
+            byte[] image = Enumerable.Range(0, 1100).Select(i => (byte)i).ToArray();
+            string file = Path.GetTempFileName() + ".hex";
+            File.WriteAllText(file, hexFile(image));
+            ScriptedConnection link = new ScriptedConnection();
+            link.queue(ack(0, 0));
+            link.queue(ack(1, 0));
+
+            Assert.True(update(link, bootloader(400, 1, 2), file));
+
+            List<Message> pages = sent(link);
+            Assert.Equal(2, pages.Count);
+            Assert.All(pages, m => Assert.Equal(3, m.messageID));
+            Assert.All(pages, m => Assert.Equal(3 + 1024, m.data.Length));
+            Assert.Equal(new byte[] { 1, 0, 0 }, pages[1].data.Take(3).ToArray());
+            Assert.Equal(image, pages[0].data.Skip(3).Concat(pages[1].data.Skip(3).Take(76)).ToArray());
+            Assert.All(pages[1].data.Skip(3 + 76), b => Assert.Equal(0xFF, b));
+            Assert.Equal(6000, link.readTimeout);
+            Assert.StartsWith("FIRMWAREUPDATE_ACTION_READY", actions.Last());
+        }
+
+        [Fact]
+        public void AnUpdFileStopsOnAMissingOrRefusedAcknowledge()
+        {
+            byte[] payload = Enumerable.Range(0, 3000).Select(i => (byte)(i * 7)).ToArray();
+            string file = Path.GetTempFileName() + ".upd";
+            File.WriteAllBytes(file, NumberConvert.toBufferUInt32(payload.Length).Concat(new[] { IButtonCRC.getCRC(payload) }).Concat(payload).ToArray());
+
+            ScriptedConnection link = new ScriptedConnection();
+            link.queue(ack(0, 0));
+            Assert.False(update(link, bootloader(401, 1, 1), file));
+            List<Message> pages = sent(link);
+            Assert.Equal(new byte[] { 0, 0, 1 }, pages[0].data.Take(3).ToArray());
+            Assert.Equal(3 + 2048, pages[0].data.Length);
+            Assert.Equal(payload.Take(2048), pages[0].data.Skip(3));
+            Assert.Equal("FIRMWAREUPDATE_ACTION_SEND_DATA_ERROR_NO_ACK 2", actions.Last());
+
+            link = new ScriptedConnection();
+            link.queue(ack(0, 1));
+            Assert.False(update(link, bootloader(401, 1, 1), file));
+            Assert.Single(sent(link));
+            Assert.Equal("FIRMWAREUPDATE_ACTION_SEND_DATA_ERROR 1", actions.Last());
+        }
+
+        [Fact]
+        public void ABadChecksumOrCrcRefusesTheFileBeforeAnythingIsSent()
+        {
+            string hex = Path.GetTempFileName() + ".hex";
+            string line = hexLine(0, 0, new byte[] { 1, 2, 3 });
+            File.WriteAllText(hex, line.Substring(0, line.Length - 2) + "00\n" + hexLine(0, 1, new byte[0]));
+            string upd = Path.GetTempFileName() + ".upd";
+            byte[] payload = { 1, 2, 3 };
+            File.WriteAllBytes(upd, new byte[] { 3, 0, 0, 0, (byte)(IButtonCRC.getCRC(payload) ^ 1), 1, 2, 3 });
+
+            foreach (string file in new[] { hex, upd })
+            {
+                ScriptedConnection link = new ScriptedConnection();
+                Assert.ThrowsAny<Exception>(() => update(link, bootloader(400, 1, 2), file));
+                Assert.Empty(link.Written);
+            }
+        }
+
+        private class BreakingConnection : DataConnectionInterface
+        {
+            public bool broken, closed;
+            public int readTimeout { get; set; }
+            public int writeTimeout { get; set; }
+            public Dictionary<string, string> info { get; } = new Dictionary<string, string>();
+            public bool writeBytes(byte[] buffer) { if (broken) throw new IOException(); return true; }
+            public bool available() { return false; }
+            public byte readByte() { throw new TimeoutException(); }
+            public void close() { closed = true; }
+        }
+
+        [Fact]
+        public void TheSessionEndsOnceWhenTheLinkIsClosedOrLostButNotWhenHandedOver()
+        {
+            int ended = 0;
+            BreakingConnection link = new BreakingConnection();
+            DriveIlluminationDevice.dispose();
+            DriveIlluminationDevice.getInstance().open(link);
+            DriveIlluminationDevice.getInstance().ConnectionStateChanged += (s, e) => ended++;
+            DriveIlluminationDevice.dispose(false);
+            Assert.False(link.closed);
+            Assert.Equal(0, ended);
+
+            DriveIlluminationDevice.getInstance().open(link);
+            DriveIlluminationDevice.getInstance().ConnectionStateChanged += (s, e) => ended++;
+            Assert.Null(DriveIlluminationDevice.getInstance().sendMessageAndReceive(BootloaderDeviceModeMessage.GETDEVICEMODE));
+            Assert.Equal(0, ended);
+            link.broken = true;
+            DriveIlluminationDevice.getInstance().sendMessage(BootloaderDeviceModeMessage.GETDEVICEMODE);
+            Assert.True(link.closed);
+            Assert.False(DriveIlluminationDevice.getInstance().connected());
+            DriveIlluminationDevice.dispose();
+            Assert.Equal(1, ended);
+        }
+    }
+}
