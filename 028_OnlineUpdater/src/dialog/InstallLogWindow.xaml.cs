@@ -1,7 +1,8 @@
 namespace OnlineUpdater.dialog
 {
     using OnlineUpdate;
-    using STHControlsUPDATE.util;
+    using FenroNor.util;
+    using STHControlManager = FenroNor.component.VALLATECControlManager;
     using System;
     using System.Globalization;
     using System.IO;
@@ -26,8 +27,8 @@ namespace OnlineUpdater.dialog
                 InstallLogItem item = new InstallLogItem();
                 // Both labels are measured so every row gets the same action column width, wide
                 // enough for the longer text.
-                Size textSize = measureTextSize(base.FindResource("PACKAGE_LOG_ADDED").ToString(), item.Action.FontFamily, item.Action.FontStyle, item.Action.FontWeight, item.Action.FontStretch, item.Action.FontSize);
-                Size size2 = measureTextSize(base.FindResource("PACKAGE_LOG_REMOVED").ToString(), item.Action.FontFamily, item.Action.FontStyle, item.Action.FontWeight, item.Action.FontStretch, item.Action.FontSize);
+                Size textSize = UITool.measureString(base.FindResource("PACKAGE_LOG_ADDED").ToString(), item.Action.FontFamily, item.Action.FontStyle, item.Action.FontWeight, item.Action.FontStretch, item.Action.FontSize);
+                Size size2 = UITool.measureString(base.FindResource("PACKAGE_LOG_REMOVED").ToString(), item.Action.FontFamily, item.Action.FontStyle, item.Action.FontWeight, item.Action.FontStretch, item.Action.FontSize);
                 double num = Math.Max(textSize.Width, size2.Width);
                 bool flag2 = true;
                 SolidColorBrush brush = new SolidColorBrush(Color.FromRgb(240, 240, 240));
@@ -69,18 +70,12 @@ namespace OnlineUpdater.dialog
             }
         }
 
-        public static Size measureTextSize(string text, System.Windows.Media.FontFamily fontFamily, FontStyle fontStyle, FontWeight fontWeight, FontStretch fontStretch, double fontSize)
-        {
-            FormattedText text2 = new FormattedText(text, CultureInfo.CurrentCulture, System.Windows.FlowDirection.LeftToRight, new Typeface(fontFamily, fontStyle, fontWeight, fontStretch), fontSize, Brushes.Black);
-            return new Size(text2.Width, text2.Height);
-        }
-
         private void OnActivated(object sender, EventArgs e)
         {
-            ScaleTransform transform = new ScaleTransform(STHControlsUPDATE.STHControlManager.SCALE, STHControlsUPDATE.STHControlManager.SCALE, 0.0, 0.0);
+            ScaleTransform transform = new ScaleTransform(STHControlManager.SCALE, STHControlManager.SCALE, 0.0, 0.0);
             this.windowBorder.RenderTransform = transform;
-            base.Width = base.ActualWidth * STHControlsUPDATE.STHControlManager.SCALE;
-            base.Height = base.ActualHeight * STHControlsUPDATE.STHControlManager.SCALE;
+            base.Width = base.ActualWidth * STHControlManager.SCALE;
+            base.Height = base.ActualHeight * STHControlManager.SCALE;
             base.UpdateLayout();
             if (base.Owner != null)
             {

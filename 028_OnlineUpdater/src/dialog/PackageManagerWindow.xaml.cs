@@ -1,7 +1,8 @@
 namespace OnlineUpdater.dialog
 {
     using OnlineUpdate;
-    using STHControlsUPDATE.util;
+    using FenroNor.util;
+    using STHControlManager = FenroNor.component.VALLATECControlManager;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -96,12 +97,12 @@ namespace OnlineUpdater.dialog
 
         private void OnActivated(object sender, EventArgs e)
         {
-            ScaleTransform transform = new ScaleTransform(STHControlsUPDATE.STHControlManager.SCALE, STHControlsUPDATE.STHControlManager.SCALE, 0.0, 0.0);
+            ScaleTransform transform = new ScaleTransform(STHControlManager.SCALE, STHControlManager.SCALE, 0.0, 0.0);
             this.windowBorder.RenderTransform = transform;
             // SizeToContent has already laid the window out at unscaled size; scaling Width and
             // Height to match keeps the scaled border from being clipped.
-            base.Width = base.ActualWidth * STHControlsUPDATE.STHControlManager.SCALE;
-            base.Height = base.ActualHeight * STHControlsUPDATE.STHControlManager.SCALE;
+            base.Width = base.ActualWidth * STHControlManager.SCALE;
+            base.Height = base.ActualHeight * STHControlManager.SCALE;
             base.UpdateLayout();
             if (base.Owner != null)
             {

@@ -384,10 +384,10 @@ namespace FenroNor.util
 			}
 		}
 
-		public static Size measureString(string text, FontFamily fontFamily, FontStyle fontStyle, FontWeight fontWeight, FontStretch fontStretch, double fontSize)
+		public static Size measureString(string text, System.Windows.Media.FontFamily fontFamily, FontStyle fontStyle, FontWeight fontWeight, FontStretch fontStretch, double fontSize)
 		{
-			FormattedText formatted = new FormattedText(text, System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface(fontFamily, fontStyle, fontWeight, fontStretch), fontSize, Brushes.Black);
-			return new Size(formatted.Width, formatted.Height);
+			FormattedText text2 = new FormattedText(text, System.Globalization.CultureInfo.CurrentCulture, System.Windows.FlowDirection.LeftToRight, new Typeface(fontFamily, fontStyle, fontWeight, fontStretch), fontSize, Brushes.Black);
+			return new Size(text2.Width, text2.Height);
 		}
 
 		/// <summary>
