@@ -5,10 +5,10 @@ using System;
 using System.Threading;
 
 using DriveAssistant_2_0_1.pages;
-using DriveAssistant_2_0_1.component;
+using FenroNor.component;
 using DriveAssistant_2_0_1.util;
 using DriveAssistant_2_0_1.communication;
-using DriveAssistant_2_0_1.component.data;
+using FenroNor.component.data;
 using DriveAssistant_2_0_1.communication.messages;
 
 namespace DriveAssistant_2_0_1

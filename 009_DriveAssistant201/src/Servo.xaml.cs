@@ -7,10 +7,10 @@ using System.Threading;
 using DriveAssistant_2_0_1.pages;
 using Launcher.Communication;
 using DriveAssistant_2_0_1.communication;
-using DriveAssistant_2_0_1.component;
+using FenroNor.component;
 using DriveAssistant_2_0_1.communication.messages;
 using DriveAssistant_2_0_1.util;
-using DriveAssistant_2_0_1.component.data;
+using FenroNor.component.data;
 
 namespace DriveAssistant_2_0_1
 {

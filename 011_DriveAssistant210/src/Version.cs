@@ -1,5 +1,5 @@
 using System;
-namespace DriveAssistant_2_1_0 {
+namespace DriveAssistant_2_0_1 {
 	public class Version {
 
 		public Version() {

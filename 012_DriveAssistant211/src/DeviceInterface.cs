@@ -6,11 +6,13 @@ using Microsoft.Win32;
 using System.Windows;
 using Launcher.Device;
 using Launcher;
-using DriveAssistant_2_1_1.communication;
-using DriveAssistant_2_1_1.communication.messages;
-using DriveAssistant_2_1_1.util;
+using DriveAssistant_2_0_1.communication;
+using DriveAssistant_2_0_1.communication.messages;
+using DriveAssistant_2_0_1.gui.remotecontrol;
+using DriveAssistant_2_0_1.util;
+using ErrorLogger = DriveIllumination_Dispatcher.util.ErrorLogger;
 
-namespace DriveAssistant_2_1_1
+namespace DriveAssistant_2_0_1
 {
 
     [System.Serializable]
@@ -74,15 +76,15 @@ namespace DriveAssistant_2_1_1
                     // Any exception here, including the one thrown for mode 0, rejects the unit by
                     // returning null. A null reply or a reply with another message ID passes the
                     // check.
-                    DriveAssistantDevice.getInstance().sendMessage(BootloaderDeviceModeMessage.GETDEVICEMODE);
+                    DriveAssistantDevice.getInstance().sendMessage(DeviceModeMessage.GETDEVICEMODE);
 
                     Launcher.Communication.Message m = DriveAssistantDevice.getInstance().readMessage();
 
                     if (m != null)
                     {
-                        if (m.messageID == BootloaderDeviceModeMessage.GETDEVICEMODE)
+                        if (m.messageID == DeviceModeMessage.GETDEVICEMODE)
                         {
-                            BootloaderDeviceModeMessage bootmode_m = new BootloaderDeviceModeMessage(m.data);
+                            DeviceModeMessage bootmode_m = new DeviceModeMessage(m.data);
                             if (bootmode_m.mode == 0)
                             {
                                 throw new Exception("Device is in bootloader mode");
@@ -138,14 +140,14 @@ namespace DriveAssistant_2_1_1
                 {
                     dict.Source = new Uri(localeXAMLPath);
                 } else {
-                    dict.Source = STHControlsDA_2_1_1.util.UITool.getResourceURI(this, @"res\lang\" + locale + ".xaml");
+                    dict.Source = FenroNor.util.UITool.getResourceURI(this, @"res\lang\" + locale + ".xaml");
                 }
 
                 toolbar_images = new ResourceDictionary();
-                toolbar_images.Source = STHControlsDA_2_1_1.util.UITool.getResourceURI(this, @"res\toolbar_images.xaml");
+                toolbar_images.Source = FenroNor.util.UITool.getResourceURI(this, @"res\toolbar_images.xaml");
 
                 // load messages
-                MessageFactory.getInstance().load(STHControlsDA_2_1_1.util.UITool.getStringResource(this, @"res/messages.xml"));
+                MessageFactory.getInstance().load(FenroNor.util.UITool.getStringResource(this, @"res/messages.xml"));
 
                 // These statics outlive a single connection, so each handled unit resets them to a
                 // known state before the window is built.
@@ -201,6 +203,7 @@ namespace DriveAssistant_2_1_1
         }
 
         public static DriveAssistantFrame window;
+        public static RemoteControlWindow remoteControlWindow = null;
 
         public string getDeviceName()
         {
@@ -219,6 +222,15 @@ namespace DriveAssistant_2_1_1
             {
                 window.dispose();
                 window = null;
+
+                if (remoteControlWindow != null)
+                    remoteControlWindow.stop = true;
+
+                // Blocks until remoteControlWindow is set back to null, so the device and message
+                // factory below are not disposed while the remote control still runs.
+                while (remoteControlWindow != null)
+                    System.Threading.Thread.Sleep(100);
+
                 DriveAssistantDevice.dispose();
                 MessageFactory.dispose();
                 LocaleManager.clear();

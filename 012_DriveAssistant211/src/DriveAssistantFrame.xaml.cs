@@ -9,29 +9,31 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Launcher;
 using Launcher.Communication;
-using VALLATECControlsDA_2_1_1;
-using VALLATECControlsDA_2_1_1.component;
-using VALLATECControlsDA_2_1_1.component.data.provider;
-using VALLATECControlsDA_2_1_1.dialog;
-using DriveAssistant_2_1_1.communication;
-using DriveAssistant_2_1_1.communication.messages;
-using DriveAssistant_2_1_1.gui;
-using DriveAssistant_2_1_1.gui.database;
-using DriveAssistant_2_1_1.gui.subdevice;
-using DriveAssistant_2_1_1.pages;
-using DriveAssistant_2_1_1.pages.bluetooth;
-using DriveAssistant_2_1_1.pages.debug;
-using DriveAssistant_2_1_1.pages.extensions;
-using DriveAssistant_2_1_1.pages.firmwareupdate;
-using DriveAssistant_2_1_1.pages.information;
-using DriveAssistant_2_1_1.pages.phase;
-using DriveAssistant_2_1_1.pages.receiver;
-using DriveAssistant_2_1_1.pages.sensor;
-using DriveAssistant_2_1_1.pages.servo;
-using DriveAssistant_2_1_1.pages.teachin;
-using DriveAssistant_2_1_1.util;
+using FenroNor.component;
+using FenroNor.component.data.provider;
+using DriveAssistant_2_0_1.communication;
+using DriveAssistant_2_0_1.communication.messages;
+using DriveAssistant_2_0_1.gui;
+using DriveAssistant_2_0_1.gui.database;
+using DriveAssistant_2_0_1.gui.subdevice;
+using DriveAssistant_2_0_1.pages;
+using DriveAssistant_2_0_1.pages.bluetooth;
+using DriveAssistant_2_0_1.pages.debug;
+using DriveAssistant_2_0_1.pages.extensions;
+using DriveAssistant_2_0_1.pages.firmwareupdate;
+using DriveAssistant_2_0_1.pages.information;
+using DriveAssistant_2_0_1.pages.misc;
+using DriveAssistant_2_0_1.pages.phase;
+using DriveAssistant_2_0_1.pages.receiver;
+using DriveAssistant_2_0_1.pages.sensor;
+using DriveAssistant_2_0_1.pages.servo;
+using DriveAssistant_2_0_1.pages.teachin;
+using DriveAssistant_2_0_1.util;
+using BootloaderVersionMessage = DriveIllumination_Dispatcher.communication.messages.BootloaderVersionMessage;
+using ErrorLogger = DriveIllumination_Dispatcher.util.ErrorLogger;
+using ExceptionWindow = DriveAssistant_Dispatcher.gui.ExceptionWindow;
 
-namespace DriveAssistant_2_1_1
+namespace DriveAssistant_2_0_1
 {
     public partial class DriveAssistantFrame : UserControl, PageSwitchInterface
     {
@@ -78,7 +80,7 @@ namespace DriveAssistant_2_1_1
             Resources.MergedDictionaries.Add(DeviceInterface.dict);
             modePopup.setPopup(modePopupRoot);
             modePopup.Clicked += new EventHandler<PopupMenu.MainMenuEventArgs>(OnModeMenuSelection);
-            VALLATECControlsDA_2_1_1.util.MouseHook.enable();
+            FenroNor.util.MouseHook.enable();
             // Stays hidden until the connection thread finds the device connected.
             Visibility = Visibility.Hidden;
             DragOver += new DragEventHandler(OnDragOver);
@@ -92,7 +94,7 @@ namespace DriveAssistant_2_1_1
         public void dispose()
         {
             DataProvider.dispose();
-            VALLATECControlsDA_2_1_1.util.MouseHook.disable();
+            FenroNor.util.MouseHook.disable();
         }
 
         public void connect()
@@ -135,11 +137,11 @@ namespace DriveAssistant_2_1_1
             // pages[0] is the information page, the first added.
             switchTo(pages[0]);
 
-            save.ToolTip = VALLATECControlsDA_2_1_1.util.UITool.createTooltip((string)FindResource("TOOLTIP_SAVESETTINGS"), "", "", 220);
-            saveNeeded.ToolTip = VALLATECControlsDA_2_1_1.util.UITool.createTooltip((string)FindResource("TOOLTIP_SAVESETTINGS"), "", "", 220);
+            save.ToolTip = FenroNor.util.UITool.createTooltip((string)FindResource("TOOLTIP_SAVESETTINGS"), "", "", 220);
+            saveNeeded.ToolTip = FenroNor.util.UITool.createTooltip((string)FindResource("TOOLTIP_SAVESETTINGS"), "", "", 220);
             saveNeeded.Visibility = Visibility.Hidden;
-            subconnect.ToolTip = VALLATECControlsDA_2_1_1.util.UITool.createTooltip((string)FindResource("TOOLTIP_SUBCONNECT"), "", "", 220);
-            disconnect.ToolTip = VALLATECControlsDA_2_1_1.util.UITool.createTooltip((string)FindResource("TOOLTIP_DISCONNECT"), "", "", 220);
+            subconnect.ToolTip = FenroNor.util.UITool.createTooltip((string)FindResource("TOOLTIP_SUBCONNECT"), "", "", 220);
+            disconnect.ToolTip = FenroNor.util.UITool.createTooltip((string)FindResource("TOOLTIP_DISCONNECT"), "", "", 220);
 
             string headerIndent = "  ";
             string itemIndent = "   ";
@@ -289,7 +291,9 @@ namespace DriveAssistant_2_1_1
                 // or launcher flag is set before the device is closed below.
                 Dispatcher.Invoke(DispatcherPriority.Background, new Action(() =>
                 {
-                    ExceptionWindow exceptionWindow = new ExceptionWindow(DriveAssistantDevice.getInstance().versionInfo, ex);
+                    ExceptionWindow exceptionWindow = new ExceptionWindow(new BootloaderVersionMessage(DriveAssistantDevice.getInstance().versionInfo.getBuffer()), ex);
+                    // the window names the device by the dispatcher's names; the Drive Assistant's own name replaces it
+                    exceptionWindow.deviceName.Content = VersionHelper.getDeviceNameString(DriveAssistantDevice.getInstance().versionInfo);
                     exceptionWindow.Owner = Window.GetWindow(this);
                     if (exceptionWindow.Owner == null)
                     {
@@ -298,7 +302,7 @@ namespace DriveAssistant_2_1_1
                     exceptionWindow.ShowDialog();
                     if (exceptionWindow.FirmwareUpdate)
                     {
-                        DriveAssistantDevice.getInstance().sendMessage(BootloaderDeviceModeMessage.START_BOOTLOADER, null);
+                        DriveAssistantDevice.getInstance().sendMessage(DeviceModeMessage.START_BOOTLOADER, null);
                     }
                     else if (exceptionWindow.OnlineUpdate)
                     {
@@ -433,7 +437,7 @@ namespace DriveAssistant_2_1_1
             }
             else if (e.selectedKey == "device_errorlog")
             {
-                InformationPage.pageSwitch.switchTo((UserControl)new ErrorLog());
+                InformationPage.pageSwitch.switchTo((UserControl)new pages.information.ErrorLog());
             }
             else if (e.selectedKey == "device_info")
             {

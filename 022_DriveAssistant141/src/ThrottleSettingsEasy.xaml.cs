@@ -1,9 +1,9 @@
-using DriveAssistant_1_4_1.component;
+using FenroNor.component;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace DriveAssistant_1_4_1
+namespace DriveAssistant_2_0_1
 {
     /// <summary>
     /// Interaction logic for ThrottleSettingsEasy.xaml
@@ -14,7 +14,7 @@ namespace DriveAssistant_1_4_1
         public ThrottleSettingsEasy(int mode)
         {
             InitializeComponent();
-            this.Resources.MergedDictionaries.Add(WingstabiInterface.dict);
+            this.Resources.MergedDictionaries.Add(DeviceInterface.dict);
             // Must follow InitializeComponent, since the setter writes to the named controls. The
             // switches get their mode-specific names before they register and update. For mode 2
             // the names look like "mode2.throttle_accel_reduction".

@@ -1,13 +1,13 @@
-using DriveAssistant_1_3_0.communication;
-using DriveAssistant_1_3_0.communication.messages;
-using DriveAssistant_1_3_0.component;
-using DriveAssistant_1_3_0.pages;
+using DriveAssistant_2_0_1.communication;
+using DriveAssistant_2_0_1.communication.messages;
+using FenroNor.component;
+using DriveAssistant_2_0_1.pages;
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Markup;
 
-namespace DriveAssistant_1_3_0
+namespace DriveAssistant_2_0_1
 {
     public partial class BluetoothExpert : UserControl
     {
@@ -27,7 +27,7 @@ namespace DriveAssistant_1_3_0
             this.pageSwitch = pageSwitch;
             InitializeComponent();
 
-            this.Resources.MergedDictionaries.Add(WingstabiInterface.dict);
+            this.Resources.MergedDictionaries.Add(DeviceInterface.dict);
 
             replyStrings["OKsetPIN"] = "Pincode gespeichert";
             replyStrings["OKsetname"] = "Name gespeichert";
@@ -162,7 +162,7 @@ namespace DriveAssistant_1_3_0
             BluetoothCommandMessage bluetoothCommand = new BluetoothCommandMessage();
             bluetoothCommand.baudrate = baudrate;
             bluetoothCommand.command = command;
-            Message response = DriveAssistantDevice.getInstance().sendMessageAndReceive(BluetoothCommandMessage.BLUETOOTH_COMMAND, bluetoothCommand.getBuffer());
+            Launcher.Communication.Message response = DriveAssistantDevice.getInstance().sendMessageAndReceive(BluetoothCommandMessage.BLUETOOTH_COMMAND, bluetoothCommand.getBuffer());
             if (response != null)
             {
                 BluetoothCommandResponse btResponse = new BluetoothCommandResponse(response.data);

@@ -1,13 +1,13 @@
 using System;
-using DriveAssistant_1_7_1.communication.messages;
+using DriveAssistant_2_0_1.communication.messages;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace DriveAssistant_1_7_1.util {
+namespace DriveAssistant_2_0_1.util {
     public class CSVHelper {
         public CSVHelper() {
             String workingDir = System.IO.Path.Combine(DeviceInterface.launcher.getData()["app_dir"], "driveassistant");
-            String programDir = Version.VERSION_INFO_SOFTWARE_MAJOR.ToString() + "." + DriveAssistant_1_7_1.Version.VERSION_INFO_SOFTWARE_MINOR.ToString() + "." + DriveAssistant_1_7_1.Version.VERSION_INFO_SOFTWARE_PATCH.ToString();
+            String programDir = Version.VERSION_INFO_SOFTWARE_MAJOR.ToString() + "." + DriveAssistant_2_0_1.Version.VERSION_INFO_SOFTWARE_MINOR.ToString() + "." + DriveAssistant_2_0_1.Version.VERSION_INFO_SOFTWARE_PATCH.ToString();
             // Each line of the file holds an analyse key, optionally followed by a single space
             // and a type.
             Content = System.IO.File.ReadAllLines(System.IO.Path.Combine(System.IO.Path.Combine(workingDir, programDir), "csvexport.ini"));
@@ -38,7 +38,7 @@ namespace DriveAssistant_1_7_1.util {
                 // The stear. and throttle. variants share a single resource label.
                 string key = c.Replace("mode.stear.", "mode.");
                 key = key.Replace("mode.throttle.", "mode.");
-                ret[i] = StringResource.getString(key);
+                ret[i] = LocaleManager.getString(key);
                 i++;
             }
             return ret;
@@ -61,7 +61,7 @@ namespace DriveAssistant_1_7_1.util {
                             string[] parts = t.Substring("SELECTION=".Length).Split(';');
                             foreach (String p in parts) {
                                 string[] ps = p.Split(':');
-                                l[System.Convert.ToInt64(ps[0])] = StringResource.getString(ps[1]);
+                                l[System.Convert.ToInt64(ps[0])] = LocaleManager.getString(ps[1]);
                             }
                             long k = System.Convert.ToInt64(d[c]);
                             ret[i] = l[k];

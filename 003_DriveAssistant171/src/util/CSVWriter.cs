@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.IO;
 
-namespace DriveAssistant_1_7_1.util {
+namespace DriveAssistant_2_0_1.util {
     public class CSVWriter {
 
 

@@ -7,7 +7,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using System.IO;
 using System.Windows.Media;
 
-namespace DriveAssistant_1_7_1.util {
+namespace DriveAssistant_2_0_1.util {
     /// <summary>
     /// Holds the outcome of the last load: the values that were applied, the keys that failed, and
     /// the comment read from the file. Every loader except loadCommentFromFile overwrites comment

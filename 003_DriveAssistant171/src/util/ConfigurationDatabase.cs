@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using DriveAssistant_1_7_1.communication;
-using DriveAssistant_1_7_1.communication.messages;
+using DriveAssistant_2_0_1.communication;
+using DriveAssistant_2_0_1.communication.messages;
 using System.IO;
-using DriveAssistant_1_7_1.util;
+using DriveAssistant_2_0_1.util;
 using System.Windows;
 
-namespace DriveAssistant_1_7_1.util {
+namespace DriveAssistant_2_0_1.util {
     public class ConfigurationDatabase {
 
 
@@ -111,6 +111,13 @@ namespace DriveAssistant_1_7_1.util {
             }
 
             return directory;
+        }
+
+        /// <summary>
+        /// Removes a file of the list (Config.filename holds its full path).
+        /// </summary>
+        public static void deleteFile(String filename) {
+            File.Delete(filename);
         }
 
         public static String getDatabaseDirectory() {

@@ -1,11 +1,10 @@
-using DriveAssistant_1_7_2.communication;
-using DriveAssistant_1_7_2.util;
+using DriveAssistant_2_0_1.communication;
+using DriveAssistant_2_0_1.util;
 using System.Windows;
 using System.Windows.Controls;
-using DriveAssistant_1_7_2.communication.messages;
-using DriveAssistant_1_7_2.wrapper;
+using DriveAssistant_2_0_1.communication.messages;
 
-namespace DriveAssistant_1_7_2.pages.logicswitch
+namespace DriveAssistant_2_0_1.pages.logicswitch
 {
     public partial class LogicSwitchEasy : UserControl
     {

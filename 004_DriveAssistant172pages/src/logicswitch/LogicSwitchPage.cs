@@ -1,12 +1,14 @@
-using DriveAssistant_1_7_2.communication;
-using DriveAssistant_1_7_2.communication.messages;
-using DriveAssistant_1_7_2.util;
-using VALLATECControlsDA_1_7_2.component;
+using DriveAssistant_2_0_1.communication;
+using DriveAssistant_2_0_1.communication.messages;
+using DriveAssistant_2_0_1.util;
+using FenroNor.component;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using FenroNor.util;
+using System.Windows.Media.Imaging;
 
-namespace DriveAssistant_1_7_2.pages.logicswitch
+namespace DriveAssistant_2_0_1.pages.logicswitch
 {
     class LogicSwitchPage : PageInterface
     {
@@ -31,12 +33,12 @@ namespace DriveAssistant_1_7_2.pages.logicswitch
 
         public string getName()
         {
-            return StringResource.getResourceString("PAGE_LOGICSWITCH");
+            return LocaleManager.getResourceString("PAGE_LOGICSWITCH");
         }
 
         public ImageSource getImage()
         {
-            return UITool.getImageResource("res/toolbar/logicswitch.png");
+            return new BitmapImage(UITool.getResourceURI(this, "res/toolbar/logicswitch.png"));
         }
 
         public UserControl getEasyPage()

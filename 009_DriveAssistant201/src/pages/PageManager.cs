@@ -14,7 +14,7 @@ namespace DriveAssistant_2_0_1.pages
     }
 
     //Provider to link system config with the configuration dialog
-    public class StandardProvider : component.data.provider.IDataProvider
+    public class StandardProvider : FenroNor.component.data.provider.IDataProvider
     {
         public StandardProvider()
         {

@@ -3,13 +3,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using DriveAssistant_2_0_1.component;
+using FenroNor.component;
 using DriveAssistant_2_0_1.communication;
 using DriveAssistant_2_0_1.communication.messages;
-using DriveAssistant_2_0_1.dialog;
 
 using Launcher.Communication;
-using DriveAssistant_2_0_1.dialog.response;
+using FenroNor.util;
 
 namespace DriveAssistant_2_0_1.util
 {
@@ -22,7 +21,7 @@ namespace DriveAssistant_2_0_1.util
 	{
 		public static void loadFromResource( string language )
 		{
-			loadFromString( UITool.getStringResource( "res/lang/" + language + ".xml" ) );
+			loadFromString( UITool.getStringResource( new LocaleManager(), "res/lang/" + language + ".xml" ) );
 		}
 
 		public static void loadFromString( string xml )

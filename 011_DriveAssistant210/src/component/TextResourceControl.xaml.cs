@@ -2,11 +2,11 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-using DriveAssistant_2_1_0.util;
+using DriveAssistant_2_0_1.util;
 using System.Windows.Threading;
 
 
-namespace DriveAssistant_2_1_0.component
+namespace DriveAssistant_2_0_1.component
 {
     /// <summary>
     /// TextResourceControl.xaml の相互作用ロジック

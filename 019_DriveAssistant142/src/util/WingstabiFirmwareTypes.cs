@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
-namespace DriveAssistant_1_4_2.util
+namespace DriveAssistant_2_0_1.util
 {
 	class WingstabiFirmwareTypes
 	{

@@ -29,12 +29,12 @@ namespace Launcher.Communication
             // stops at the first zero byte. The buffer must hold size bytes from position, unless
             // a zero byte ends the scan first, or indexing throws.
             byte[] bArray = getBuffer(buffer, position, size);
-            int index = 0;
+            int index = size;
             for (int i = 0; i < size; i++)
             {
-                index = i;
                 if (bArray[i] == (byte)0)
                 {
+                    index = i;
                     break;
                 }
             }
@@ -57,12 +57,12 @@ namespace Launcher.Communication
         public static string getStringUTF8(byte[] buffer, int position, int size)
         {
             byte[] bArray = getBuffer(buffer, position, size);
-            int index = 0;
+            int index = size;
             for (int i = 0; i < size; i++)
             {
-                index = i;
                 if (bArray[i] == (byte)0)
                 {
+                    index = i;
                     break;
                 }
             }

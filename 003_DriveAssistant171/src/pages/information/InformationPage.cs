@@ -1,9 +1,11 @@
 using System.Windows.Media;
 using System.Windows.Controls;
 using System.Windows;
-using DriveAssistant_1_7_1.util;
+using DriveAssistant_2_0_1.util;
+using FenroNor.util;
+using System.Windows.Media.Imaging;
 
-namespace DriveAssistant_1_7_1.pages.information
+namespace DriveAssistant_2_0_1.pages.information
 {
 	public class InformationPage : PageInterface
 	{
@@ -27,12 +29,12 @@ namespace DriveAssistant_1_7_1.pages.information
 
 		public string getName()
 		{
-			return StringResource.getResourceString("PAGE_INFO");
+			return LocaleManager.getResourceString("PAGE_INFO");
 		}
 
 		public ImageSource getImage()
 		{
-			return UITool.getImageResource("res/toolbar/info.png");
+			return new BitmapImage(UITool.getResourceURI(this, "res/toolbar/info.png"));
 		}
 
 		public UserControl getEasyPage()

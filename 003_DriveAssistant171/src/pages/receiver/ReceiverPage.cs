@@ -1,9 +1,11 @@
 using System.Windows.Media;
 using System.Windows.Controls;
 using System.Windows;
-using DriveAssistant_1_7_1.util;
+using DriveAssistant_2_0_1.util;
+using FenroNor.util;
+using System.Windows.Media.Imaging;
 
-namespace DriveAssistant_1_7_1.pages.receiver
+namespace DriveAssistant_2_0_1.pages.receiver
 {
     public class ReceiverPage : PageInterface
     {
@@ -15,7 +17,7 @@ namespace DriveAssistant_1_7_1.pages.receiver
             // Static: each new ReceiverPage replaces it for everyone. Assigned before ReceiverEasy
             // is built so it is already set then.
             ReceiverPage.pageSwitch = pageSwitch;
-            easy = new ReceiverEasy();
+            easy = new ReceiverEasy(pageSwitch);
         }
         public string getID()
         {
@@ -24,12 +26,12 @@ namespace DriveAssistant_1_7_1.pages.receiver
 
         public string getName()
         {
-            return StringResource.getResourceString("PAGE_RECEIVER");
+            return LocaleManager.getResourceString("PAGE_RECEIVER");
         }
 
         public ImageSource getImage()
         {
-            return UITool.getImageResource("res/toolbar/receiver.png");
+            return new BitmapImage(UITool.getResourceURI(this, "res/toolbar/receiver.png"));
         }
 
         public UserControl getEasyPage()

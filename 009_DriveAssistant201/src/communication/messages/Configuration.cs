@@ -11,9 +11,9 @@ namespace DriveAssistant_2_0_1.communication.messages
     public class Configuration
     {
       /// <summary>
-      /// 2 + 157 + 3 * 67 = 360 bytes. Change this together with the fixed skips in fromBuffer.
+      /// 2 + 297 + 3 * 67 = 500 bytes, following the sizes of the parts.
       /// </summary>
-      public const int SIZE = 360;
+      public const int SIZE = 2 + SystemConfiguration.SIZE + 3 * ModeConfiguration.SIZE;
       public static int VERSION = 2;
 public int version = VERSION;
 public SystemConfiguration system = new SystemConfiguration();
@@ -25,7 +25,7 @@ public ModeConfiguration mode3 = new ModeConfiguration();
         {}
 
         /// <summary>
-        /// Accepts only a buffer of exactly 360 bytes. Any other length throws before parsing.
+        /// Accepts only a buffer of exactly SIZE (500) bytes. Any other length throws before parsing.
         /// </summary>
         public Configuration(byte[] buffer)
         {
@@ -56,7 +56,7 @@ mode3 = new ModeConfiguration(obj.mode3);
         }
 
         /// <summary>
-        /// The buffer may be longer than the message. Reading starts at position and takes 360
+        /// The buffer may be longer than the message. Reading starts at position and takes 500
         /// bytes.
         /// </summary>
         public void fromBuffer(byte[] buffer, int position)
@@ -68,14 +68,14 @@ if ((position + getSize()) > buffer.Length) {
 version = Launcher.Communication.NumberConvert.getUInt16(buffer, position);
           position += 2;
 system.fromBuffer(buffer, position);
-          // Fixed skip, so the system part must take exactly 157 bytes on the wire.
-          position += 157;
+          // The system part takes SystemConfiguration.SIZE bytes on the wire.
+          position += SystemConfiguration.SIZE;
 mode1.fromBuffer(buffer, position);
-          position += 67;
+          position += ModeConfiguration.SIZE;
 mode2.fromBuffer(buffer, position);
-          position += 67;
+          position += ModeConfiguration.SIZE;
 mode3.fromBuffer(buffer, position);
-          position += 67;
+          position += ModeConfiguration.SIZE;
         }
 
         public byte[] getBuffer()

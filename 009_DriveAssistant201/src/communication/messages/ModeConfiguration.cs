@@ -14,6 +14,16 @@ namespace DriveAssistant_2_0_1.communication.messages {
 	/// </summary>
 	public class ModeConfiguration {
 		public const int SIZE = 67;
+
+		/// <summary>
+		/// activation values of the logic switches that switch the mode (as the 2.0.1 defaults set
+		/// them); int constants, since they are assigned to int fields
+		/// </summary>
+		public static class MODE {
+			public const int OFF = 0;
+			public const int SLOW = 6;
+			public const int FAST = 8;
+		}
 		//variables
 		public PIDSettings stear = new PIDSettings();
 		public int throttle_accel_reduction_enable;

@@ -4,7 +4,8 @@ using System.Windows.Controls;
 using DriveAssistant_2_0_1.util;
 using DriveAssistant_2_0_1.communication;
 using DriveAssistant_2_0_1.communication.messages;
-using DriveAssistant_2_0_1.component;
+using FenroNor.component;
+using FenroNor.util;
 
 namespace DriveAssistant_2_0_1.gui.database
 {

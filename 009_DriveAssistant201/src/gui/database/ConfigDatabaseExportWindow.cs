@@ -6,8 +6,9 @@ using System.Windows.Shapes;
 using DriveAssistant_2_0_1.util;
 using DriveAssistant_2_0_1.communication;
 using DriveAssistant_2_0_1.communication.messages;
-using DriveAssistant_2_0_1.component;
+using FenroNor.component;
 using System.IO;
+using FenroNor.util;
 
 namespace DriveAssistant_2_0_1.gui.database
 {

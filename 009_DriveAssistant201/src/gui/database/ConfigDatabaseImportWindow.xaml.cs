@@ -4,9 +4,10 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DriveAssistant_2_0_1.component;
+using FenroNor.component;
 using DriveAssistant_2_0_1.util;
 using Microsoft.Win32;
+using FenroNor.util;
 
 namespace DriveAssistant_2_0_1.gui.database
 {

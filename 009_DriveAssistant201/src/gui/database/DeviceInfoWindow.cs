@@ -3,8 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using DriveAssistant_2_0_1.communication;
 using DriveAssistant_2_0_1.communication.messages;
-using DriveAssistant_2_0_1.component;
+using FenroNor.component;
 using DriveAssistant_2_0_1.util;
+using FenroNor.util;
 
 namespace DriveAssistant_2_0_1.gui.database
 {

@@ -5,12 +5,13 @@ using System.Windows.Controls;
 using System.Windows.Shapes;
 using DriveAssistant_2_0_1.communication;
 using DriveAssistant_2_0_1.communication.messages;
-using DriveAssistant_2_0_1.component;
+using FenroNor.component;
 using DriveAssistant_2_0_1.util;
 using System.Net;
 using System.Collections.Specialized;
 using System.Text;
 using System.IO;
+using FenroNor.util;
 
 namespace DriveAssistant_2_0_1.gui.database
 {

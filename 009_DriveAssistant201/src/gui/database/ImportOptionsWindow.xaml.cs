@@ -2,6 +2,7 @@ using System;
 using System.IO.Ports;
 using System.Windows;
 using DriveAssistant_2_0_1.util;
+using FenroNor.util;
 
 namespace DriveAssistant_2_0_1.gui.database
 {

@@ -5,6 +5,7 @@ using DriveAssistant_2_0_1.communication;
 using DriveAssistant_2_0_1.communication.messages;
 using DriveAssistant_2_0_1.gui.remotecontrol;
 using DriveAssistant_2_0_1.util;
+using FenroNor.util;
 
 namespace DriveAssistant_2_0_1.gui.remotecontrol
 {

@@ -6,6 +6,7 @@ using Launcher.Communication;
 using DriveAssistant_2_0_1.util;
 using DriveAssistant_2_0_1.communication;
 using DriveAssistant_2_0_1.communication.messages;
+using FenroNor.util;
 
 namespace DriveAssistant_2_0_1.gui.subdevice
 {

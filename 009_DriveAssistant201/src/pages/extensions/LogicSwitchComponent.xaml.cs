@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using DriveAssistant_2_0_1.component.data;
+using FenroNor.component.data;
 using DriveAssistant_2_0_1.pages.receiver;
 
 namespace DriveAssistant_2_0_1.pages.extensions

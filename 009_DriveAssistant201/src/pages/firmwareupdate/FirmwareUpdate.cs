@@ -5,8 +5,9 @@ using System.Collections.Generic;
 using System.IO;
 using DriveAssistant_2_0_1.communication.messages;
 using System.Windows;
-using DriveAssistant_2_0_1.component;
+using FenroNor.component;
 using DriveAssistant_2_0_1.communication;
+using FirmwareInfoFile = DriveIllumination_Dispatcher.util.FirmwareInfoFile;
 
 namespace DriveAssistant_2_0_1.pages.firmwareupdate
 {

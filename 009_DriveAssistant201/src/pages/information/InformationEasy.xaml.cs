@@ -5,6 +5,7 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using DriveAssistant_2_0_1.communication.messages;
+using FenroNor.util;
 
 namespace DriveAssistant_2_0_1.pages.information
 {
@@ -102,7 +103,7 @@ namespace DriveAssistant_2_0_1.pages.information
                     if (device.name != null && device.name != "")
                     {
                         this.devicename.Content = device.name;                        
-                        this.devicename.ToolTip = util.UITool.createTooltip(device.description,"","",400);
+                        this.devicename.ToolTip = FenroNor.util.UITool.createTooltip(device.description,"","",400);
                         this.devicenamelabel.Visibility = Visibility.Visible;
                     }
                     else

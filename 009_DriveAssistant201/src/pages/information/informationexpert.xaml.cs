@@ -3,7 +3,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using DriveAssistant_2_0_1.communication.messages;
-using DriveAssistant_2_0_1.component;
+using FenroNor.component;
 
 namespace DriveAssistant_2_0_1.pages.information
 {

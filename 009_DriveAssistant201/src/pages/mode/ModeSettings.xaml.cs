@@ -1,6 +1,5 @@
-using DriveAssistant_2_0_1.component;
-using DriveAssistant_2_0_1.component.data;
-using DriveAssistant_2_0_1.pages.filter;
+using FenroNor.component;
+using FenroNor.component.data;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using DriveAssistant_2_0_1.util;
 using DriveAssistant_2_0_1.communication;
 using DriveAssistant_2_0_1.communication.messages;
+using FenroNor.util;
 
 namespace DriveAssistant_2_0_1.pages.mode
 {
@@ -19,7 +20,7 @@ namespace DriveAssistant_2_0_1.pages.mode
         /// Clickable row for one control mode. Hover and selection share the same colours; only a
         /// selected row keeps them after the mouse leaves.
         /// </summary>
-        private class SelectionItem : component.ClippingBorder
+        private class SelectionItem : FenroNor.component.ClippingBorder
         {
             private static SolidColorBrush fg = new SolidColorBrush(Color.FromRgb(0x00, 0x00, 0x00));
             private static SolidColorBrush fg_selected = new SolidColorBrush(Color.FromRgb(0xee, 0xee, 0xee));

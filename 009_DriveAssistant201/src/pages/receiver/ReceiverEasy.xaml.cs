@@ -1,6 +1,6 @@
 using DriveAssistant_2_0_1.communication;
 using DriveAssistant_2_0_1.communication.messages;
-using DriveAssistant_2_0_1.component;
+using FenroNor.component;
 using Launcher;
 using System;
 using System.Windows;

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using DriveAssistant_2_0_1.component;
-using DriveAssistant_2_0_1.component.data;
+using FenroNor.component;
+using FenroNor.component.data;
 using DriveAssistant_2_0_1.util;
 using DriveAssistant_2_0_1.communication;
 using DriveAssistant_2_0_1.communication.messages;

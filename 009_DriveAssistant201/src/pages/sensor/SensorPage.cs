@@ -2,6 +2,8 @@ using System.Windows.Media;
 using System.Windows.Controls;
 using DriveAssistant_2_0_1.util;
 using System.Windows;
+using FenroNor.util;
+using System.Windows.Media.Imaging;
 
 namespace DriveAssistant_2_0_1.pages.sensor
 {
@@ -28,7 +30,7 @@ namespace DriveAssistant_2_0_1.pages.sensor
 
         public ImageSource getImage()
         {
-            return UITool.getImageResource("res/toolbar/sensor.png");
+            return new BitmapImage(UITool.getResourceURI(this, "res/toolbar/sensor.png"));
         }
 
 

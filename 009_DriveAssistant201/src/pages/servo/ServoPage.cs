@@ -3,6 +3,8 @@ using System.Windows.Media;
 using System.Windows.Controls;
 using DriveAssistant_2_0_1.util;
 using System.Windows;
+using FenroNor.util;
+using System.Windows.Media.Imaging;
 
 namespace DriveAssistant_2_0_1.pages.servo
 {
@@ -37,7 +39,7 @@ namespace DriveAssistant_2_0_1.pages.servo
 
         public ImageSource getImage()
         {
-            return UITool.getImageResource("res/toolbar/servo.png");
+            return new BitmapImage(UITool.getResourceURI(this, "res/toolbar/servo.png"));
         }
 
         public UserControl getEasyPage()

@@ -5,9 +5,10 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using DriveAssistant_2_0_1.component;
+using FenroNor.component;
 using DriveAssistant_2_0_1.communication;
 using DriveAssistant_2_0_1.util;
+using FenroNor.util;
 
 namespace DriveAssistant_2_0_1.pages.servo
 {

@@ -6,6 +6,8 @@ using System.Windows.Threading;
 using DriveAssistant_2_0_1.communication;
 using DriveAssistant_2_0_1.communication.messages;
 using DriveAssistant_2_0_1.util;
+using FenroNor.util;
+using System.Windows.Media.Imaging;
 
 namespace DriveAssistant_2_0_1.pages.teachin
 {
@@ -67,7 +69,7 @@ namespace DriveAssistant_2_0_1.pages.teachin
                         // The text key follows the step number, so step 2 uses TEACHIN_TEXT_2.
                         // FindResource throws if that key is absent.
                         stepText.Text = (String)FindResource("TEACHIN_TEXT_" + status.teachin);
-                        stepImage.Source = UITool.getImageResource("res/" + IMAGENAMES[status.teachin]);
+                        stepImage.Source = new BitmapImage(UITool.getResourceURI(this, "res/" + IMAGENAMES[status.teachin]));
                     }
                     else
                     {

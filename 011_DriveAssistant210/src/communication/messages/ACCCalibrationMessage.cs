@@ -1,7 +1,7 @@
 using Launcher.Communication;
 using System;
 
-namespace DriveAssistant_2_1_0.communication.messages
+namespace DriveAssistant_2_0_1.communication.messages
 {
     /// <summary>
     /// Calibration request with no payload, so only the command code ACC_CALIBRATE identifies it.

@@ -1,4 +1,4 @@
-namespace DriveAssistant_2_1_0.communication.messages
+namespace DriveAssistant_2_0_1.communication.messages
 {
     public class BootloaderEraseFlashMessageResponse
     {

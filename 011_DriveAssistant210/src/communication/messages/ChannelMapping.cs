@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Launcher.Communication;
-using Launcher.Json;
 
-namespace DriveAssistant_2_1_0.communication.messages
+namespace DriveAssistant_2_0_1.communication.messages
 {
     /// <summary>
     /// Four-byte wire layout with one byte per channel, in the order stear, throttle, mode, gain.
@@ -11,6 +10,14 @@ namespace DriveAssistant_2_1_0.communication.messages
     public class ChannelMapping
     {
         public const int SIZE = 4;
+
+        /// <summary>
+        /// receiver channel numbers: CH01 is 0; NONE (18) maps no channel
+        /// </summary>
+        public enum CHANNEL
+        {
+            CH01 = 0, CH02, CH03, CH04, CH05, CH06, CH07, CH08, CH09, CH10, CH11, CH12, CH13, CH14, CH15, CH16, CH17, CH18, NONE = 18
+        }
 
         public int stear;
         public int throttle;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Launcher.Communication;
 
-namespace DriveAssistant_2_1_0.communication.messages
+namespace DriveAssistant_2_0_1.communication.messages
 {
     public class DeviceTextMessage
     {

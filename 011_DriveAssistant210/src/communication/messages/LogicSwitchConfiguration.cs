@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Launcher.Communication;
-using Launcher.Json;
 
-namespace DriveAssistant_2_1_0.communication.messages
+namespace DriveAssistant_2_0_1.communication.messages
 {
     /// <summary>
     /// Six-byte wire layout: activation and rcchannel take one byte each, then rcchannel_range_from

@@ -1,7 +1,7 @@
 using Launcher.Communication;
 using System;
 
-namespace DriveAssistant_2_1_0.communication.messages
+namespace DriveAssistant_2_0_1.communication.messages
 {
     /// <summary>
     /// Requests a mode switch with command code SET_MODE. The payload is a single byte.

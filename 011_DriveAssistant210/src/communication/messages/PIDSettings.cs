@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Launcher.Communication;
 
-namespace DriveAssistant_2_1_0.communication.messages {
+namespace DriveAssistant_2_0_1.communication.messages {
     #region PIDControllerStuff
     #region PIDSettingsStuff
 

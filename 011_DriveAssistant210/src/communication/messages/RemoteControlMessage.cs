@@ -1,7 +1,7 @@
 using Launcher.Communication;
 using System;
 
-namespace DriveAssistant_2_1_0.communication.messages
+namespace DriveAssistant_2_0_1.communication.messages
 {
     /// <summary>
     /// Carries one remote-control command with command code REMOTECONTROL. It packs to a fixed

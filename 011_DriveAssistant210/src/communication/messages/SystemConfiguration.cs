@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Launcher.Communication;
 
-namespace DriveAssistant_2_1_0.communication.messages
+namespace DriveAssistant_2_0_1.communication.messages
 {
     /// <summary>
     /// Mirror of the device's settings block. fromBuffer and getBuffer walk the fields in one fixed

@@ -1,11 +1,12 @@
-using DriveAssistant_2_1_0.communication.messages;
-using DriveAssistant_2_1_0.util;
+using DriveAssistant_2_0_1.communication.messages;
+using DriveAssistant_2_0_1.util;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using FenroNor.util;
 
-namespace DriveAssistant_2_1_0.pages.extensions {
+namespace DriveAssistant_2_0_1.pages.extensions {
     //snapstodevicepixels important für scharfe linien.
 
     public class ReceiverRange : Canvas {

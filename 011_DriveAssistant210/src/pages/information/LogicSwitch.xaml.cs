@@ -2,13 +2,13 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using DriveAssistant_2_1_0.communication;
-using DriveAssistant_2_1_0.communication.messages;
-using DriveAssistant_2_1_0.util;
+using DriveAssistant_2_0_1.communication;
+using DriveAssistant_2_0_1.communication.messages;
+using DriveAssistant_2_0_1.util;
 
  
 
-namespace DriveAssistant_2_1_0.pages.information
+namespace DriveAssistant_2_0_1.pages.information
 {
     /// <summary>
     /// Eingabelogik für ein Logic Switch Interaction

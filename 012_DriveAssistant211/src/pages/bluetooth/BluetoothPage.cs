@@ -2,13 +2,13 @@ using System;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
-using DriveAssistant_2_1_1.communication;
+using DriveAssistant_2_0_1.communication;
 using System.Windows;
-using DriveAssistant_2_1_1.pages.bluetooth;
-using STHControlsDA_2_1_1.dialog;
-using DriveAssistant_2_1_1.util;
+using DriveAssistant_2_0_1.pages.bluetooth;
+using FenroNor.component;
+using DriveAssistant_2_0_1.util;
 
-namespace DriveAssistant_2_1_1.pages.bluetooth
+namespace DriveAssistant_2_0_1.pages.bluetooth
 {
     /// <summary>
     /// Bluetooth entry in the page list. It offers only an easy page, with no expert page or

@@ -1,12 +1,12 @@
-using DriveAssistant_2_1_1.communication;
-using DriveAssistant_2_1_1.communication.messages;
-using STHControlsDA_2_1_1.component;
+using DriveAssistant_2_0_1.communication;
+using DriveAssistant_2_0_1.communication.messages;
+using FenroNor.component;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 
-namespace DriveAssistant_2_1_1.pages.debug
+namespace DriveAssistant_2_0_1.pages.debug
 {
     /// <summary>
     /// Interaction logic for DebugInformation.xaml

@@ -1,6 +1,6 @@
-using DriveAssistant_2_1_1.communication;
-using STHControlsDA_2_1_1.dialog;
-using DriveAssistant_2_1_1.util;
+using DriveAssistant_2_0_1.communication;
+using FenroNor.component;
+using DriveAssistant_2_0_1.util;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,9 +8,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Input;
-using DriveAssistant_2_1_1.communication.messages;
+using DriveAssistant_2_0_1.communication.messages;
 
-namespace DriveAssistant_2_1_1.pages.debug
+namespace DriveAssistant_2_0_1.pages.debug
 {
     /// <summary>
     /// Interaction logic for TextConfiguration.xaml

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace DriveAssistant_2_1_1.pages.debug
+namespace DriveAssistant_2_0_1.pages.debug
 {
     public partial class TextConfigurationItem : UserControl
     {

@@ -1,10 +1,9 @@
-using DriveAssistant_2_1_1.util;
+using DriveAssistant_2_0_1.util;
 using System.Windows.Media;
-using STHControlsDA_2_1_1.controls;
-using STHControlsDA_2_1_1.dialog;
-using DriveAssistant_2_1_1.communication;
+using FenroNor.component;
+using DriveAssistant_2_0_1.communication;
 
-namespace DriveAssistant_2_1_1.pages.extensions
+namespace DriveAssistant_2_0_1.pages.extensions
 {
     /// <summary>
     /// A page for the exensions setting.

@@ -1,11 +1,10 @@
-using DriveAssistant_2_1_1.communication;
-using STHControlsDA_2_1_1.component.interaction;
-using STHControlsDA_2_1_1.dialog;
+using DriveAssistant_2_0_1.communication;
+using FenroNor.component;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace DriveAssistant_2_1_1.pages.extensions
+namespace DriveAssistant_2_0_1.pages.extensions
 {
     /// <summary>
     /// Interaction logic for ReceiverRangeComponent.xaml

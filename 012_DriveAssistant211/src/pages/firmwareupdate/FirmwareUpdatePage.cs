@@ -1,10 +1,10 @@
 using System;
 using System.Windows.Controls;
 using System.Windows.Media;
-using DriveAssistant_2_1_1.pages.firmwareupdate;
-using DriveAssistant_2_1_1.util;
+using DriveAssistant_2_0_1.pages.firmwareupdate;
+using DriveAssistant_2_0_1.util;
 
-namespace DriveAssistant_2_1_1.pages.firmwareupdate
+namespace DriveAssistant_2_0_1.pages.firmwareupdate
 {
     /// <summary>
     /// Firmware update entry in the page list. It offers only an easy page, with no expert page or

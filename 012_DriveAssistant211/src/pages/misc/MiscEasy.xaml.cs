@@ -1,11 +1,10 @@
-using DriveAssistant_2_1_1.communication;
-using STHControlsDA_2_1_1.component;
-using STHControlsDA_2_1_1.component.data;
-using STHControlsDA_2_1_1.dialog;
+using DriveAssistant_2_0_1.communication;
+using FenroNor.component;
+using FenroNor.component.data;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace DriveAssistant_2_1_1.pages.misc
+namespace DriveAssistant_2_0_1.pages.misc
 {
     /// <summary>
     /// Interaction logic for MiscEasy.xaml

@@ -1,10 +1,9 @@
-using DriveAssistant_2_1_1.communication;
-using DriveAssistant_2_1_1.util;
-using STHControlsDA_2_1_1.component;
-using STHControlsDA_2_1_1.dialog;
+using DriveAssistant_2_0_1.communication;
+using DriveAssistant_2_0_1.util;
+using FenroNor.component;
 using System.Windows.Media;
 
-namespace DriveAssistant_2_1_1.pages.misc
+namespace DriveAssistant_2_0_1.pages.misc
 {
     /// <summary>
     /// A page for miscellaneous setting.

@@ -2,12 +2,12 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using STHControlsDA_2_1_1.component;
-using DriveAssistant_2_1_1.util;
+using FenroNor.component;
+using DriveAssistant_2_0_1.util;
 using System.Windows.Media;
-using DriveAssistant_2_1_1.communication;
+using DriveAssistant_2_0_1.communication;
 
-namespace DriveAssistant_2_1_1.pages.receiver
+namespace DriveAssistant_2_0_1.pages.receiver
 {
     public partial class ReceiverChannelWindow : Window
     {

@@ -1,12 +1,12 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using DriveAssistant_2_1_1.communication;
-using DriveAssistant_2_1_1.util;
-using STHControlsDA_2_1_1.component;
-using STHControlsDA_2_1_1.util;
+using DriveAssistant_2_0_1.communication;
+using DriveAssistant_2_0_1.util;
+using FenroNor.component;
+using FenroNor.util;
 
-namespace DriveAssistant_2_1_1.pages.receiver
+namespace DriveAssistant_2_0_1.pages.receiver
 {
 	public partial class ReceiverInputMapping : UserControl
 	{

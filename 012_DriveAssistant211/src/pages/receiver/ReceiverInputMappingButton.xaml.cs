@@ -3,12 +3,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using DriveAssistant_2_1_1.communication;
-using DriveAssistant_2_1_1.communication.messages;
-using STHControlsDA_2_1_1.util;
-using DriveAssistant_2_1_1.util;
+using DriveAssistant_2_0_1.communication;
+using DriveAssistant_2_0_1.communication.messages;
+using FenroNor.util;
+using DriveAssistant_2_0_1.util;
 
-namespace DriveAssistant_2_1_1.pages.receiver
+namespace DriveAssistant_2_0_1.pages.receiver
 {
     public partial class ReceiverInputMappingButton : UserControl
     {
