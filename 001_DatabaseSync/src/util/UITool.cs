@@ -15,6 +15,9 @@ using System.Drawing;
 using Point = System.Windows.Point;
 using Brushes = System.Windows.Media.Brushes;
 using PixelFormat = System.Drawing.Imaging.PixelFormat;
+#if DRIVEMANAGER
+using DatabaseSyncInterface = DatabaseSync.util.UITool;
+#endif
 
 namespace DatabaseSync.util {
 
@@ -93,6 +96,22 @@ namespace DatabaseSync.util {
 		/// setAssemblyName replaces it.
 		/// </summary>
 		public static String ASSEMBLYNAME = "DatabaseSync";
+
+#if DRIVEMANAGER
+		/// <summary>
+		/// DriveManager builds this file as its UITool: resources resolve against DriveManager,
+		/// tooltips follow its scale, and dict holds its language dictionary.
+		/// </summary>
+		static UITool() {
+			setAssemblyName();
+		}
+
+		public static double scale {
+			get { return FenroNor.component.VALLATECControlManager.SCALE; }
+		}
+
+		public static ResourceDictionary dict;
+#endif
 
 		public static string getAssemblyName() {
 			AssemblyName an = System.Reflection.Assembly.GetExecutingAssembly().GetName();

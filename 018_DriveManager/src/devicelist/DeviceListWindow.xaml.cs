@@ -7,8 +7,9 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Microsoft.Win32;
 using DriveManager.util;
+using UITool = DatabaseSync.util.UITool;
 using System.Windows.Threading;
-using STHControls.component;
+using FenroNor.component;
 
 namespace DriveManager.devicelist
 {

@@ -7,7 +7,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Reflection;
 
-using STHControls.util;
+using FenroNor.util;
 
 using OnlineUpdate;
 

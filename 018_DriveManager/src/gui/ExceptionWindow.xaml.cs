@@ -6,7 +6,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using DriveManager.communication;
 using DriveManager.gui.content;
-using STHControls.util;
+using FenroNor.util;
 
 namespace DriveManager.gui
 {

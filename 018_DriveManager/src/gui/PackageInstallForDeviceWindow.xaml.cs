@@ -6,7 +6,7 @@ using System.Windows.Media;
 using DriveManager.communication;
 using DriveManager.gui.content;
 using OnlineUpdate;
-using STHControls.util;
+using FenroNor.util;
 
 namespace DriveManager.gui
 {

@@ -4,8 +4,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 
-using STHControls.component;
-using STHControls.util;
+using FenroNor.component;
+using FenroNor.util;
 
 using DriveManager.communication;
 

@@ -8,7 +8,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Shapes;
 
-using VALLATECControls.dialog;
+using FenroNor.component;
 
 namespace DriveManager.manual
 {
@@ -47,8 +47,8 @@ namespace DriveManager.manual
                 var fullAssemblyFolder = System.IO.Path.GetFullPath(assemblyFolder);
                 var fileFullPath = System.IO.Path.Combine(fullAssemblyFolder, filename);
 
-                // Quoted so a path with spaces reaches the shell as one argument.
-                Process.Start("\"" + fileFullPath + "\"");
+                // Shell execution opens the file in its registered viewer.
+                Process.Start(new ProcessStartInfo(fileFullPath) { UseShellExecute = true });
             } 
             catch (Exception)
             {

@@ -1,5 +1,4 @@
 using System;
-using DriveManager.device;
 
 namespace DriveManager.communication.transportserver
 {
@@ -34,7 +33,7 @@ namespace DriveManager.communication.transportserver
         {
             TaskProcessResult taskResult = TaskProcessResult.OK;
             TransportServerManagerTaskState oldState = this.State;
-            if (this.State == TransportServerManagerTaskState.QUEUE)
+            if (this.State == TransportServerManagerTaskState.PENDING)
             {
                 String result = this.serverSendCommand();
                 if (result == "OK")

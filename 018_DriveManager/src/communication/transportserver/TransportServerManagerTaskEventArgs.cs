@@ -1,5 +1,4 @@
 using System;
-using DriveManager.device;
 
 namespace DriveManager.communication.transportserver
 {

@@ -26,11 +26,10 @@ using Launcher.Tool;
 using Microsoft.Win32;
 using OnlineUpdate;
 using BelraTro;
-using STHControls;
-using STHControls.component;
-using STHControls.dialog;
-using STHControls.util;
-using UITool = DriveManager.util.UITool;
+using STHControlManager = FenroNor.component.VALLATECControlManager;
+using FenroNor.component;
+using FenroNor.util;
+using UITool = DatabaseSync.util.UITool;
 
 namespace DriveManager.gui.content
 {
@@ -331,6 +330,9 @@ namespace DriveManager.gui.content
             }
             showLauncherType(launcherType);
 
+            // "AUTO" lets the finder pick the port when the registry holds no Comport value.
+            finder = new SerialDeviceFinder(regkey.GetValue("Comport", "AUTO").ToString());
+            finder.searchEvent += this.OnSerialSearchEvent;
             // When news is shown, the device list window and serial search are only started once
             // the news page finishes, through OnPluginHandlerFinished.
             if (!newsShown)
@@ -339,10 +341,6 @@ namespace DriveManager.gui.content
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     showDeviceWindow(DeviceWindowState.STATE_NOINTERFACE);
-                    // "AUTO" lets the finder pick the port when the registry holds no Comport
-                    // value.
-                    finder = new SerialDeviceFinder(regkey.GetValue("Comport", "AUTO").ToString());
-                    finder.searchEvent += this.OnSerialSearchEvent;
                     finder.startSearch();
                 }));
             }
@@ -1235,7 +1233,7 @@ namespace DriveManager.gui.content
                             {
                                 device = this.btleManager.open(e.btleAddress);
                                 result = device.connect("123456");
-                                if (result != BTLEResult.OK)
+                                if (result != BTLEResult.SUCCESS)
                                 {
                                     throw new Exception("retry");
                                 }
@@ -1248,7 +1246,7 @@ namespace DriveManager.gui.content
                             count--;
                             Thread.Sleep(500);
                         }
-                        if (result == BTLEResult.OK)
+                        if (result == BTLEResult.SUCCESS)
                         {
                             BTLEConnection connection = new BTLEConnection(device, e.btleAddressString, e.btleName);
 
@@ -1699,9 +1697,8 @@ namespace DriveManager.gui.content
             try
             {
                 string path = Path.Combine(launcherData["app_dir"], args.menuitem);
-                // The path is quoted so shell execution handles spaces; the file opens in its
-                // registered viewer.
-                Process.Start("\"" + path + "\"");
+                // Shell execution opens the file in its registered viewer.
+                Process.Start(new ProcessStartInfo(path) { UseShellExecute = true });
             }
             catch (Exception ex)
             {
@@ -2041,7 +2038,7 @@ namespace DriveManager.gui.content
                     "\n" +
                     this.FindResource("CONNECTION_STATISTICS_TEXT_SEND")?.ToString() +
                     " " + connection.bytesSend.ToString() + " Bytes";
-                ToolTip tooltip = STHControls.util.UITool.createTooltip(text, title, "", 220);
+                ToolTip tooltip = FenroNor.util.UITool.createTooltip(text, title, "", 220);
                 tooltip.MaxWidth = 400;
                 this.btnConnection.ToolTip = tooltip;
             }
