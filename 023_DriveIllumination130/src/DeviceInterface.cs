@@ -1,11 +1,14 @@
-namespace DriveIllumination_1_3_0
+namespace DriveIllumination_1_7_1
 {
     using communication;
+    using DriveAssistant_2_0_1.communication;
+    using DriveIllumination_Dispatcher.util;
     using communication.messages;
+    using Launcher.Communication;
     using Launcher.Device;
     using Microsoft.Win32;
     using pages.digiled.function.management;
-    using VALLATECControls.component.data.provider;
+    using FenroNor.component.data.provider;
     using System;
     using System.IO;
     using System.Reflection;
@@ -14,6 +17,7 @@ namespace DriveIllumination_1_3_0
     using System.Windows;
     using System.Windows.Controls;
     using util;
+    using FenroNor.util;
 
     [Serializable]
     public class DeviceInterface : HandlerInterfaceV2, HandlerResultInterface
@@ -25,6 +29,8 @@ namespace DriveIllumination_1_3_0
         public static double scale = 1.0;
         public static string userDataPath = "";
         public static ResourceDictionary dict = null;
+        public static ResourceDictionary toolbarImages = null;
+        public static bool expert_autoopen = false;
         public static string debugOutput = "";
         public static int debugOutputBufferUnderrun = 0;
         public static DriveIlluminationFrame window;
@@ -56,13 +62,14 @@ namespace DriveIllumination_1_3_0
             // Only device names starting with "DI" are handled; any other device gets null.
             if (device.name.StartsWith("DI"))
             {
+                ErrorLogger.setPath(Path.Combine(launcher.getData()["user_data_dir"], @"Logfiles\"));
                 DriveIlluminationDevice.getInstance().open(device.connection);
                 try
                 {
                     DriveIlluminationDevice instance = DriveIlluminationDevice.getInstance();
                     byte[] data = null;
                     instance.sendMessage(BootloaderDeviceModeMessage.GETDEVICEMODE, data);
-                    communication.Message reply = DriveIlluminationDevice.getInstance().readMessage(true);
+                    Message reply = DriveIlluminationDevice.getInstance().readMessage(true);
                     // Mode 0 is bootloader mode. A missing reply or a reply with another message
                     // ID counts as not being in the bootloader. Any exception, including the one
                     // thrown here, turns into a null result.
@@ -91,12 +98,14 @@ namespace DriveIllumination_1_3_0
                 {
                     return null;
                 }
-                UITool.setAssemblyName();
                 StringResource.loadFromResource(launcher.getData()["locale"]);
                 dict = new ResourceDictionary();
                 // The language dictionary is located by locale, e.g. "res\lang\<locale>.xaml".
-                dict.Source = UITool.getResourceURI(@"res\lang\" + launcher.getData()["locale"] + ".xaml");
-                MessageFactory.getInstance().load(UITool.getStringResource(@"res/messages.xml"));
+                dict.Source = UITool.getResourceURI(this, @"res\lang\" + launcher.getData()["locale"] + ".xaml");
+                toolbarImages = new ResourceDictionary();
+                toolbarImages.Source = UITool.getResourceURI(this, @"res\toolbar_images.xaml");
+                MessageFactory.getInstance().load(UITool.getStringResource(this, @"res/messages.xml"));
+                expert_autoopen = (launcher.getData()["autoopen_expert"] == "true");
                 DeviceInterface.launcher = launcher;
                 // The trailing backslash keeps userDataPath usable as a folder prefix.
                 userDataPath = Path.Combine(launcher.getData()["user_data_dir"], @"DriveIllumination\");

@@ -1,21 +1,26 @@
-using DriveIllumination_1_3_0.pages.debug;
-using DriveIllumination_1_3_0.pages.digiled;
-using DriveIllumination_1_3_0.pages.digiled.function.management;
-using DriveIllumination_1_3_0.pages.digiled.provider;
-using DriveIllumination_1_3_0.pages.firmwareupdate;
-using DriveIllumination_1_3_0.pages.function;
-using DriveIllumination_1_3_0.pages.information;
-using DriveIllumination_1_3_0.pages.led;
-using DriveIllumination_1_3_0.pages.misc;
-using DriveIllumination_1_3_0.communication;
-using DriveIllumination_1_3_0.communication.messages;
-using DriveIllumination_1_3_0.pages;
-using DriveIllumination_1_3_0.util;
+using DriveIllumination_1_7_1.pages.debug;
+using DriveIllumination_1_7_1.pages.digiled;
+using DriveIllumination_1_7_1.pages.digiled.function.management;
+using DriveIllumination_1_7_1.pages.digiled.provider;
+using DriveIllumination_1_7_1.pages.firmwareupdate;
+using DriveIllumination_1_7_1.pages.function;
+using DriveIllumination_1_7_1.pages.information;
+using DriveIllumination_1_7_1.pages.led;
+using DriveIllumination_1_7_1.pages.misc;
+using DriveIllumination_1_7_1.communication;
+using DriveIllumination_1_7_1.communication.messages;
+using DriveIllumination_1_7_1.pages;
+using DriveIllumination_1_7_1.util;
 using Launcher;
+using Launcher.Communication;
+using DriveAssistant_2_0_1.util;
+using DriveIllumination_Dispatcher.communication.messages;
+using DriveIllumination_Dispatcher.util;
+using FenroNor.util;
 using Microsoft.Win32;
-using STHControls;
-using STHControls.component;
-using STHControls.component.data.provider;
+using STHControlManager = FenroNor.component.VALLATECControlManager;
+using FenroNor.component;
+using FenroNor.component.data.provider;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -23,8 +28,10 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using DriveAssistant_2_0_1.pages;
 
-namespace DriveIllumination_1_3_0
+namespace DriveIllumination_1_7_1
 {
 	/// <summary>
 	/// Interaction logic for DriveAssistantFrame.xaml
@@ -446,7 +453,7 @@ namespace DriveIllumination_1_3_0
 				if(directories.Count > 0)
 				{
 					string firmwareDir = directories[0];
-					if(VersionHelper.compareVersion(firmwareDir.Substring(firmwareDir.LastIndexOf("\\") + 1), VersionHelper.getSoftwareVersionString(info)) == 1)
+					if(VersionHelper.compareVersion(firmwareDir.Substring(firmwareDir.LastIndexOf("\\") + 1), VersionHelper.getSoftwareVersionString(new BootloaderVersionMessage(info.getBuffer()))) == 1)
 					{
 						// informaten that new firmware is available
 						Dispatcher.BeginInvoke(new Action(() =>
@@ -470,12 +477,12 @@ namespace DriveIllumination_1_3_0
 				if(DriveIlluminationDevice.getInstance().isSystemConfigChanged() ||
 					DigiLEDManager.getInstance().isDigiLEDConfigurationChanged())
 				{
-					save.Source = UITool.getImageResource("/res/toolbar/sendconfig.png");
+					save.Source = new BitmapImage(UITool.getResourceURI(this, "res/toolbar/sendconfig.png"));
 					saveNeeded.Visibility = Visibility.Visible;
 				}
 				else
 				{
-					save.Source = UITool.getImageResource("/res/toolbar/sendconfig_nochange.png");
+					save.Source = new BitmapImage(UITool.getResourceURI(this, "res/toolbar/sendconfig_nochange.png"));
 					saveNeeded.Visibility = Visibility.Hidden;
 				}
 			}));
@@ -491,7 +498,7 @@ namespace DriveIllumination_1_3_0
 
 		void OnSaveMouseEnter(object sender, MouseEventArgs e)
 		{
-			save.Source = UITool.getImageResource("/res/toolbar/sendconfig.png");
+			save.Source = new BitmapImage(UITool.getResourceURI(this, "res/toolbar/sendconfig.png"));
 			// Hovering lightens the dot. OnSaveMouseLeave restores #E9AD29 (233,173,41), the fill
 			// set in XAML.
 			saveNeeded.Fill = new SolidColorBrush(Color.FromRgb(252, 216, 138));
@@ -502,11 +509,11 @@ namespace DriveIllumination_1_3_0
 			if(DriveIlluminationDevice.getInstance().isSystemConfigChanged() ||
 				DigiLEDManager.getInstance().isDigiLEDConfigurationChanged())
 			{
-				save.Source = UITool.getImageResource("/res/toolbar/sendconfig.png");
+				save.Source = new BitmapImage(UITool.getResourceURI(this, "res/toolbar/sendconfig.png"));
 			}
 			else
 			{
-				save.Source = UITool.getImageResource("/res/toolbar/sendconfig_nochange.png");
+				save.Source = new BitmapImage(UITool.getResourceURI(this, "res/toolbar/sendconfig_nochange.png"));
 			}
 			saveNeeded.Fill = new SolidColorBrush(Color.FromRgb(233, 173, 41));
 		}
@@ -544,7 +551,7 @@ namespace DriveIllumination_1_3_0
 			OnToolbarSelectionChanged(null, null);
 		}
 
-		void OnModeMenuSelection(object sender, STHControls.component.PopupMenu.MainMenuEventArgs e)
+		void OnModeMenuSelection(object sender, FenroNor.component.PopupMenu.MainMenuEventArgs e)
 		{
 			int translationAdd = (int)(((FrameworkElement)sender).Tag);
 		}
@@ -591,8 +598,7 @@ namespace DriveIllumination_1_3_0
 				{
 					foreach(string file in System.IO.Directory.GetFiles(defaultDir))
 					{
-						ConfigHelper.AdditionalInfo info = ConfigHelper.loadAdditionalInfo(file, DeviceInterface.launcher.getData()["locale"]);
-						modePopup.addItem(file, info.name);
+						modePopup.addItem(file, System.IO.Path.GetFileNameWithoutExtension(file));
 					}
 				}
 

@@ -1,10 +1,10 @@
-namespace DriveIllumination_1_3_0
+namespace DriveIllumination_1_7_1
 {
     using communication;
     using communication.messages;
     using Microsoft.Win32;
     using pages.digiled.function.management;
-    using VALLATECControls.component.data.provider;
+    using FenroNor.component.data.provider;
     using System;
     using System.Windows;
     using System.Windows.Controls;
@@ -19,8 +19,8 @@ namespace DriveIllumination_1_3_0
         /// the device. They also form the name shown by getDeviceName.
         /// </summary>
         public static int VERSION_INFO_SOFTWARE_MAJOR = 1;
-        public static int VERSION_INFO_SOFTWARE_MINOR = 3;
-        public static int VERSION_INFO_SOFTWARE_PATCH = 0;
+        public static int VERSION_INFO_SOFTWARE_MINOR = 7;
+        public static int VERSION_INFO_SOFTWARE_PATCH = 1;
         public static int VERSION_INFO_TIMESTAMP_DAY = 3;
         public static int VERSION_INFO_TIMESTAMP_HOUR = 12;
         public static int VERSION_INFO_TIMESTAMP_MINUTE = 7;

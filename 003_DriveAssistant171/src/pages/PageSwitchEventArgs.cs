@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Controls;
 
-namespace DriveAssistant_1_7_1.pages
+namespace DriveAssistant_2_0_1.pages
 {
     /// <summary>
     /// Carries the page that a switch should show.

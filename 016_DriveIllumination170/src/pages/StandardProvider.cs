@@ -1,10 +1,11 @@
 using System;
-using DriveIllumination_1_7_0.communication;
-using STHControlsDI_1_7_0.component.data.provider;
-using DriveIllumination_1_7_0.communication.messages;
-using DriveIllumination_1_7_0.util;
+using DriveIllumination_1_7_1.communication;
+using DriveAssistant_2_0_1.communication;
+using FenroNor.component.data.provider;
+using DriveIllumination_1_7_1.communication.messages;
+using DriveIllumination_1_7_1.util;
 
-namespace DriveIllumination_1_7_0.pages
+namespace DriveIllumination_1_7_1.pages
 {
     /// <summary>
     /// Feeds data-bound controls with device config values, limits taken from the "Configuration"

@@ -2,10 +2,10 @@ using System;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using DriveIllumination_1_3_0.communication.messages;
-using DriveIllumination_1_3_0.communication;
+using DriveIllumination_1_7_1.communication.messages;
+using DriveIllumination_1_7_1.communication;
 
-namespace DriveIllumination_1_3_0.component
+namespace DriveIllumination_1_7_1.component
 {
     /// <summary>
     /// Interaktionslogik für ADCCalibrationControl.xaml

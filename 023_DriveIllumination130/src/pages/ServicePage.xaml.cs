@@ -1,10 +1,10 @@
-using DriveIllumination_1_3_0.communication;
-using DriveIllumination_1_3_0.communication.messages;
-using DriveIllumination_1_3_0.pages;
-using STHControls.component;
+using DriveIllumination_1_7_1.communication;
+using DriveIllumination_1_7_1.communication.messages;
+using DriveIllumination_1_7_1.pages;
+using FenroNor.component;
 using System.Windows;
 
-namespace DriveIllumination_1_3_0.pages
+namespace DriveIllumination_1_7_1.pages
 {
     public partial class ServicePage
     {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using DriveIllumination_Dispatcher.communication.messages;
 
 namespace DriveIllumination_Dispatcher.util
@@ -54,6 +55,20 @@ namespace DriveIllumination_Dispatcher.util
 
 
         
+        /// <summary>
+        /// The LED outputs the device drives: 12, of which the mini has 6 (a guess; the plug-in's
+        /// LED page hides the others).
+        /// </summary>
+        public static int getDeviceLEDCount(BootloaderVersionMessage version)
+        {
+            int count = 12;
+
+            if (version.device == 401)
+                count = 6;
+
+            return count;
+        }
+
         public static string getDeviceBaseIDString(BootloaderVersionMessage version)
         {            
             return "";
@@ -115,6 +130,28 @@ namespace DriveIllumination_Dispatcher.util
             return version.timestamp_year.ToString("D4") + version.timestamp_month.ToString("D2") + version.timestamp_day.ToString("D2") + version.timestamp_hour.ToString("D2") + version.timestamp_minute.ToString("D2");
         }
 
+
+        /// <summary>
+        /// Orders folder paths by their last part read as a version, newest first, e.g. "1.10"
+        /// before "1.9"; more parts sort first.
+        /// </summary>
+        public class DirectorySort : IComparer<string>
+        {
+            public int Compare(string x, string y)
+            {
+                string[] xparts = x.Substring(x.LastIndexOf("\\") + 1).Split('.');
+                string[] yparts = y.Substring(y.LastIndexOf("\\") + 1).Split('.');
+                if (xparts.Length != yparts.Length)
+                    return yparts.Length.CompareTo(xparts.Length);
+                for (int i = 0; i < xparts.Length; i++)
+                {
+                    int result = Convert.ToInt32(yparts[i]).CompareTo(Convert.ToInt32(xparts[i]));
+                    if (result != 0)
+                        return result;
+                }
+                return 0;
+            }
+        }
 
         /// <summary>
         /// Compares part by part as numbers, so "1.10" is greater than "1.9". Only v1's parts are

@@ -1,7 +1,7 @@
 using System;
-using DriveIllumination_1_2_0.communication;
+using Launcher.Communication;
 
-namespace DriveIllumination_1_2_0.communication.messages{
+namespace DriveIllumination_1_7_1.communication.messages{
 	/// <summary>
 	/// Calibration request made of three single-byte fields: function, bec and drive.
 	/// </summary>

@@ -1,8 +1,11 @@
-using DriveIllumination_1_2_0.util;
+using DriveIllumination_1_7_1.util;
+using FenroNor.util;
 using System.Windows.Controls;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using DriveAssistant_2_0_1.pages;
 
-namespace DriveIllumination_1_2_0.pages.firmwareupdate {
+namespace DriveIllumination_1_7_1.pages.firmwareupdate {
     public class FirmwareUpdatePage : PageInterface {
         private FirmwareUpdate easy;
 
@@ -18,7 +21,7 @@ namespace DriveIllumination_1_2_0.pages.firmwareupdate {
         }
 
         public ImageSource getImage() {
-            return UITool.getImageResource("res/toolbar/firmwareupdate.png");
+            return new BitmapImage(UITool.getResourceURI(this, "res/toolbar/firmwareupdate.png"));
         }
 
         public UserControl getEasyPage() {

@@ -1,4 +1,4 @@
-namespace DriveIllumination_1_7_0.communication.messages
+namespace DriveIllumination_1_7_1.communication.messages
 {
     using System.Collections.Generic;
 

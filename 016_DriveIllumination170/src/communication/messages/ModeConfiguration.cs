@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Launcher.Communication;
 
-namespace DriveIllumination_1_7_0.communication.messages
+namespace DriveIllumination_1_7_1.communication.messages
 {
     /// <summary>
     /// Settings for one mode: a single activation byte followed by twelve LED blocks. It is both a

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Launcher.Communication;
 
-namespace DriveIllumination_1_7_0.communication.messages
+namespace DriveIllumination_1_7_1.communication.messages
 {
     /// <summary>
     /// Short request holding only a 16-bit version and a mode number, 3 bytes in all, with no

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Launcher.Communication;
 
-namespace DriveIllumination_1_7_0.communication.messages
+namespace DriveIllumination_1_7_1.communication.messages
 {
     /// <summary>
     /// System-wide settings as one fixed 65-byte block: version, two flag bytes, indicators, brake,

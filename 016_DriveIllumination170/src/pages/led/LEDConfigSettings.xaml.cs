@@ -1,10 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
-using STHControlsDI_1_7_0.util;
-using STHControlsDI_1_7_0.component;
-using STHControlsDI_1_7_0.component.data;
+using FenroNor.util;
+using FenroNor.component;
+using FenroNor.component.data;
 
-namespace DriveIllumination_1_7_0.pages.led
+namespace DriveIllumination_1_7_1.pages.led
 {
     /// <summary>
     /// Interaction logic for LEDConfigSettings.xaml

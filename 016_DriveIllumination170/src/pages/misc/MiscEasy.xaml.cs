@@ -1,14 +1,15 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using STHControlsDI_1_7_0.component.data;
-using STHControlsDI_1_7_0.component.data.provider;
-using DriveIllumination_1_7_0.pages.digiled.function.management;
+using FenroNor.component.data;
+using FenroNor.component.data.provider;
+using DriveIllumination_1_7_1.pages.digiled.function.management;
 using System.Windows.Controls.Primitives;
-using STHControlsDI_1_7_0.component;
-using STHControlsDI_1_7_0.util;
+using FenroNor.component;
+using FenroNor.util;
+using DriveAssistant_2_0_1.pages;
 
-namespace DriveIllumination_1_7_0.pages.misc
+namespace DriveIllumination_1_7_1.pages.misc
 {
     /// <summary>
     /// Interaction logic for MiscEasy.xaml

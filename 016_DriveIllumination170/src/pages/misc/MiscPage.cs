@@ -1,11 +1,14 @@
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Media;
-using DriveIllumination_1_7_0.communication;
-using DriveIllumination_1_7_0.util;
-using STHControlsDI_1_7_0.component;
+using System.Windows.Media.Imaging;
+using DriveIllumination_1_7_1.communication;
+using DriveIllumination_1_7_1.util;
+using FenroNor.component;
+using FenroNor.util;
+using DriveAssistant_2_0_1.pages;
 
-namespace DriveIllumination_1_7_0.pages.misc
+namespace DriveIllumination_1_7_1.pages.misc
 {
     class MiscPage : PageInterface
     {
@@ -33,7 +36,7 @@ namespace DriveIllumination_1_7_0.pages.misc
 
         public ImageSource getImage()
         {
-            return UITool.getImageResource("res/toolbar/misc.png");
+            return new BitmapImage(UITool.getResourceURI(this, "res/toolbar/misc.png"));
         }
 
         public UserControl getEasyPage()

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Launcher.Communication;
+using DriveAssistant_2_0_1.communication.messages;
 
 namespace DriveIllumination_1_7_1.communication.messages
 {

@@ -1,6 +1,7 @@
 using Launcher.Communication;
 using System;
 using System.Collections.Generic;
+using DriveAssistant_2_0_1.communication.messages;
 
 namespace DriveIllumination_1_7_1.communication.messages
 {

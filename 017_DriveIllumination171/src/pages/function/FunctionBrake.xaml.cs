@@ -1,9 +1,7 @@
-using DriveIllumination_1_7_1.dataexchange;
-using DriveIllumination_1_7_1.dataexchange.datatypes;
 using DriveIllumination_1_7_1.util;
-using VALLATECControlsDI_1_7_1.component;
-using VALLATECControlsDI_1_7_1.component.data;
-using VALLATECControlsDI_1_7_1.util;
+using FenroNor.component;
+using FenroNor.component.data;
+using FenroNor.util;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

@@ -1,10 +1,11 @@
 using DriveIllumination_1_7_1.util;
-using VALLATECControlsDI_1_7_1.component;
+using FenroNor.component;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using DriveAssistant_2_0_1.pages;
 
 namespace DriveIllumination_1_7_1.pages.function
 {

@@ -1,9 +1,10 @@
 using DriveIllumination_1_7_1.communication;
 using Launcher;
-using STHControlsDI_1_7_1.component;
+using FenroNor.component;
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using DriveAssistant_2_0_1.pages;
 
 namespace DriveIllumination_1_7_1.pages.information
 {

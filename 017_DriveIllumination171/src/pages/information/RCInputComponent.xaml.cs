@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using DriveIllumination_1_7_1.util;
-using VALLATECControlsDI_1_7_1.util;
+using FenroNor.util;
 
 namespace DriveIllumination_1_7_1.pages.information
 {

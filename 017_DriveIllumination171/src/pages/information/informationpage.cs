@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using DriveIllumination_1_7_1;
 using DriveIllumination_1_7_1.util;
+using DriveAssistant_2_0_1.pages;
 
 namespace DriveIllumination_1_7_1.pages.information
 {

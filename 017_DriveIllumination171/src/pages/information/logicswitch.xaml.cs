@@ -5,6 +5,7 @@ using System.Windows.Media;
 using DriveIllumination_1_7_1.communication;
 using DriveIllumination_1_7_1.communication.messages;
 using DriveIllumination_1_7_1.util;
+using DriveAssistant_2_0_1.communication.messages;
 
 namespace DriveIllumination_1_7_1.pages.information
 {

@@ -4,9 +4,9 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using DriveIllumination_1_7_1.communication;
 using DriveIllumination_1_7_1.util;
-using VALLATECControlsDI_1_7_1.component;
-using VALLATECControlsDI_1_7_1.component.data;
-using VALLATECControlsDI_1_7_1.util;
+using FenroNor.component;
+using FenroNor.component.data;
+using FenroNor.util;
 
 namespace DriveIllumination_1_7_1.pages.led
 {

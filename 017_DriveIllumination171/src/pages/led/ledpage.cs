@@ -4,7 +4,8 @@ using System.Windows.Media;
 using DriveIllumination_1_7_1.communication;
 using DriveIllumination_1_7_1.communication.messages;
 using DriveIllumination_1_7_1.util;
-using VALLATECControlsDI_1_7_1.component;
+using FenroNor.component;
+using DriveAssistant_2_0_1.pages;
 
 namespace DriveIllumination_1_7_1.pages.led
 {

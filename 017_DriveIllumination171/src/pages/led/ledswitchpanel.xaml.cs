@@ -6,8 +6,11 @@ using System.Windows.Media;
 using DriveIllumination_1_7_1.communication;
 using DriveIllumination_1_7_1.communication.messages;
 using DriveIllumination_1_7_1.util;
-using VALLATECControlsDI_1_7_1.component;
-using VALLATECControlsDI_1_7_1.util;
+using FenroNor.component;
+using FenroNor.util;
+using DriveIllumination_Dispatcher.communication.messages;
+using DriveIllumination_Dispatcher.util;
+using DriveAssistant_2_0_1.pages;
 
 namespace DriveIllumination_1_7_1.pages.led
 {
@@ -55,7 +58,7 @@ namespace DriveIllumination_1_7_1.pages.led
                 VersionMessage vm = DriveIlluminationDevice.getInstance().versionInfo;
                 if (vm != null)
                 {
-                    int count = VersionHelper.getDeviceLEDCount(vm);
+                    int count = VersionHelper.getDeviceLEDCount(new BootloaderVersionMessage(vm.getBuffer()));
                     // Items from count upward are hidden; for example, a count of 8 hides items
                     // 8–11. Hidden keeps their layout space, unlike Collapsed.
                     for (int i = count; i < contentPanel.Children.Count; i++)

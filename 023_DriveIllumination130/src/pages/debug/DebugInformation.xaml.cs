@@ -3,12 +3,13 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using STHControls.component;
-using DriveIllumination_1_3_0.communication;
-using DriveIllumination_1_3_0.communication.messages;
-using DriveIllumination_1_3_0.component;
+using FenroNor.component;
+using DriveIllumination_1_7_1.communication;
+using DriveIllumination_1_7_1.communication.messages;
+using DriveIllumination_1_7_1.component;
+using DriveAssistant_2_0_1.pages;
 
-namespace DriveIllumination_1_3_0.pages.debug
+namespace DriveIllumination_1_7_1.pages.debug
 {
     /// <summary>
     /// Logik für DebugInformation.xaml

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace DriveIllumination_1_7_0.pages.digiled.configpages
+namespace DriveIllumination_1_7_1.pages.digiled.configpages
 {
     /// <summary>
     /// Interaction logic for DigiLEDRunningLight.xaml

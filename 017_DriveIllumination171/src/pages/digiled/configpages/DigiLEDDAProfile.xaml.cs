@@ -1,5 +1,5 @@
 using DriveIllumination_1_7_1.pages.digiled.function.management;
-using STHControlsDI_1_7_1.util;
+using FenroNor.util;
 using System.Windows;
 using System.Windows.Controls;
 

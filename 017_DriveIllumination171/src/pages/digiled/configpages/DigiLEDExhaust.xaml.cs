@@ -2,7 +2,7 @@
 
 using System.Windows.Controls;
 using DriveIllumination_1_7_1.pages.digiled.function.management;
-using STHControlsDI_1_7_1.util;
+using FenroNor.util;
 
 #endregion
 

@@ -3,8 +3,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using DriveIllumination_1_7_1.pages.digiled.function.management;
-using STHControlsDI_1_7_1.component;
-using STHControlsDI_1_7_1.util;
+using FenroNor.component;
+using FenroNor.util;
 
 #endregion
 
