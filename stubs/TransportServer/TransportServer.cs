@@ -200,7 +200,7 @@ namespace TransportServer
             if (args.Length < 2)
             {
                 Console.WriteLine("usage: TransportServer <port> <id>=<host>:<port>[:<name>] ...");
-                Console.WriteLine("  e.g. TransportServer 8090 1001=localhost:5000:Drive");
+                Console.WriteLine("  e.g. TransportServer 8092 1001=localhost:5000:Drive");
                 return;
             }
             TransportServer server = new TransportServer(Convert.ToInt32(args[0]));

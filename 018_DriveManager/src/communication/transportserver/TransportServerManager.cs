@@ -13,7 +13,7 @@ namespace DriveManager.communication.transportserver
     public class TransportServerManager
     {
         /// <summary>the server's base URL (ends in '/') and account; the stand-in listens here</summary>
-        public static string SERVER_URL = "http://localhost:8090/";
+        public static string SERVER_URL = "http://localhost:8092/";
         public static string SERVER_USERNAME = "drivemanager";
         public static string SERVER_PASSWORD = "";
 
