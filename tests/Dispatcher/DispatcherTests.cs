@@ -50,16 +50,6 @@ namespace Tests.Dispatcher
             return ScriptedConnection.frame(BootloaderWriteFlashMessageResponse.WRITEFLASH, new byte[] { (byte)page, (byte)(page >> 8), (byte)result });
         }
 
-        private static List<Message> sent(ScriptedConnection link)
-        {
-            ScriptedConnection readBack = new ScriptedConnection();
-            readBack.queue(link.Written.ToArray());
-            List<Message> messages = new List<Message>();
-            while (readBack.available())
-                messages.Add(new MessageCoder(readBack).readMessage(false));
-            return messages;
-        }
-
         private bool update(ScriptedConnection link, BootloaderVersionMessage version, string file)
         {
             DriveIlluminationDevice.dispose();
@@ -80,7 +70,7 @@ namespace Tests.Dispatcher
 
             Assert.True(update(link, bootloader(400, 1, 2), file));
 
-            List<Message> pages = sent(link);
+            List<Message> pages = link.sentMessages();
             Assert.Equal(2, pages.Count);
             Assert.All(pages, m => Assert.Equal(3, m.messageID));
             Assert.All(pages, m => Assert.Equal(3 + 1024, m.data.Length));
@@ -101,7 +91,7 @@ namespace Tests.Dispatcher
             ScriptedConnection link = new ScriptedConnection();
             link.queue(ack(0, 0));
             Assert.False(update(link, bootloader(401, 1, 1), file));
-            List<Message> pages = sent(link);
+            List<Message> pages = link.sentMessages();
             Assert.Equal(new byte[] { 0, 0, 1 }, pages[0].data.Take(3).ToArray());
             Assert.Equal(3 + 2048, pages[0].data.Length);
             Assert.Equal(payload.Take(2048), pages[0].data.Skip(3));
@@ -110,7 +100,7 @@ namespace Tests.Dispatcher
             link = new ScriptedConnection();
             link.queue(ack(0, 1));
             Assert.False(update(link, bootloader(401, 1, 1), file));
-            Assert.Single(sent(link));
+            Assert.Single(link.sentMessages());
             Assert.Equal("FIRMWAREUPDATE_ACTION_SEND_DATA_ERROR 1", actions.Last());
         }
 

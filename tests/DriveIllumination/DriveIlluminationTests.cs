@@ -14,16 +14,6 @@ namespace Tests.DriveIllumination
 {
     public class DriveIlluminationTests
     {
-        private static List<Message> sent(ScriptedConnection link)
-        {
-            ScriptedConnection readBack = new ScriptedConnection();
-            readBack.queue(link.Written.ToArray());
-            List<Message> messages = new List<Message>();
-            while (readBack.available())
-                messages.Add(new MessageCoder(readBack).readMessage(false));
-            return messages;
-        }
-
         private static DriveIlluminationDevice open(ScriptedConnection link)
         {
             DriveIlluminationDevice.dispose();
@@ -64,7 +54,7 @@ namespace Tests.DriveIllumination
             Assert.Equal(512, device.statusData.voltage_bec);
             Assert.Equal(0x80000, device.statusData.da_logic_switch);
             Assert.False(device.isSystemConfigChanged());
-            List<Message> requests = sent(link);
+            List<Message> requests = link.sentMessages();
             Assert.Equal(new byte[] { 1, 11, 21, 21, 21, 21, 10 }, requests.Select(m => m.messageID));
             Assert.Equal(new byte[] { 2, 0, 3 }, requests[5].data);
 
@@ -77,7 +67,7 @@ namespace Tests.DriveIllumination
                 link.queue(ScriptedConnection.frame(ModeConfigurationDataMessage.SAVEMODE, null));
             device.sendConfiguration();
 
-            List<Message> writes = sent(link);
+            List<Message> writes = link.sentMessages();
             Assert.Equal(new byte[] { 13, 23, 23, 23, 23 }, writes.Select(m => m.messageID));
             Assert.Equal(450, new SystemConfiguration(writes[0].data).blinker.ontime);
             ModeConfigurationDataMessage mode2 = new ModeConfigurationDataMessage(writes[2].data);
@@ -129,7 +119,7 @@ namespace Tests.DriveIllumination
             link.Written.Clear();
             link.queue(ScriptedConnection.frame(DigiLEDConfigMessage.SETDIGILEDCONFIG, null));
             manager.sendDigiLEDConfiguration();
-            Message write = sent(link).Single();
+            Message write = link.sentMessages().Single();
             DigiLEDConfigMessage written = new DigiLEDConfigMessage(write.data);
             Assert.Equal(DigiLEDConfigMessage.SETDIGILEDCONFIG, write.messageID);
             Assert.Equal(2, written.profile[1].functioncount);

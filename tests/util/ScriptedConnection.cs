@@ -31,6 +31,17 @@ namespace Tests.util
             return c.Written.ToArray();
         }
 
+        /// <summary>the frames the code wrote, read back as messages</summary>
+        public List<Message> sentMessages()
+        {
+            ScriptedConnection readBack = new ScriptedConnection();
+            readBack.queue(Written.ToArray());
+            List<Message> messages = new List<Message>();
+            while (readBack.available())
+                messages.Add(new MessageCoder(readBack).readMessage(false));
+            return messages;
+        }
+
         public bool writeBytes(byte[] buffer) { Written.AddRange(buffer); return true; }
         public bool available() { return input.Count > 0; }
         public byte readByte()
