@@ -14,18 +14,19 @@ namespace DriveIllumination_1_7_1.pages.firmwareupdate
 	/// hands it to the dispatcher (launcher data "driveillumination_firmwareupdate") and restarts
 	/// the device into its bootloader, where the dispatcher writes it.
 	/// </summary>
-	public class FirmwareUpdate : UserControl
+	public partial class FirmwareUpdate : UserControl
 	{
-		private StackPanel firmwareList = new StackPanel();
+		private StackPanel firmwareList;
 
 		public FirmwareUpdate()
 		{
-			Content = firmwareList;
+			InitializeComponent();
 			Loaded += OnLoaded;
 		}
 
 		private void OnLoaded(object sender, RoutedEventArgs e)
 		{
+			firmwareList = rootExpander.getChild<StackPanel>("FIRMWARELIST");
 			firmwareList.Children.Clear();
 			string root = Path.Combine(DeviceInterface.launcher.getData()["app_dir"], "driveillumination");
 			if(!Directory.Exists(root))

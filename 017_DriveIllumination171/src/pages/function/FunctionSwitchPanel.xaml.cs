@@ -7,22 +7,18 @@ namespace DriveIllumination_1_7_1.pages.function
 	/// <summary>
 	/// Sidebar of the function page: one entry per function page, labelled by the page's Tag.
 	/// </summary>
-	public class FunctionSwitchPanel : UserControl
+	public partial class FunctionSwitchPanel : UserControl
 	{
 		public event EventHandler LEDChange;
 
-		private ListBox list = new ListBox();
-
 		public FunctionSwitchPanel(List<UserControl> pages)
 		{
-			Width = 180;
+			InitializeComponent();
 			foreach(UserControl page in pages)
 			{
 				list.Items.Add(page.Tag);
 			}
 			list.SelectedIndex = 0;
-			list.SelectionChanged += OnSelectionChanged;
-			Content = list;
 		}
 
 		public int getSelected()

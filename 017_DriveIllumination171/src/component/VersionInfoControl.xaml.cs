@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Windows;
 using System.Windows.Controls;
 using DriveIllumination_1_7_1.communication.messages;
 
@@ -9,32 +10,23 @@ namespace DriveIllumination_1_7_1.component
 	/// Edits the identity the device reports in its version message: device number, serial number
 	/// (hex) and the eight option bytes. SaveClick asks the owner to send it.
 	/// </summary>
-	public class VersionInfoControl : UserControl
+	public partial class VersionInfoControl : UserControl
 	{
 		public event EventHandler SaveClick;
 
 		private VersionMessage versionInfo;
-		private TextBox device = new TextBox();
-		private TextBox serial = new TextBox();
-		private TextBox options = new TextBox();
 
 		public VersionInfoControl()
 		{
-			Button save = new Button();
-			save.Content = "OK";
-			save.Click += (s, e) =>
+			InitializeComponent();
+		}
+
+		private void OnSaveClick(object sender, RoutedEventArgs e)
+		{
+			if(SaveClick != null)
 			{
-				if(SaveClick != null)
-				{
-					SaveClick(this, EventArgs.Empty);
-				}
-			};
-			StackPanel panel = new StackPanel();
-			panel.Children.Add(device);
-			panel.Children.Add(serial);
-			panel.Children.Add(options);
-			panel.Children.Add(save);
-			Content = panel;
+				SaveClick(this, EventArgs.Empty);
+			}
 		}
 
 		public VersionMessage VersionInfo

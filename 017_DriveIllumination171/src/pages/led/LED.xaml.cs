@@ -8,11 +8,11 @@ namespace DriveIllumination_1_7_1.pages.led
 	/// The page of one LED in the mode being edited (LEDPage.currentMode): its four function
 	/// configurations.
 	/// </summary>
-	public class LED : UserControl
+	public partial class LED : UserControl
 	{
 		public LED(int led, PageSwitchInterface pageSwitch)
 		{
-			StackPanel panel = new StackPanel();
+			InitializeComponent();
 			for(int config = 0; config < 4; config++)
 			{
 				LEDFunction function = new LEDFunction();
@@ -22,7 +22,6 @@ namespace DriveIllumination_1_7_1.pages.led
 				function.Title = StringResource.getString("CONFIG_LED_" + led) + " " + (config + 1);
 				panel.Children.Add(function);
 			}
-			Content = panel;
 		}
 	}
 }

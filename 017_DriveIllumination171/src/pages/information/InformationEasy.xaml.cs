@@ -10,17 +10,12 @@ namespace DriveIllumination_1_7_1.pages.information
 	/// <summary>
 	/// The information page: the connected device and its firmware.
 	/// </summary>
-	public class InformationEasy : UserControl
+	public partial class InformationEasy : UserControl
 	{
-		private Label device = new Label();
-		private Label software = new Label();
-
 		public InformationEasy(PageSwitchInterface pageSwitch)
 		{
-			StackPanel panel = new StackPanel();
-			panel.Children.Add(device);
-			panel.Children.Add(software);
-			Content = panel;
+			InitializeComponent();
+			rootExpander.expandClicked += (s, e) => pageSwitch.showExpert();
 			DriveIlluminationDevice.getInstance().VersionInfoAvailable += OnVersionInfoAvailable;
 		}
 
