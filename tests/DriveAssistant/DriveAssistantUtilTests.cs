@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Resources;
 using DA::DriveAssistant_2_0_1.communication;
 using DA::DriveAssistant_2_0_1.communication.messages;
 using DA::DriveAssistant_2_0_1.util;
@@ -66,6 +67,46 @@ namespace Tests.DriveAssistant
             Assert.Equal(1, config.getField("system.expert").getMaxValue());
             Assert.Throws<KeyNotFoundException>(() => config.getField("system.nothing"));
             MessageFactory.dispose();
+        }
+
+        // The plug-in's shipped files, read from its assembly the way a pack URI finds them.
+        private static string shipped(string path)
+        {
+            ResourceManager resources = new ResourceManager("DriveAssistant.g", typeof(MessageFactory).Assembly);
+            using (StreamReader reader = new StreamReader(resources.GetStream(path)))
+            {
+                return reader.ReadToEnd();
+            }
+        }
+
+        [Fact]
+        public void TheShippedMessagesGiveEachFieldTheRangeOfItsWidth()
+        {
+            MessageFactory.dispose();
+            MessageFactory.getInstance().load(shipped("res/messages.xml"));
+            MessageFactory.MessageDescription config = MessageFactory.getInstance().getMessage("Configuration");
+            Assert.Equal(1, config.getField("system.is_default").getMaxValue());
+            Assert.Equal(-128, config.getField("system.angle_alarm_rise").getMinValue());
+            Assert.Equal(65535, config.getField("system.version").getMaxValue());
+            Assert.Equal(-32768, config.getField("system.motor_start_detection_switchpoint").getMinValue());
+            Assert.Equal(4294967295, config.getField("mode2.throttle_curve_reduction_gain").getMaxValue());
+            Assert.Equal(2147483647, config.getField("system.motor_rpm_maxforward").getMaxValue());
+            Assert.Equal(18, config.getField("system.rcin_channelmapping.stear").getMaxValue());
+            MessageFactory.dispose();
+        }
+
+        [Fact]
+        public void TheShippedStringTableNamesAKeyOfEveryModeAndNothingForAMissingOne()
+        {
+            foreach (string language in new[] { "english", "deutsch" })
+            {
+                LocaleManager.loadFromString(shipped("res/lang/" + language + ".xml"));
+                Assert.NotEqual("", LocaleManager.getString("MAIN_MODE1"));
+                Assert.Equal(LocaleManager.getString("mode.gain_p"), LocaleManager.getString("mode3.stear.gain_p"));
+                Assert.NotEqual("", LocaleManager.getString("mode3.stear.gain_p"));
+                Assert.Equal("", LocaleManager.getString("mode1.no_such_key"));
+            }
+            LocaleManager.clear();
         }
 
         [Fact]

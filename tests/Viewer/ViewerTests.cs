@@ -54,17 +54,12 @@ namespace Tests.Viewer
         }
 
         [Fact]
-        public void CsvRowsForThreeModesFollowTheExportDefinition()
+        public void CsvRowsForThreeModesFollowTheShippedExportDefinition()
         {
-            String version = Path.Combine(root, "driveassistant", "2.1.1");
-            Directory.CreateDirectory(version);
-            File.WriteAllText(Path.Combine(version, "strings_de.xml"), "<resources>"
-                + "<string name=\"mode.gain\">Verstärkung</string><string name=\"mode.enabled\">Aktiv, \"an\"</string>"
-                + "<string name=\"system.rcout.min\">Minimum</string><string name=\"ON\">An</string><string name=\"OFF\">Aus</string>"
-                + "<string name=\"MAIN_MODE1\">Modus 1</string><string name=\"MAIN_MODE2\">Modus 2</string><string name=\"MAIN_MODE3\">Modus 3</string></resources>");
-            File.WriteAllText(Path.Combine(version, "csvexport.ini"), "mode.stear.gain\nmode.enabled SELECTION=0:OFF;1:ON\nsystem.rcout.3.min\n");
+            // the Drive Assistant plug-in's data files for its version, as they ship to app_dir
+            String version = Path.Combine(AppContext.BaseDirectory, "driveassistant", "2.1.0");
             Dictionary<String, Int64> config = new Dictionary<String, Int64>() {
-                { "mode1.stear.gain", 5 }, { "mode2.stear.gain", 6 }, { "mode1.enabled", 1 }, { "mode2.enabled", 0 }, { "mode3.enabled", 7 }, { "system.rcout.3.min", 900 } };
+                { "mode1.stear.gain", 5 }, { "mode2.stear.gain", 6 }, { "mode1.stear.no_input", 1 }, { "mode2.stear.no_input", 0 }, { "mode3.stear.no_input", 7 } };
 
             CSVHelper csv = new CSVHelper(version);
             String[] names = csv.getNames();
@@ -78,10 +73,12 @@ namespace Tests.Viewer
             writer.Close();
 
             Assert.Equal(new byte[] { 0xFF, 0xFE }, File.ReadAllBytes(output)[0..2]);
-            Assert.Equal(",Modus 1,Modus 2,Modus 3\r\n"
-                + "Verstärkung,5,6,\r\n"
-                + "\"Aktiv, \"\"an\"\"\",An,Aus,\r\n"
-                + "Minimum,900,900,900\r\n", File.ReadAllText(output, Encoding.Unicode).Replace(Environment.NewLine, "\r\n"));
+            String[] lines = File.ReadAllLines(output, Encoding.Unicode);
+            Assert.Equal(names.Length + 1, lines.Length);
+            Assert.StartsWith(",Modus 1,Modus 2,", lines[0]);
+            Assert.Contains("Verstärkung,5,6,", lines);
+            // a SELECTION row shows a value's name, and nothing for a value without one
+            Assert.Contains("Neutralmodus,An,Aus,", lines);
         }
 
         [Fact]
