@@ -77,7 +77,7 @@ namespace DriveAssistant_2_0_1.gui.database
                         values["device_serial"] = VersionHelper.getDeviceSerialString(version);
                         values["device_info"] = message;
 
-                        var response = client.UploadValues("http://device-registry.example/syncronize/register.php", values);
+                        var response = client.UploadValues(File.ReadAllText(System.IO.Path.Combine(DeviceInterface.launcher.getData()["app_dir"], "DatabaseSync.url")).Trim() + "register.php", values);
 
                         var responseString = Encoding.UTF8.GetString(response);
 
