@@ -44,7 +44,7 @@ namespace Device
         {
             get
             {
-                return isDI ? new Dictionary<int, int> { { 12, 11 }, { 16, 15 }, { 22, 21 }, { 61, 60 } }
+                return isDI ? new Dictionary<int, int> { { 12, 11 }, { 13, 11 }, { 16, 15 }, { 22, 21 }, { 23, 21 }, { 61, 60 } }
                             : new Dictionary<int, int> { { 12, 11 }, { 22, 21 }, { 61, 60 }, { 101, 100 } };
             }
         }
@@ -54,7 +54,7 @@ namespace Device
         {
             get
             {
-                return isDI ? new Dictionary<int, int[]> { { 11, new[] { 65, 2 } }, { 15, new[] { 1016, 2 } }, { 21, new[] { 340, 2 } }, { 60, new[] { 430, 0 } }, { 250, new[] { 35, 0 } } }
+                return isDI ? new Dictionary<int, int[]> { { 10, new[] { 45, 1 } }, { 11, new[] { 65, 2 } }, { 15, new[] { 1016, 2 } }, { 21, new[] { 340, 2 } }, { 60, new[] { 430, 0 } }, { 250, new[] { 35, 0 } } }
                             : new Dictionary<int, int[]> { { 10, new[] { 83, 8 } }, { 11, new[] { major > 2 || (major == 2 && minor >= 1) ? 297 : 157, 2 } },
                                 { 15, new[] { 10, 2 } }, { 17, new[] { 38, 1 } }, { 21, new[] { 70, 2 } }, { 60, new[] { 430, 0 } }, { 100, new[] { 2, 0 } }, { 250, new[] { 35, 0 } } };
             }
