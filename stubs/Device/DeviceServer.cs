@@ -4,7 +4,9 @@
 // classes use, with the device id and version given at its start, and keeps what is set:
 // a SET stores its payload and is answered with the same id and payload, a later GET returns it;
 // a GET of something never set returns a zeroed payload of the layout's size with its version.
-// START_BOOTLOADER and RESTART_APPLICATION switch the mode and get no reply; DAISYCHAIN messages
+// START_BOOTLOADER and START_APPLICATION switch the mode and get no reply; in the bootloader
+// GETVERSION carries the bootloader version and each WRITEFLASH page is kept and acknowledged (page, result 0),
+// as a firmware update expects; "bootloader" at the start starts it there. DAISYCHAIN messages
 // go to the sub-devices given at the start. Any other message is answered with its own id and data.
 using System;
 using System.Collections.Generic;
@@ -26,6 +28,8 @@ namespace Device
         public int mode = 1;
         private DateTime built = DateTime.Now;
         private Dictionary<int, byte[]> store = new Dictionary<int, byte[]>();
+        /// <summary>the pages the bootloader wrote, by page number</summary>
+        public Dictionary<int, byte[]> flash = new Dictionary<int, byte[]>();
 
         public DeviceState(long deviceId, string version, long serial)
         {
@@ -70,7 +74,8 @@ namespace Device
         {
             List<byte> b = new List<byte>();
             b.AddRange(NumberConvert.toBufferUInt32(deviceId));
-            b.AddRange(new byte[] { 1, 0, 1, 0 });
+            // hardware 1.0, bootloader 1.2 (400), 1.1 (401), 1.0 (others): the ones the firmware update accepts
+            b.AddRange(new byte[] { 1, 0, 1, (byte)(deviceId == 400 ? 2 : deviceId == 401 ? 1 : 0) });
             b.AddRange(NumberConvert.toBufferUInt32(serial));
             b.AddRange(new byte[8]);
             b.AddRange(NumberConvert.toBufferUInt16(major));
@@ -90,6 +95,9 @@ namespace Device
                 {
                     case 0: return new Message { messageID = id, data = new byte[] { (byte)mode } };
                     case 1: return new Message { messageID = id, data = versionData() };
+                    case 3 when mode == 0:
+                        flash[NumberConvert.getUInt16(data, 0)] = data.Skip(3).ToArray();
+                        return new Message { messageID = id, data = new byte[] { data[0], data[1], 0 } };
                     case 2: mode = 0; return null;
                     case 18: mode = 1; return null;
                     case 254: return new Message { messageID = id, data = new byte[2] };
@@ -248,23 +256,24 @@ namespace Device
 
     public class Program
     {
-        /// <summary>Device &lt;port&gt; &lt;device id&gt; &lt;major.minor.patch&gt; [&lt;daisy id&gt;=&lt;device id&gt;:&lt;major.minor.patch&gt; ...]</summary>
+        /// <summary>Device &lt;port&gt; &lt;device id&gt; &lt;major.minor.patch&gt; [bootloader] [&lt;daisy id&gt;=&lt;device id&gt;:&lt;major.minor.patch&gt; ...]</summary>
         public static void Main(string[] args)
         {
             if (args.Length < 3)
             {
-                Console.WriteLine("usage: Device <port> <device id> <major.minor.patch> [<daisy id>=<device id>:<major.minor.patch> ...]");
+                Console.WriteLine("usage: Device <port> <device id> <major.minor.patch> [bootloader] [<daisy id>=<device id>:<major.minor.patch> ...]");
                 Console.WriteLine("  e.g. Device 5000 201 2.1.1   (200/201 Drive Assistant, 400/401 Drive Illumination)");
                 return;
             }
             int port = Convert.ToInt32(args[0]);
             Dictionary<int, DeviceState> daisyChain = new Dictionary<int, DeviceState>();
-            foreach (string arg in args.Skip(3))
+            foreach (string arg in args.Skip(3).Where(a => a != "bootloader"))
             {
                 string[] parts = arg.Split('=', ':');
                 daisyChain[Convert.ToInt32(parts[0])] = new DeviceState(Convert.ToInt64(parts[1]), parts[2], port * 100 + Convert.ToInt32(parts[0]));
             }
-            DeviceServer server = new DeviceServer(port, new DeviceState(Convert.ToInt64(args[1]), args[2], port), daisyChain);
+            DeviceState main = new DeviceState(Convert.ToInt64(args[1]), args[2], port) { mode = args.Contains("bootloader") ? 0 : 1 };
+            DeviceServer server = new DeviceServer(port, main, daisyChain);
             server.start();
             Console.WriteLine("device " + args[1] + " " + args[2] + " on 127.0.0.1:" + server.Port + "; Enter ends");
             if (Console.ReadLine() == null)

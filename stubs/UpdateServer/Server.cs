@@ -36,7 +36,8 @@ namespace UpdateServer
             Server server = new Server(Convert.ToInt32(args[0]), args.Length > 1 ? args[1] : ".");
             server.start();
             Console.WriteLine("Update server on http://localhost:" + args[0] + "/, serving " + server.folder + ". Enter stops it.");
-            Console.ReadLine();
+            if (Console.ReadLine() == null)
+                Thread.Sleep(Timeout.Infinite);
             server.stop();
         }
 

@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Device;
 using DriveIllumination_Dispatcher.communication;
 using DriveIllumination_Dispatcher.communication.messages;
 using DriveIllumination_Dispatcher.util;
 using Launcher.Communication;
 using Launcher.Device;
+using DriveManager.communication.connection;
 using Tests.util;
 using Xunit;
 
@@ -59,26 +61,31 @@ namespace Tests.Dispatcher
         }
 
         [Fact]
-        public void AHexFileIsWrittenPageByPageWithTheMaxiPageSize()
+        public void AHexFileIsFlashedPageByPageIntoADeviceInItsBootloaderWhichThenStartsItsApplication()
         {
-            byte[] image = Enumerable.Range(0, 1100).Select(i => (byte)i).ToArray();
+            byte[] image = Enumerable.Range(0, 2100).Select(i => (byte)i).ToArray();
             string file = Path.GetTempFileName() + ".hex";
             File.WriteAllText(file, hexFile(image));
-            ScriptedConnection link = new ScriptedConnection();
-            link.queue(ack(0, 0));
-            link.queue(ack(1, 0));
+            DeviceState mini = new DeviceState(401, "1.7.1", 4711) { mode = 0 };
+            DeviceServer server = new DeviceServer(0, mini);
+            server.start();
+            DriveIlluminationDevice.dispose();
+            DriveIlluminationDevice.getInstance().open(new TCPConnection("localhost", server.Port, "stand-in"));
 
-            Assert.True(update(link, bootloader(400, 1, 2), file));
-
-            List<Message> pages = link.sentMessages();
-            Assert.Equal(2, pages.Count);
-            Assert.All(pages, m => Assert.Equal(3, m.messageID));
-            Assert.All(pages, m => Assert.Equal(3 + 1024, m.data.Length));
-            Assert.Equal(new byte[] { 1, 0, 0 }, pages[1].data.Take(3).ToArray());
-            Assert.Equal(image, pages[0].data.Skip(3).Concat(pages[1].data.Skip(3).Take(76)).ToArray());
-            Assert.All(pages[1].data.Skip(3 + 76), b => Assert.Equal(0xFF, b));
-            Assert.Equal(6000, link.readTimeout);
+            Assert.Equal(0, new BootloaderDeviceModeMessage(DriveIlluminationDevice.getInstance().sendMessageAndReceive(BootloaderDeviceModeMessage.GETDEVICEMODE).data).mode);
+            BootloaderVersionMessage version = new BootloaderVersionMessage(DriveIlluminationDevice.getInstance().sendMessageAndReceive(BootloaderVersionMessage.GETVERSION).data);
+            Assert.Equal("1.1", VersionHelper.getBootloaderVersionString(version));
+            FirmwareUpdater.PAGESIZE = VersionHelper.getDeviceFirmwarePageSize(version);
+            Assert.True(FirmwareUpdater.updateFromFile(this, file));
             Assert.StartsWith("FIRMWAREUPDATE_ACTION_READY", actions.Last());
+            Assert.Equal(2, mini.flash.Count);
+            Assert.Equal(image, mini.flash[0].Concat(mini.flash[1].Take(52)));
+            Assert.All(mini.flash[1].Skip(52), b => Assert.Equal(0xFF, b));
+
+            DriveIlluminationDevice.getInstance().sendMessage(BootloaderDeviceModeMessage.START_APPLICATION);
+            Assert.Equal(1, new BootloaderDeviceModeMessage(DriveIlluminationDevice.getInstance().sendMessageAndReceive(BootloaderDeviceModeMessage.GETDEVICEMODE).data).mode);
+            DriveIlluminationDevice.dispose();
+            server.stop();
         }
 
         [Fact]
@@ -90,16 +97,16 @@ namespace Tests.Dispatcher
 
             ScriptedConnection link = new ScriptedConnection();
             link.queue(ack(0, 0));
-            Assert.False(update(link, bootloader(401, 1, 1), file));
+            Assert.False(update(link, bootloader(400, 1, 2), file));
             List<Message> pages = link.sentMessages();
             Assert.Equal(new byte[] { 0, 0, 1 }, pages[0].data.Take(3).ToArray());
-            Assert.Equal(3 + 2048, pages[0].data.Length);
-            Assert.Equal(payload.Take(2048), pages[0].data.Skip(3));
+            Assert.Equal(3 + 1024, pages[0].data.Length);
+            Assert.Equal(payload.Take(1024), pages[0].data.Skip(3));
             Assert.Equal("FIRMWAREUPDATE_ACTION_SEND_DATA_ERROR_NO_ACK 2", actions.Last());
 
             link = new ScriptedConnection();
             link.queue(ack(0, 1));
-            Assert.False(update(link, bootloader(401, 1, 1), file));
+            Assert.False(update(link, bootloader(400, 1, 2), file));
             Assert.Single(link.sentMessages());
             Assert.Equal("FIRMWAREUPDATE_ACTION_SEND_DATA_ERROR 1", actions.Last());
         }
