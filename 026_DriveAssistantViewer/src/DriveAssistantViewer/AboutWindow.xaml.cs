@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -27,6 +29,9 @@ namespace DriveAssistantViewer
         public AboutWindow()
         {
             InitializeComponent();             
+
+            string[] version = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location).FileVersion.Split(new Char[] {'.'});
+            lblVersion.Content = "Version " + version[0] + "." + version[1];
         }
 
         /**
@@ -150,6 +155,7 @@ namespace DriveAssistantViewer
             // owner's centre, 150 units below its top, and Owner must be set.
             this.Left = ((mbp.X / winLocatinScale.X) + (Owner.ActualWidth / 2)) - (this.ActualWidth / 2);
             this.Top = (mbp.Y / winLocatinScale.Y) + 150;
+            this.header.Content = this.Owner.Title;
         }
 
         /**

@@ -41,7 +41,7 @@ namespace DriveAssistantViewer
             InitializeComponent();
 
             appDir = Path.GetFullPath(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location));
-            appExe = Path.GetFullPath(Assembly.GetExecutingAssembly().Location);
+            appExe = Path.GetFullPath(Environment.ProcessPath);
 
             // Make .daprofile and .daconf files openable with double click
             try
