@@ -60,27 +60,30 @@ namespace Tests.Dispatcher
             return FirmwareUpdater.updateFromFile(this, file);
         }
 
-        [Fact]
-        public void AHexFileIsFlashedPageByPageIntoADeviceInItsBootloaderWhichThenStartsItsApplication()
+        /// <summary>a DI, and a DA handed to the dispatcher for its firmware update</summary>
+        [Theory]
+        [InlineData(401, "1.7.1", 2048)]
+        [InlineData(201, "2.1.0", 1024)]
+        public void AHexFileIsFlashedPageByPageIntoADeviceInItsBootloaderWhichThenStartsItsApplication(long id, string version, int pageSize)
         {
             byte[] image = Enumerable.Range(0, 2100).Select(i => (byte)i).ToArray();
             string file = Path.GetTempFileName() + ".hex";
             File.WriteAllText(file, hexFile(image));
-            DeviceState mini = new DeviceState(401, "1.7.1", 4711) { mode = 0 };
-            DeviceServer server = new DeviceServer(0, mini);
+            DeviceState device = new DeviceState(id, version, 4711) { mode = 0 };
+            DeviceServer server = new DeviceServer(0, device);
             server.start();
             DriveIlluminationDevice.dispose();
             DriveIlluminationDevice.getInstance().open(new TCPConnection("localhost", server.Port, "stand-in"));
 
             Assert.Equal(0, new BootloaderDeviceModeMessage(DriveIlluminationDevice.getInstance().sendMessageAndReceive(BootloaderDeviceModeMessage.GETDEVICEMODE).data).mode);
-            BootloaderVersionMessage version = new BootloaderVersionMessage(DriveIlluminationDevice.getInstance().sendMessageAndReceive(BootloaderVersionMessage.GETVERSION).data);
-            Assert.Equal("1.1", VersionHelper.getBootloaderVersionString(version));
-            FirmwareUpdater.PAGESIZE = VersionHelper.getDeviceFirmwarePageSize(version);
+            BootloaderVersionMessage bootloaderVersion = new BootloaderVersionMessage(DriveIlluminationDevice.getInstance().sendMessageAndReceive(BootloaderVersionMessage.GETVERSION).data);
+            FirmwareUpdater.PAGESIZE = VersionHelper.getDeviceFirmwarePageSize(bootloaderVersion);
             Assert.True(FirmwareUpdater.updateFromFile(this, file));
             Assert.StartsWith("FIRMWAREUPDATE_ACTION_READY", actions.Last());
-            Assert.Equal(2, mini.flash.Count);
-            Assert.Equal(image, mini.flash[0].Concat(mini.flash[1].Take(52)));
-            Assert.All(mini.flash[1].Skip(52), b => Assert.Equal(0xFF, b));
+            byte[] flashed = device.flash.OrderBy(p => p.Key).SelectMany(p => p.Value).ToArray();
+            Assert.Equal(pageSize, device.flash[0].Length);
+            Assert.Equal(image, flashed.Take(image.Length));
+            Assert.All(flashed.Skip(image.Length), b => Assert.Equal(0xFF, b));
 
             DriveIlluminationDevice.getInstance().sendMessage(BootloaderDeviceModeMessage.START_APPLICATION);
             Assert.Equal(1, new BootloaderDeviceModeMessage(DriveIlluminationDevice.getInstance().sendMessageAndReceive(BootloaderDeviceModeMessage.GETDEVICEMODE).data).mode);

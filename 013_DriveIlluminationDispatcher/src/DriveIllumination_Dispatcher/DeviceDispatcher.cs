@@ -16,9 +16,9 @@ using DriveAssistant_Dispatcher.gui;
 namespace DriveIllumination_Dispatcher
 {
     /// <summary>
-    /// Plug-in entry point. It handles only devices named "DI". It checks the boot mode, then
-    /// either keeps the device for a firmware update or hands it to the version-specific
-    /// driveillumination.dll.
+    /// Plug-in entry point. It handles devices named "DI", and "DA" while in its bootloader. It
+    /// checks the boot mode, then either keeps the device for a firmware update or hands a DI to
+    /// the version-specific driveillumination.dll; a DA running its application is passed on.
     /// </summary>
     [Serializable]
     public class DeviceDispatcher : HandlerInterface, HandlerResultInterface, HandlerInterfaceV2
@@ -26,6 +26,8 @@ namespace DriveIllumination_Dispatcher
         public static LauncherInterface launcher = null;
         public static ResourceDictionary dict = null;
         public static double scale = 1.0;
+        /// <summary>the folder under app_dir with the device's versions and firmware, and the prefix of its launcher data</summary>
+        public static string directory = "driveillumination";
 
         private Assembly currentDeviceDLLAssembly;
 
@@ -100,8 +102,9 @@ namespace DriveIllumination_Dispatcher
             STHControlManager.init(launcher.getData()["locale"]);
 
             // Any other device name falls through to return null.
-            if (device.name == "DI")
+            if (device.name == "DI" || device.name == "DA")
             {
+                directory = device.name == "DA" ? "driveassistant" : "driveillumination";
                 try
                 {
                     dict = new ResourceDictionary();
@@ -132,6 +135,13 @@ namespace DriveIllumination_Dispatcher
                             DeviceDispatcher.launcher = launcher;
 
                             return this;
+                        }
+
+                        // A DA running its application stays the Drive Assistant plug-in's: the link is left open.
+                        if (device.name == "DA")
+                        {
+                            DriveIlluminationDevice.dispose(false);
+                            return null;
                         }
 
                         Message versionMsg = DriveIlluminationDevice.getInstance().sendMessageAndReceive(BootloaderVersionMessage.GETVERSION, null);
@@ -307,10 +317,10 @@ namespace DriveIllumination_Dispatcher
 
             // A pending firmware path in the launcher data opens the update page directly. The
             // entry is consumed by setting it to an empty string.
-            if(launcher.getData().ContainsKey("driveillumination_firmwareupdate"))
+            if(launcher.getData().ContainsKey(directory + "_firmwareupdate"))
             {
-                string fireware = launcher.getData()["driveillumination_firmwareupdate"];
-                launcher.setData("driveillumination_firmwareupdate", "");
+                string fireware = launcher.getData()[directory + "_firmwareupdate"];
+                launcher.setData(directory + "_firmwareupdate", "");
                 win = new FirmwareUpdate(fireware);
             } else
             {

@@ -28,7 +28,7 @@ namespace DriveIllumination_Dispatcher.pages
 
     public FirmwareUpdate(String targetVersion)
     {
-      directory = System.IO.Path.Combine(DeviceDispatcher.launcher.getData()["app_dir"], "driveillumination");
+      directory = System.IO.Path.Combine(DeviceDispatcher.launcher.getData()["app_dir"], DeviceDispatcher.directory);
       this.targetVersion = targetVersion;
       // A leading "*" marks the unencrypted package, as listed by the selection page; it is
       // stripped so paths use the plain version, e.g. "*1.4" gives targetVersion "1.4" and

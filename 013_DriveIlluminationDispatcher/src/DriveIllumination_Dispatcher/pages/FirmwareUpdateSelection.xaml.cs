@@ -100,8 +100,8 @@ namespace DriveIllumination_Dispatcher.pages
 			}
 			
 			firmwareList = rootExpander.getChild<StackPanel>("FIRMWARELIST");
-			if (Directory.Exists(System.IO.Path.Combine(DeviceDispatcher.launcher.getData()["app_dir"], "driveillumination"))) {
-				List<String> versions = new List<String>(Directory.EnumerateDirectories(System.IO.Path.Combine(DeviceDispatcher.launcher.getData()["app_dir"], "driveillumination")));
+			if (Directory.Exists(System.IO.Path.Combine(DeviceDispatcher.launcher.getData()["app_dir"], DeviceDispatcher.directory))) {
+				List<String> versions = new List<String>(Directory.EnumerateDirectories(System.IO.Path.Combine(DeviceDispatcher.launcher.getData()["app_dir"], DeviceDispatcher.directory)));
 				versions.Sort(new VersionSort());
 				String fnFilter = VersionHelper.getDeviceFirmwareFileString(deviceVersion);
 				String uncryptedFnFilter = VersionHelper.getDeviceFirmwareUncryptedFileString(deviceVersion);
