@@ -35,6 +35,10 @@ namespace DriveManager.manual
 
         private void OnClose(object sender, RoutedEventArgs e)
         {
+            if (Parent is Grid)
+            {
+                ((Grid)Parent).Children.Remove(this);
+            }
             if (Finished != null)
             {
                 Finished(this, EventArgs.Empty);

@@ -32,6 +32,10 @@ namespace DriveManager.news
 
         private void OnClose(object sender, RoutedEventArgs e)
         {
+            if (Parent is Grid)
+            {
+                ((Grid)Parent).Children.Remove(this);
+            }
             if (Finished != null)
             {
                 Finished(this, EventArgs.Empty);
