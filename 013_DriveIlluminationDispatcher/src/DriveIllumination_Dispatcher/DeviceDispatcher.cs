@@ -283,8 +283,8 @@ namespace DriveIllumination_Dispatcher
                     }
 
                     // Reached when the mode probe or the version reply is not usable. The device
-                    // is disposed and null is returned.
-                    DriveIlluminationDevice.dispose(true);
+                    // is disposed and null is returned; a DA's link stays open for the next plug-in.
+                    DriveIlluminationDevice.dispose(device.name != "DA");
 
                 }
                 catch (HandlerResultOnlineUpdateException e)
