@@ -27,6 +27,7 @@ namespace DriveAssistant_2_0_1.gui.database
         {
             InitializeComponent();
             new NoBorderWindowResizeHandler(this, header);
+            Resources.MergedDictionaries.Add(DeviceInterface.dict);
             this.saveDescription = saveDescription;
             this.fileDescription = fileDescription;
             this.fileFilter = fileFilter;

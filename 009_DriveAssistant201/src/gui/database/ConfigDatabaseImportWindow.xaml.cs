@@ -33,6 +33,7 @@ namespace DriveAssistant_2_0_1.gui.database
             this.fileFilter = fileFilter;
 
             new NoBorderWindowResizeHandler(this, header, null);
+            Resources.MergedDictionaries.Add(DeviceInterface.dict);
             header.Content = loadDescription;
             cbShowAutoBackup.Click += OnShowAutoBackupChange;
             this.Loaded += OnLoaded;

@@ -19,6 +19,7 @@ namespace DriveAssistant_2_0_1.gui.database
         {
             InitializeComponent();
             new NoBorderWindowResizeHandler(this, header);
+            Resources.MergedDictionaries.Add(DeviceInterface.dict);
             this.Loaded += OnLoaded;
             btnRegister.Click += OnRegisterClicked;
             btnRegister.ToolTip = UITool.createTooltip(FindResource("MENU_DEVICEREGISTER").ToString(), "", "", 220);

@@ -25,6 +25,7 @@ namespace DriveAssistant_2_0_1.gui.database
         {
             InitializeComponent();
             new NoBorderWindowResizeHandler(this, header);
+            Resources.MergedDictionaries.Add(DeviceInterface.dict);
             this.Loaded += OnLoaded;
             
             DeviceInfoMessage message = DriveAssistantDevice.getInstance().deviceInfo;
