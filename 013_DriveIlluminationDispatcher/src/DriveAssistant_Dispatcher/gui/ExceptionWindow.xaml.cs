@@ -4,6 +4,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
 using FenroNor.util;
 using DriveIllumination_Dispatcher.communication.messages;
 using DriveIllumination_Dispatcher.util;
@@ -29,6 +30,9 @@ namespace DriveAssistant_Dispatcher.gui
             // The window has no border (WindowStyle None), so the header label and its icon are
             // handed to NoBorderWindowMoveHandler.
             new NoBorderWindowMoveHandler(this, new UIElement[] { this.header, this.headerIcon });
+            // The window is built into the dispatcher and into the Drive Assistant plug-in, so the
+            // picture is taken from the assembly that builds it.
+            btnCopy.ButtonImage = new BitmapImage(UITool.getResourceURI(this, "res/copy.png"));
 
             this.exception = ex;
             this.deviceVersion = deviceVersion;
