@@ -1,3 +1,4 @@
+extern alias DA;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -87,6 +88,21 @@ namespace Tests.DatabaseSync
             Assert.False(File.Exists(localFile("1001", "DeleteLog.txt")));
             Assert.Equal("from server", File.ReadAllText(localFile("1001", "server.daconf")));
             Assert.Equal("new on server", File.ReadAllText(localFile("1001", "changed.daconf")));
+        }
+
+        [Fact]
+        public void AConfigurationDeletedInTheDatabaseListIsDeletedOnTheServerAndNotDownloadedAgain()
+        {
+            write(serverFile("1001", "deleted.daconf"), "on both");
+            write(localFile("1001", "deleted.daconf"), "on both");
+
+            DA::DriveAssistant_2_0_1.util.ConfigurationDatabase.deleteFile(localFile("1001", "deleted.daconf"));
+            ConfigurationDatabase.Database db = ConfigurationDatabase.getDatabase(localDatabase, "1001", EXTENSIONS);
+            DatabaseSyncronize.syncDeleteFileDatabase("DriveAssistant", db, url, true, "anna", "secret");
+            DatabaseSyncronize.downloadFileDatabase("DriveAssistant", db, url, "anna", "secret");
+
+            Assert.False(File.Exists(serverFile("1001", "deleted.daconf")));
+            Assert.False(File.Exists(localFile("1001", "deleted.daconf")));
         }
 
         [Fact]

@@ -114,10 +114,19 @@ namespace DriveAssistant_2_0_1.util {
         }
 
         /// <summary>
-        /// Removes a file of the list (Config.filename holds its full path).
+        /// Removes a file of the list (Config.filename holds its full path) and notes its name,
+        /// relative to the device's folder, in DeleteLog.txt, from which the database sync sends
+        /// the deletion to the server.
         /// </summary>
         public static void deleteFile(String filename) {
             File.Delete(filename);
+            String directory = System.IO.Path.GetDirectoryName(filename);
+            String name = System.IO.Path.GetFileName(filename);
+            if (System.IO.Path.GetFileName(directory) == "autobackup") {
+                directory = System.IO.Path.GetDirectoryName(directory);
+                name = "autobackup/" + name;
+            }
+            File.AppendAllText(System.IO.Path.Combine(directory, "DeleteLog.txt"), name + "\n");
         }
 
         public static String getDatabaseDirectory() {
