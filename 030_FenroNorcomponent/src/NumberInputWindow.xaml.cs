@@ -10,6 +10,9 @@ namespace FenroNor.component
     /// </summary>
     public partial class NumberInputWindow : Window
     {
+        // the value asked for, set again when the limits follow it
+        private int requestedValue;
+
         public NumberInputWindow()
         {
             InitializeComponent();
@@ -57,19 +60,19 @@ namespace FenroNor.component
         public int Value
         {
             get { return number.getValue(); }
-            set { number.setValue(value); }
+            set { requestedValue = value; number.setValue(value); }
         }
 
         public int MinValue
         {
             get { return number.MinValue; }
-            set { number.MinValue = value; }
+            set { number.MinValue = value; number.setValue(requestedValue); }
         }
 
         public int MaxValue
         {
             get { return number.MaxValue; }
-            set { number.MaxValue = value; }
+            set { number.MaxValue = value; number.setValue(requestedValue); }
         }
     }
 }
