@@ -1,3 +1,4 @@
+extern alias di;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -5,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading.Tasks;
 using Device;
 using DriveManager.communication;
 using DriveManager.communication.connection;
@@ -12,6 +14,8 @@ using DriveManager.communication.transportserver;
 using DriveManager.manual;
 using Launcher.Communication;
 using Xunit;
+using DIDevice = di::DriveIllumination_1_7_1.communication.DriveIlluminationDevice;
+using DispatcherDevice = DriveIllumination_Dispatcher.communication.DriveIlluminationDevice;
 
 namespace Tests.DriveManager
 {
@@ -101,6 +105,56 @@ namespace Tests.DriveManager
 
             // a client the server does not know ends in ERROR, reported to the waiting connection
             Assert.Null(new TransportserverConnection("1002", "none").sendMessageAndReceive(VersionMessage.GETVERSION));
+            TransportServerManager.dispose();
+            server.stop();
+            device.stop();
+        }
+
+        [Fact]
+        public void ADriveIlluminationBehindADriveAssistantIsReachedThroughTheDaisyChain()
+        {
+            DeviceServer server = startDevice(201, "2.1.1", new Dictionary<int, DeviceState> { { 3, new DeviceState(400, "1.7.1", 99) } });
+            TCPConnection link = new TCPConnection("localhost", server.Port, "stand-in");
+            DIDevice device = new DIDevice();
+            device.open(new DaisyChainConnection(link, 3));
+
+            device.readVersion();
+            Assert.Equal(400, device.versionInfo.device);
+            device.readConfiguration();
+            device.setConfigValue("system.blinker.ontime", 450);
+            device.sendConfiguration();
+            device.readConfiguration();
+            Assert.Equal(450, device.getConfigValue("system.blinker.ontime"));
+
+            DispatcherDevice dispatcher = new DispatcherDevice();
+            dispatcher.open(new DaisyChainConnection(link, 3));
+            Assert.Equal(400, new VersionMessage(dispatcher.sendMessageAndReceive(VersionMessage.GETVERSION).data).device);
+            link.close();
+            server.stop();
+        }
+
+        [Fact]
+        public void ADriveIlluminationIsReachedThroughTheTransportServer()
+        {
+            DeviceServer device = startDevice(400, "1.7.1");
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            TransportServer.TransportServer server = new TransportServer.TransportServer(port);
+            server.addClient("1001", "Drive", "localhost", device.Port);
+            server.start();
+            TransportServerManager.SERVER_URL = "http://localhost:" + port + "/";
+
+            DIDevice session = new DIDevice();
+            session.open(new TransportserverConnection("1001", "Drive"));
+            DispatcherDevice dispatcher = new DispatcherDevice();
+            dispatcher.open(new TransportserverConnection("1001", "Drive"));
+            // a session reading raw bytes from this link would wait for ever
+            Task<Message> read = Task.Run(() => { session.readVersion(); session.readStatusData(); return dispatcher.sendMessageAndReceive(VersionMessage.GETVERSION); });
+            Assert.True(read.Wait(30000));
+            Assert.Equal(400, session.versionInfo.device);
+            Assert.Equal(400, new VersionMessage(read.Result.data).device);
             TransportServerManager.dispose();
             server.stop();
             device.stop();

@@ -11,9 +11,10 @@ namespace DriveIllumination_1_7_1.communication
 {
 	/// <summary>
 	/// The session with the connected Drive Illumination: framed messages over the launcher's
-	/// connection, the version, status and configuration read from the device, and the configuration
-	/// values by dotted key ("system.blinker.ontime", "mode1.led.3.config.2.curve.point1"; the mode
-	/// number counts from 1, the device's mode index from 0).
+	/// connection (MessageCoder, or the connection itself where it frames messages), the version,
+	/// status and configuration read from the device, and the configuration values by dotted key
+	/// ("system.blinker.ontime", "mode1.led.3.config.2.curve.point1"; the mode number counts from
+	/// 1, the device's mode index from 0).
 	/// </summary>
 	public class DriveIlluminationDevice
 	{
@@ -56,7 +57,7 @@ namespace DriveIllumination_1_7_1.communication
 		public void open(DataConnectionInterface connection)
 		{
 			this.connection = connection;
-			coder = new MessageCoder(connection);
+			coder = connection is MessageConnectionInterface ? null : new MessageCoder(connection);
 		}
 
 		public void close()
@@ -89,13 +90,23 @@ namespace DriveIllumination_1_7_1.communication
 		public bool sendMessage(byte messageID, byte[] data = null)
 		{
 			MessageCoder c = coder;
-			return (c != null) && c.sendMessage(messageID, data);
+			if(c == null)
+			{
+				MessageConnectionInterface m = connection as MessageConnectionInterface;
+				return (m != null) && m.sendMessage(messageID, data);
+			}
+			return c.sendMessage(messageID, data);
 		}
 
 		public Message readMessage(bool retry = true)
 		{
 			MessageCoder c = coder;
-			return (c != null) ? c.readMessage(retry) : null;
+			if(c == null)
+			{
+				MessageConnectionInterface m = connection as MessageConnectionInterface;
+				return (m != null) ? m.readMessage(retry) : null;
+			}
+			return c.readMessage(retry);
 		}
 
 		/// <summary>
@@ -105,7 +116,8 @@ namespace DriveIllumination_1_7_1.communication
 		public Message sendMessageAndReceive(byte messageID, byte[] data = null, bool retry = true, bool throwOnError = true)
 		{
 			MessageCoder c = coder;
-			Message reply = (c != null) ? c.sendMessageAndReceive(messageID, data, retry) : null;
+			MessageConnectionInterface m = connection as MessageConnectionInterface;
+			Message reply = (c != null) ? c.sendMessageAndReceive(messageID, data, retry) : (m != null) ? m.sendMessageAndReceive(messageID, data, retry) : null;
 			if((reply == null) && throwOnError)
 			{
 				throw new Exception("No reply from the device to message " + messageID);

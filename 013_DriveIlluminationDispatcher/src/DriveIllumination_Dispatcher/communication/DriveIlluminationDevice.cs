@@ -6,8 +6,9 @@ using Launcher.Device;
 namespace DriveIllumination_Dispatcher.communication
 {
     /// <summary>
-    /// The dispatcher's session with one device, framed by MessageCoder. ConnectionStateChanged is
-    /// raised once, when the connection is closed or a write to it fails (link lost).
+    /// The dispatcher's session with one device, framed by MessageCoder, or by the connection itself
+    /// where it frames messages. ConnectionStateChanged is raised once, when the connection is
+    /// closed or a write to it fails (link lost).
     /// </summary>
     public class DriveIlluminationDevice
     {
@@ -42,7 +43,7 @@ namespace DriveIllumination_Dispatcher.communication
         public void open(DataConnectionInterface connection)
         {
             this.connection = connection;
-            this.coder = new MessageCoder(connection);
+            this.coder = connection is MessageConnectionInterface ? null : new MessageCoder(connection);
         }
 
         public bool connected()
@@ -65,20 +66,28 @@ namespace DriveIllumination_Dispatcher.communication
             if (!connected())
                 return null;
 
-            if (!coder.sendMessage(id, data))
+            if (!send(id, data))
             {
                 close();
                 return null;
             }
 
-            return coder.readMessage();
+            return coder == null ? ((MessageConnectionInterface)connection).readMessage() : coder.readMessage();
         }
 
         [MethodImpl(MethodImplOptions.Synchronized)]
         public void sendMessage(byte id, byte[] data = null)
         {
-            if (connected() && !coder.sendMessage(id, data))
+            if (connected() && !send(id, data))
                 close();
+        }
+
+        private bool send(byte id, byte[] data)
+        {
+            if (coder == null)
+                return ((MessageConnectionInterface)connection).sendMessage(id, data);
+
+            return coder.sendMessage(id, data);
         }
 
         private void close()
