@@ -83,7 +83,15 @@ namespace DriveIllumination_1_7_1.pages.digiled.provider
 		public long getDefaultValue(string key)
 		{
 			IMessageData defaults = (IMessageData)Activator.CreateInstance(getData().GetType());
-			defaults.setDefaultValues();
+			try
+			{
+				defaults.setDefaultValues();
+			}
+			catch(Exception)
+			{
+				// a message without default values (the function header): the tooltips show 0
+				return 0;
+			}
 			return ReflectionHelper.analyse("", defaults)[key];
 		}
 
