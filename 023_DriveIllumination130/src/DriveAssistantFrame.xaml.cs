@@ -598,7 +598,8 @@ namespace DriveIllumination_1_7_1
 				{
 					foreach(string file in System.IO.Directory.GetFiles(defaultDir))
 					{
-						modePopup.addItem(file, System.IO.Path.GetFileNameWithoutExtension(file));
+						ConfigHelper.AdditionalInfo info = ConfigHelper.loadAdditionalInfo(file, DeviceInterface.launcher.getData()["locale"]);
+						modePopup.addItem(file, info.name);
 					}
 				}
 
