@@ -83,10 +83,9 @@ namespace Tests.DriveManager
             server.stop();
         }
 
-        [Fact]
-        public void TransportserverConnectionTalksToTheDeviceThroughTheServer()
+        /// <summary>the transport server stand-in on a free port, relaying client 1001 "Drive" to the device</summary>
+        private static TransportServer.TransportServer startTransportServer(DeviceServer device)
         {
-            DeviceServer device = startDevice(201, "2.0.2");
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
@@ -95,6 +94,14 @@ namespace Tests.DriveManager
             server.addClient("1001", "Drive", "localhost", device.Port);
             server.start();
             TransportServerManager.SERVER_URL = "http://localhost:" + port + "/";
+            return server;
+        }
+
+        [Fact]
+        public void TransportserverConnectionTalksToTheDeviceThroughTheServer()
+        {
+            DeviceServer device = startDevice(201, "2.0.2");
+            TransportServer.TransportServer server = startTransportServer(device);
 
             Assert.Contains("1001|Drive|", TransportServerManager.getClientList());
             TransportserverConnection link = new TransportserverConnection("1001", "Drive");
@@ -137,14 +144,7 @@ namespace Tests.DriveManager
         public void ADriveIlluminationIsReachedThroughTheTransportServer()
         {
             DeviceServer device = startDevice(400, "1.7.1");
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            TransportServer.TransportServer server = new TransportServer.TransportServer(port);
-            server.addClient("1001", "Drive", "localhost", device.Port);
-            server.start();
-            TransportServerManager.SERVER_URL = "http://localhost:" + port + "/";
+            TransportServer.TransportServer server = startTransportServer(device);
 
             DIDevice session = new DIDevice();
             session.open(new TransportserverConnection("1001", "Drive"));
