@@ -37,14 +37,15 @@ namespace DriveIllumination_1_7_1
 
         public DeviceInterface()
         {
-            // Dependent assemblies are embedded as resources. A resource is chosen when its name
-            // ends with the requested simple name plus ".dll". With no match, null is returned and
-            // the load fails as usual.
+            // Dependent assemblies are embedded as resources. An assembly of the requested simple
+            // name that is already loaded is returned, so each is loaded once. Else a resource is
+            // chosen when its name ends with the requested simple name plus ".dll". With no match,
+            // null is returned and the load fails as usual.
             AppDomain.CurrentDomain.AssemblyResolve += delegate (object sender, ResolveEventArgs args) {
-                Assembly assembly = null;
                 string name = new AssemblyName(args.Name).Name + ".dll";
+                Assembly assembly = Array.Find(AppDomain.CurrentDomain.GetAssemblies(), element => element.GetName().Name + ".dll" == name);
                 string manifestResourceName = Array.Find<string>(base.GetType().Assembly.GetManifestResourceNames(), element => element.EndsWith(name));
-                if (manifestResourceName != null)
+                if (assembly == null && manifestResourceName != null)
                 {
                     using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(manifestResourceName))
                     {
