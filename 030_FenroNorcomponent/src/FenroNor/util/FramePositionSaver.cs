@@ -13,10 +13,12 @@ namespace FenroNor.util {
 		private Window positionWindow = null;
 		private String name = null;
 		private Boolean storeSize = false;
-		private int defaultWidth = 1000;
-		private int defaultHeight = 820;
+		private int defaultWidth;
+		private int defaultHeight;
 
-		public FramePositionSaver(Window positionWindow, String regpath, Boolean storeSize, String name) {
+		public FramePositionSaver(Window positionWindow, String regpath, Boolean storeSize, String name, int defaultWidth = 1000, int defaultHeight = 820) {
+			this.defaultWidth = defaultWidth;
+			this.defaultHeight = defaultHeight;
 			this.positionWindow = positionWindow;
 			this.storeSize = storeSize;
 			this.name = name;
@@ -30,15 +32,7 @@ namespace FenroNor.util {
 		public FramePositionSaver(Window positionWindow, String regpath, String name) : this(positionWindow, regpath, false, name) {
 		}
 
-		public FramePositionSaver(Window positionWindow, String regpath, int defaultWidth, int defaultHeight, String name) {
-			this.defaultWidth = defaultWidth;
-			this.defaultHeight = defaultHeight;
-			this.positionWindow = positionWindow;
-			this.storeSize = true;
-			this.name = name;
-			this.newKey = Registry.CurrentUser.CreateSubKey(regpath);
-			this.positionWindow.Closed += new EventHandler(this.onClosed);
-			this.setFramePosition();
+		public FramePositionSaver(Window positionWindow, String regpath, int defaultWidth, int defaultHeight, String name) : this(positionWindow, regpath, true, name, defaultWidth, defaultHeight) {
 		}
 
 		public RegistryKey getRegistry() {
