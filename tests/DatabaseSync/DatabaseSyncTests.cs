@@ -2,9 +2,8 @@ extern alias DA;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using DatabaseSync.util;
+using Tests.util;
 using Xunit;
 
 namespace Tests.DatabaseSync
@@ -27,10 +26,7 @@ namespace Tests.DatabaseSync
             File.WriteAllText(Path.Combine(serverData, "users.txt"), "anna secret\n");
             File.WriteAllText(Path.Combine(serverData, "devices.txt"), "anna RW DriveAssistant 1001\nanna RO DriveAssistant 2002\n");
 
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = TestUtil.freePort();
             server = new SyncServer.SyncServer(port, serverData);
             server.start();
             url = "http://localhost:" + port + "/syncronize/";

@@ -40,23 +40,17 @@ namespace Tests.Dispatcher
             return file.ToString();
         }
 
-        /// <summary>the GETVERSION reply of a device in its bootloader, as the pages read it</summary>
-        private static BootloaderVersionMessage bootloader(int device, int major, int minor)
-        {
-            BootloaderVersionMessage v = new BootloaderVersionMessage { device = device, bootloader_major = major, bootloader_minor = minor };
-            return new BootloaderVersionMessage(v.getBuffer());
-        }
-
         private static byte[] ack(int page, int result)
         {
             return ScriptedConnection.frame(BootloaderWriteFlashMessageResponse.WRITEFLASH, new byte[] { (byte)page, (byte)(page >> 8), (byte)result });
         }
 
-        private bool update(ScriptedConnection link, BootloaderVersionMessage version, string file)
+        /// <summary>a 400 in its bootloader, on a scripted link</summary>
+        private bool update(ScriptedConnection link, string file)
         {
             DriveIlluminationDevice.dispose();
             DriveIlluminationDevice.getInstance().open(link);
-            FirmwareUpdater.PAGESIZE = VersionHelper.getDeviceFirmwarePageSize(version);
+            FirmwareUpdater.PAGESIZE = VersionHelper.getDeviceFirmwarePageSize(new BootloaderVersionMessage { device = 400 });
             return FirmwareUpdater.updateFromFile(this, file);
         }
 
@@ -100,7 +94,7 @@ namespace Tests.Dispatcher
 
             ScriptedConnection link = new ScriptedConnection();
             link.queue(ack(0, 0));
-            Assert.False(update(link, bootloader(400, 1, 2), file));
+            Assert.False(update(link, file));
             List<Message> pages = link.sentMessages();
             Assert.Equal(new byte[] { 0, 0, 1 }, pages[0].data.Take(3).ToArray());
             Assert.Equal(3 + 1024, pages[0].data.Length);
@@ -109,7 +103,7 @@ namespace Tests.Dispatcher
 
             link = new ScriptedConnection();
             link.queue(ack(0, 1));
-            Assert.False(update(link, bootloader(400, 1, 2), file));
+            Assert.False(update(link, file));
             Assert.Single(link.sentMessages());
             Assert.Equal("FIRMWAREUPDATE_ACTION_SEND_DATA_ERROR 1", actions.Last());
         }
@@ -127,7 +121,7 @@ namespace Tests.Dispatcher
             foreach (string file in new[] { hex, upd })
             {
                 ScriptedConnection link = new ScriptedConnection();
-                Assert.ThrowsAny<Exception>(() => update(link, bootloader(400, 1, 2), file));
+                Assert.ThrowsAny<Exception>(() => update(link, file));
                 Assert.Empty(link.Written);
             }
         }

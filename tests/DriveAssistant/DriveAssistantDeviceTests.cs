@@ -22,20 +22,6 @@ namespace Tests.DriveAssistant
             return device;
         }
 
-        /// <summary>the frames the code wrote, as (id, data)</summary>
-        private static List<Message> written(ScriptedConnection link)
-        {
-            ScriptedConnection reader = new ScriptedConnection();
-            reader.queue(link.Written.ToArray());
-            MessageCoder coder = new MessageCoder(reader);
-            List<Message> messages = new List<Message>();
-            while (reader.available())
-            {
-                messages.Add(coder.readMessage(false));
-            }
-            return messages;
-        }
-
         private static void queueConfiguration(ScriptedConnection link, Configuration config)
         {
             link.queue(ScriptedConnection.frame(SystemConfiguration.GETCONFIG, config.system.getBuffer()));
@@ -83,7 +69,7 @@ namespace Tests.DriveAssistant
             Assert.Null(device.getConfigValue("system.nothing"));
             Assert.Equal(1234, device.statusData.uptime);
             Assert.Equal(3, device.errorLog.errorcount_watchdog);
-            Assert.Equal(new byte[] { 1, 11, 21, 21, 21, 10, 15 }, written(link).Select(m => m.messageID).ToArray());
+            Assert.Equal(new byte[] { 1, 11, 21, 21, 21, 10, 15 }, link.sentMessages().Select(m => m.messageID).ToArray());
             Assert.False(device.isSystemConfigChanged());
 
             int changed = 0;
@@ -103,7 +89,7 @@ namespace Tests.DriveAssistant
             Assert.False(device.isSystemConfigChanged());
 
             // the device answers the next read with what it was sent
-            List<Message> sent = written(link);
+            List<Message> sent = link.sentMessages();
             Assert.Equal(new byte[] { 12, 13, 22, 23, 22, 23, 22, 23 }, sent.Select(m => m.messageID).ToArray());
             link.Written.Clear();
             link.queue(ScriptedConnection.frame(SystemConfiguration.GETCONFIG, sent[0].data));
@@ -115,7 +101,7 @@ namespace Tests.DriveAssistant
             Assert.Equal(42, device.getConfigValue("mode2.stear.gain_p"));
             Assert.Equal(2500, device.getConfigValue("system.rcout.1.failsafe_position"));
             Assert.Equal(0, device.systemConfig.mode1.stear.gain_p);
-            Assert.Equal(new[] { 0, 1, 2 }, written(link).Skip(1).Select(m => (int)m.data[2]).ToArray());
+            Assert.Equal(new[] { 0, 1, 2 }, link.sentMessages().Skip(1).Select(m => (int)m.data[2]).ToArray());
         }
 
         [Fact]

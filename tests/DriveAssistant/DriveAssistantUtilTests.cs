@@ -4,10 +4,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Resources;
 using DA::DriveAssistant_2_0_1.communication;
 using DA::DriveAssistant_2_0_1.communication.messages;
 using DA::DriveAssistant_2_0_1.util;
+using Tests.util;
 using Xunit;
 
 namespace Tests.DriveAssistant
@@ -69,21 +69,11 @@ namespace Tests.DriveAssistant
             MessageFactory.dispose();
         }
 
-        // The plug-in's shipped files, read from its assembly the way a pack URI finds them.
-        private static string shipped(string path)
-        {
-            ResourceManager resources = new ResourceManager("DriveAssistant.g", typeof(MessageFactory).Assembly);
-            using (StreamReader reader = new StreamReader(resources.GetStream(path)))
-            {
-                return reader.ReadToEnd();
-            }
-        }
-
         [Fact]
         public void TheShippedMessagesGiveEachFieldTheRangeOfItsWidth()
         {
             MessageFactory.dispose();
-            MessageFactory.getInstance().load(shipped("res/messages.xml"));
+            MessageFactory.getInstance().load(TestUtil.shipped(typeof(MessageFactory).Assembly, "res/messages.xml"));
             MessageFactory.MessageDescription config = MessageFactory.getInstance().getMessage("Configuration");
             Assert.Equal(1, config.getField("system.is_default").getMaxValue());
             Assert.Equal(-128, config.getField("system.angle_alarm_rise").getMinValue());
@@ -100,7 +90,7 @@ namespace Tests.DriveAssistant
         {
             foreach (string language in new[] { "english", "deutsch" })
             {
-                LocaleManager.loadFromString(shipped("res/lang/" + language + ".xml"));
+                LocaleManager.loadFromString(TestUtil.shipped(typeof(MessageFactory).Assembly, "res/lang/" + language + ".xml"));
                 Assert.NotEqual("", LocaleManager.getString("MAIN_MODE1"));
                 Assert.Equal(LocaleManager.getString("mode.gain_p"), LocaleManager.getString("mode3.stear.gain_p"));
                 Assert.NotEqual("", LocaleManager.getString("mode3.stear.gain_p"));

@@ -1,30 +1,19 @@
 extern alias di;
-using System.IO;
-using System.Resources;
 using di::DriveAssistant_2_0_1.communication;
 using di::DriveIllumination_1_7_1.util;
+using Tests.util;
 using Xunit;
 
 namespace Tests.DriveIllumination
 {
     public class DriveIlluminationResourceTests
     {
-        // The plug-in's shipped files, read from its assembly the way a pack URI finds them.
-        private static string shipped(string path)
-        {
-            ResourceManager resources = new ResourceManager("driveillumination.g", typeof(StringResource).Assembly);
-            using (StreamReader reader = new StreamReader(resources.GetStream(path)))
-            {
-                return reader.ReadToEnd();
-            }
-        }
-
         [Fact]
         public void TheStringTablesNameAConfigKeyAndGiveNothingForAMissingKey()
         {
             foreach (string language in new[] { "english", "deutsch" })
             {
-                StringResource.loadFromString(shipped("res/lang/" + language + ".xml"));
+                StringResource.loadFromString(TestUtil.shipped(typeof(StringResource).Assembly, "res/lang/" + language + ".xml"));
                 Assert.NotEqual("", StringResource.getString("system.blinker.ontime"));
                 Assert.NotEqual("", StringResource.getString("system.flashlight.3.offtime_pause.info"));
                 Assert.NotEqual("", StringResource.getString("system.led.function_125"));
@@ -37,7 +26,7 @@ namespace Tests.DriveIllumination
         public void MessageFactoryTakesTheRangesFromTheShippedMessages()
         {
             MessageFactory.dispose();
-            MessageFactory.getInstance().load(shipped("res/messages.xml"));
+            MessageFactory.getInstance().load(TestUtil.shipped(typeof(StringResource).Assembly, "res/messages.xml"));
             MessageFactory.MessageDescription config = MessageFactory.getInstance().getMessage("Configuration");
             Assert.Equal(-32768, config.getField("system.brake.switchpoint").getMinValue());
             Assert.Equal(65535, config.getField("system.flashlight.2.ontime").getMaxValue());

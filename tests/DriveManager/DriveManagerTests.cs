@@ -13,6 +13,7 @@ using DriveManager.communication.connection;
 using DriveManager.communication.transportserver;
 using DriveManager.manual;
 using Launcher.Communication;
+using Tests.util;
 using Xunit;
 using DIDevice = di::DriveIllumination_1_7_1.communication.DriveIlluminationDevice;
 using DispatcherDevice = DriveIllumination_Dispatcher.communication.DriveIlluminationDevice;
@@ -86,10 +87,7 @@ namespace Tests.DriveManager
         /// <summary>the transport server stand-in on a free port, relaying client 1001 "Drive" to the device</summary>
         private static TransportServer.TransportServer startTransportServer(DeviceServer device)
         {
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
+            int port = TestUtil.freePort();
             TransportServer.TransportServer server = new TransportServer.TransportServer(port);
             server.addClient("1001", "Drive", "localhost", device.Port);
             server.start();

@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using OnlineUpdate;
 using OnlineUpdate.util;
+using Tests.util;
 using Xunit;
 
 namespace Tests.OnlineUpdate
@@ -20,13 +19,15 @@ namespace Tests.OnlineUpdate
         private readonly string root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         private readonly string app;
         private readonly string served;
+        private readonly string servedUrl;
         private readonly List<UpdateServer.Server> servers = new List<UpdateServer.Server>();
 
         public OnlineUpdateTests()
         {
             app = Directory.CreateDirectory(Path.Combine(root, "app")).FullName;
             served = serve("server", "Core", "Extra");
-            configure("url=" + url(served, ""));
+            servedUrl = url(served);
+            configure("url=" + servedUrl);
         }
 
         public void Dispose()
@@ -48,16 +49,13 @@ namespace Tests.OnlineUpdate
             return dir;
         }
 
-        private string url(string dir, string path)
+        private string url(string dir)
         {
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
+            int port = TestUtil.freePort();
             UpdateServer.Server server = new UpdateServer.Server(port, dir);
             server.start();
             servers.Add(server);
-            return "http://localhost:" + port + "/" + path;
+            return "http://localhost:" + port + "/";
         }
 
         // Writes OnlineUpdate.ini and records it in Packages.state, as after the first update.
@@ -153,7 +151,7 @@ namespace Tests.OnlineUpdate
         public void ANamedServerAddsItsPackagesAndNewsUnderItsName()
         {
             string partner = serve("partner", "Base", "Plus");
-            configure("url=" + url(served, "") + "\nservers=partner\n[partner]\nurl=" + url(partner, ""));
+            configure("url=" + servedUrl + "\nservers=partner\n[partner]\nurl=" + url(partner));
 
             new UpdateManager(app, "english").update();
 
@@ -167,7 +165,7 @@ namespace Tests.OnlineUpdate
         [Fact]
         public void AServerErrorStopsTheUpdate()
         {
-            configure("url=" + url(served, "missing/"));
+            configure("url=" + servedUrl + "missing/");
             string state = File.ReadAllText(Path.Combine(app, "Packages.state"));
 
             UpdateManager manager = new UpdateManager(app, "english");
