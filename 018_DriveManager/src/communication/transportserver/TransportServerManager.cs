@@ -24,7 +24,6 @@ namespace DriveManager.communication.transportserver
         private static object instanceLock = new object();
 
         private ConcurrentQueue<TransportServerManagerTask> queue = new ConcurrentQueue<TransportServerManagerTask>();
-        private ConcurrentDictionary<TransportServerManagerTask, EventHandler<TransportServerManagerTaskEventArgs>> handlers = new ConcurrentDictionary<TransportServerManagerTask, EventHandler<TransportServerManagerTaskEventArgs>>();
         private AutoResetEvent queued = new AutoResetEvent(false);
         private volatile bool running = true;
 
@@ -79,11 +78,7 @@ namespace DriveManager.communication.transportserver
             task.ClientID = clientId;
             task.Command = command;
             task.State = TransportServerManagerTaskState.PENDING;
-            if (onStateChanged != null)
-            {
-                task.StateChanged += onStateChanged;
-                handlers[task] = onStateChanged;
-            }
+            task.StateChanged += onStateChanged;
             queue.Enqueue(task);
             queued.Set();
             return task;
@@ -104,7 +99,7 @@ namespace DriveManager.communication.transportserver
                 {
                     if (task.process() == TransportServerManagerTask.TaskProcessResult.FINISHED)
                     {
-                        finish(task);
+                        queue.TryDequeue(out _);
                     }
                 }
                 catch (Exception e)
@@ -125,27 +120,12 @@ namespace DriveManager.communication.transportserver
             }
         }
 
-        /// <summary>takes the task off the queue; its handler when it has one</summary>
-        private EventHandler<TransportServerManagerTaskEventArgs> finish(TransportServerManagerTask task)
-        {
-            TransportServerManagerTask done;
-            queue.TryDequeue(out done);
-            EventHandler<TransportServerManagerTaskEventArgs> handler;
-            handlers.TryRemove(task, out handler);
-            return handler;
-        }
-
-        /// <summary>the task's StateChanged is raised only by the task, so its handler is called here</summary>
+        /// <summary>takes the task off the queue in State ERROR and tells its handler</summary>
         private void fail(TransportServerManagerTask task)
         {
             task.State = TransportServerManagerTaskState.ERROR;
-            EventHandler<TransportServerManagerTaskEventArgs> handler = finish(task);
-            if (handler != null)
-            {
-                TransportServerManagerTaskEventArgs e = new TransportServerManagerTaskEventArgs();
-                e.Task = task;
-                handler(this, e);
-            }
+            queue.TryDequeue(out _);
+            task.fireStateChanged();
         }
     }
 }

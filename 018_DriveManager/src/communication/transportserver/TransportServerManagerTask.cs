@@ -100,7 +100,7 @@ namespace DriveManager.communication.transportserver
             return taskResult;
         }
 
-        private void fireStateChanged()
+        internal void fireStateChanged()
         {
             TransportServerManagerTaskEventArgs e = new TransportServerManagerTaskEventArgs();
             e.Task = this;
