@@ -1,6 +1,5 @@
 using System.Collections.Specialized;
-using System.Net;
-using System.Text;
+using OnlineUpdate.util;
 
 namespace DriveManager.util
 {
@@ -9,10 +8,7 @@ namespace DriveManager.util
         /// <summary>POSTs the form and returns the reply decoded as UTF-8</summary>
         public static string postDataResultString(string url, NameValueCollection form)
         {
-            using (WebClient client = new WebClient())
-            {
-                return Encoding.UTF8.GetString(client.UploadValues(url, form));
-            }
+            return new HTTP().downloadString(url, form);
         }
     }
 }
