@@ -5,8 +5,6 @@ using FenroNor.component;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using FenroNor.util;
-using System.Windows.Media.Imaging;
 
 namespace DriveAssistant_2_0_1.pages.logicswitch
 {
@@ -38,7 +36,7 @@ namespace DriveAssistant_2_0_1.pages.logicswitch
 
         public ImageSource getImage()
         {
-            return new BitmapImage(UITool.getResourceURI(this, "res/toolbar/logicswitch.png"));
+            return (ImageSource)DeviceInterface.toolbar_images["toolbar_logicswitch"];
         }
 
         public UserControl getEasyPage()

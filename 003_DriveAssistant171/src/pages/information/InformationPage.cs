@@ -2,8 +2,6 @@ using System.Windows.Media;
 using System.Windows.Controls;
 using System.Windows;
 using DriveAssistant_2_0_1.util;
-using FenroNor.util;
-using System.Windows.Media.Imaging;
 
 namespace DriveAssistant_2_0_1.pages.information
 {
@@ -34,7 +32,7 @@ namespace DriveAssistant_2_0_1.pages.information
 
 		public ImageSource getImage()
 		{
-			return new BitmapImage(UITool.getResourceURI(this, "res/toolbar/info.png"));
+			return (ImageSource)DeviceInterface.toolbar_images["toolbar_info"];
 		}
 
 		public UserControl getEasyPage()

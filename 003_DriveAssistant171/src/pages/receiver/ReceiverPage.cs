@@ -2,8 +2,6 @@ using System.Windows.Media;
 using System.Windows.Controls;
 using System.Windows;
 using DriveAssistant_2_0_1.util;
-using FenroNor.util;
-using System.Windows.Media.Imaging;
 
 namespace DriveAssistant_2_0_1.pages.receiver
 {
@@ -31,7 +29,7 @@ namespace DriveAssistant_2_0_1.pages.receiver
 
         public ImageSource getImage()
         {
-            return new BitmapImage(UITool.getResourceURI(this, "res/toolbar/receiver.png"));
+            return (ImageSource)DeviceInterface.toolbar_images["toolbar_receiver"];
         }
 
         public UserControl getEasyPage()

@@ -5,8 +5,6 @@ using DriveAssistant_2_0_1.util;
 using System;
 using System.Windows.Controls;
 using System.Windows.Media;
-using FenroNor.util;
-using System.Windows.Media.Imaging;
 
 namespace DriveAssistant_2_0_1.pages.phase
 {
@@ -71,7 +69,7 @@ namespace DriveAssistant_2_0_1.pages.phase
         /// <returns> The icon image</returns>
         public ImageSource getImage()
         {
-            return new BitmapImage(UITool.getResourceURI(this, "res/toolbar/mode" + (mode - 1) + ".png"));
+            return (ImageSource)DeviceInterface.toolbar_images["toolbar_mode" + (mode - 1)];
         }
 
         /// <summary>

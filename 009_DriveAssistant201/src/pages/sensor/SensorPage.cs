@@ -2,8 +2,6 @@ using System.Windows.Media;
 using System.Windows.Controls;
 using DriveAssistant_2_0_1.util;
 using System.Windows;
-using FenroNor.util;
-using System.Windows.Media.Imaging;
 
 namespace DriveAssistant_2_0_1.pages.sensor
 {
@@ -30,7 +28,7 @@ namespace DriveAssistant_2_0_1.pages.sensor
 
         public ImageSource getImage()
         {
-            return new BitmapImage(UITool.getResourceURI(this, "res/toolbar/sensor.png"));
+            return (ImageSource)DeviceInterface.toolbar_images["toolbar_sensor"];
         }
 
 

@@ -3,8 +3,6 @@ using System.Windows.Media;
 using System.Windows.Controls;
 using DriveAssistant_2_0_1.util;
 using System.Windows;
-using FenroNor.util;
-using System.Windows.Media.Imaging;
 
 namespace DriveAssistant_2_0_1.pages.servo
 {
@@ -39,7 +37,7 @@ namespace DriveAssistant_2_0_1.pages.servo
 
         public ImageSource getImage()
         {
-            return new BitmapImage(UITool.getResourceURI(this, "res/toolbar/servo.png"));
+            return (ImageSource)DeviceInterface.toolbar_images["toolbar_servo"];
         }
 
         public UserControl getEasyPage()
