@@ -121,13 +121,12 @@ namespace DriveAssistant_2_0_1.communication
         }
 
         /// <summary>
-        /// The next message, null if none could be read (logError: then also written to the
-        /// error log; a probe that may go unanswered passes false).
+        /// The next message, null if none could be read (then also written to the error log).
         /// </summary>
-        public Message readMessage(bool retry = true, bool logError = true)
+        public Message readMessage()
         {
-            Message message = coder == null ? ((MessageConnectionInterface)connection).readMessage(retry) : coder.readMessage(retry);
-            if (message == null && logError)
+            Message message = coder == null ? ((MessageConnectionInterface)connection).readMessage() : coder.readMessage();
+            if (message == null)
             {
                 log("No message from the device");
             }
@@ -135,7 +134,8 @@ namespace DriveAssistant_2_0_1.communication
         }
 
         /// <summary>
-        /// Sends a message and reads the reply; null if there is none (logError as readMessage).
+        /// Sends a message and reads the reply; null if there is none (logError: then also written
+        /// to the error log).
         /// </summary>
         public Message sendMessageAndReceive(byte messageID, byte[] data = null, bool retry = true, bool logError = true)
         {
