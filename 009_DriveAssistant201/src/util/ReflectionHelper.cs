@@ -21,7 +21,8 @@ namespace DriveAssistant_2_0_1.util
             return result;
         }
 
-        private static void analyse(string prefix, object obj, Dictionary<string, long> result)
+        /// <summary>analyse, adding to result</summary>
+        public static void analyse(string prefix, object obj, Dictionary<string, long> result)
         {
             foreach (FieldInfo field in obj.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
             {

@@ -239,6 +239,19 @@ namespace DriveIllumination_1_7_1.communication
 			return null;
 		}
 
+		/// <summary>
+		/// Every value by its key, read in one pass over the system part and the modes.
+		/// </summary>
+		public Dictionary<string, long> getConfigValues()
+		{
+			Dictionary<string, long> values = ReflectionHelper.analyse("system", systemConfig);
+			for(int i = 0; i < MODECOUNT; i++)
+			{
+				ReflectionHelper.analyse("mode" + (i + 1), modeConfig[i], values);
+			}
+			return values;
+		}
+
 		public void setConfigValue(string key, long value)
 		{
 			if(setValue(key, value))
@@ -280,9 +293,11 @@ namespace DriveIllumination_1_7_1.communication
 		public void saveSystemConfigToFile(string file)
 		{
 			List<string> lines = new List<string>();
+			Dictionary<string, long> values = getConfigValues();
 			foreach(string key in ConfigurationDefaultValues.getDefaults().Keys)
 			{
-				lines.Add(key + "=" + getConfigValue(key));
+				long value;
+				lines.Add(key + "=" + (values.TryGetValue(key, out value) ? value.ToString() : ""));
 			}
 			File.WriteAllLines(file, lines);
 		}

@@ -22,10 +22,12 @@ namespace DriveAssistant_2_0_1.util
 		{
 			List<string[]> rows = new List<string[]>();
 			rows.Add(new string[] { StringResource.getResourceString("CONFIGURATION"), "" });
+			Dictionary<string, long> values = DriveIlluminationDevice.getInstance().getConfigValues();
 			foreach(string key in ConfigurationDefaultValues.getDefaults().Keys)
 			{
 				string name = StringResource.getString(key);
-				rows.Add(new string[] { (name != "") ? name : key, DriveIlluminationDevice.getInstance().getConfigValue(key).ToString() });
+				long value;
+				rows.Add(new string[] { (name != "") ? name : key, values.TryGetValue(key, out value) ? value.ToString() : "" });
 			}
 			return rows;
 		}
