@@ -103,8 +103,12 @@ namespace DriveIllumination_1_7_1.pages.digiled
 				{
 					functions.Items.Add(StringResource.getString("digiled.function_" + item.function.id));
 				}
+				// a selected function is shown by OnFunctionSelectionChanged; with none the page empties
 				functions.SelectedIndex = manager.currentEditingProfile.getFunctionPos(current);
-				show();
+				if(functions.SelectedIndex < 0)
+				{
+					show();
+				}
 			}));
 		}
 
