@@ -41,7 +41,7 @@ namespace Device
             patch = v.Length > 2 ? v[2] : 0;
         }
 
-        private bool isDI { get { return deviceId / 100 == 4; } }
+        public bool isDI { get { return deviceId / 100 == 4; } }
 
         /// <summary>set id -> the get id it answers to</summary>
         private Dictionary<int, int> setIds
@@ -217,7 +217,7 @@ namespace Device
                         byte b = link.readByte();
                         if (b == 'v')
                         {
-                            link.writeBytes(Encoding.ASCII.GetBytes("\r" + (device.deviceId / 100 == 4 ? "DI" : "DA") + " V" + device.major + "." + device.minor + "." + device.patch + "\rok"));
+                            link.writeBytes(Encoding.ASCII.GetBytes("\r" + (device.isDI ? "DI" : "DA") + " V" + device.major + "." + device.minor + "." + device.patch + "\rok"));
                         }
                         else if (b == Message.HEADERSYNC)
                         {

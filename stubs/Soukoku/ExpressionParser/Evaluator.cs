@@ -8,13 +8,11 @@ namespace Soukoku.ExpressionParser
 {
     public class Evaluator
     {
-        private readonly EvaluationContext context;
         private string text;
         private int pos;
 
         public Evaluator(EvaluationContext context)
         {
-            this.context = context;
         }
 
         public ExpressionToken Evaluate(string input, bool coerceToBoolean)
@@ -28,7 +26,7 @@ namespace Soukoku.ExpressionParser
                 throw new FormatException("Unexpected '" + text[pos] + "' at " + pos + " in: " + input);
             }
             string value = coerceToBoolean ? (result != 0 ? "true" : "false") : result.ToString(CultureInfo.InvariantCulture);
-            return new ExpressionToken { TokenType = ExpressionTokenType.Value, Value = value };
+            return new ExpressionToken { Value = value };
         }
 
         // operators by precedence, lowest first; longer spellings first within a level

@@ -6,7 +6,6 @@ namespace Soukoku.ExpressionParser
 {
     public class ExpressionToken
     {
-        public ExpressionTokenType TokenType { get; set; }
         public string Value { get; set; }
 
         /// <summary>
