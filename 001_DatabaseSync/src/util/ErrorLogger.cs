@@ -50,9 +50,9 @@ namespace DatabaseSync.util
                 wText.WriteLine("Message:    " + exception.Message);
                 wText.WriteLine("Source:     " + exception.Source);
                 wText.WriteLine("TargetSite: " + exception.TargetSite);
-                // StackTrace is null for an exception that was never thrown, so TrimStart would
-                // throw here for a freshly constructed exception.
-                wText.WriteLine("StackTrace: " + exception.StackTrace.TrimStart());
+                // StackTrace is null for an exception that was never thrown, so an empty string
+                // stands in for it.
+                wText.WriteLine("StackTrace: " + (exception.StackTrace ?? "").TrimStart());
                 wText.WriteLine();
                 // Only one level of inner exception is logged; deeper causes are dropped.
                 if (exception.InnerException != null)
@@ -61,7 +61,7 @@ namespace DatabaseSync.util
                     wText.WriteLine("Inner Message Source:     " + exception.InnerException.Source);
                     wText.WriteLine("Inner Message TargetSite: " + exception.InnerException.TargetSite);
                     // Same null stack trace rule applies to the inner exception.
-                    wText.WriteLine("Inner Message StackTrace: " + exception.InnerException.StackTrace.TrimStart());
+                    wText.WriteLine("Inner Message StackTrace: " + (exception.InnerException.StackTrace ?? "").TrimStart());
                     wText.WriteLine();
                 }
                 wText.WriteLine("------------------------------------------------------------------------------------------");
