@@ -223,17 +223,25 @@ namespace DatabaseSync.util {
 		//http://stackoverflow.com/questions/3546242/how-to-create-an-icon-out-of-a-wpf-visual/25217860#25217860
 		//dont forget to add System.Drawing to the project dependencies!
 		public static Bitmap convertToBitmap(BitmapSource bitmapSource) {
+			// Converts to premultiplied 32-bit BGRA so the layout matches Format32bppPArgb.
+			bitmapSource = new FormatConvertedBitmap(bitmapSource, PixelFormats.Pbgra32, null, 0);
 			int width = bitmapSource.PixelWidth;
 			int height = bitmapSource.PixelHeight;
 			// Rounds bits per pixel up to whole bytes, for example 32 bits gives a stride of 4
 			// times the width.
 			int stride = width * ((bitmapSource.Format.BitsPerPixel + 7) / 8);
-			// The unmanaged buffer is never freed, and the Bitmap reads from it directly, so it
-			// must outlive the Bitmap.
+			// The Bitmap built on the unmanaged buffer is copied, so the buffer can be freed.
 			IntPtr ptr = Marshal.AllocHGlobal(height * stride);
-			bitmapSource.CopyPixels(new Int32Rect(0, 0, width, height), ptr, height * stride, stride);
-			// Treats the pixels as premultiplied 32-bit ARGB whatever the source format is.
-			return new Bitmap(width, height, stride, PixelFormat.Format32bppPArgb, ptr);
+			try {
+				bitmapSource.CopyPixels(new Int32Rect(0, 0, width, height), ptr, height * stride, stride);
+				// The pixels are premultiplied 32-bit ARGB after the conversion above.
+				using (Bitmap tmp = new Bitmap(width, height, stride, PixelFormat.Format32bppPArgb, ptr)) {
+					return new Bitmap(tmp);
+				}
+			}
+			finally {
+				Marshal.FreeHGlobal(ptr);
+			}
 		}
 
 		public static BitmapImage convertToBitmapImage(Bitmap bitmap) {
