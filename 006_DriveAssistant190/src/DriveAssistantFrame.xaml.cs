@@ -483,7 +483,7 @@ namespace DriveAssistant_1_9_0
 
                             // One row per setting name, with one column per mode. This relies on
                             // getValues returning at least as many entries as getNames.
-                            if (filename.ToLower().EndsWith(".csv"))
+                            else if (filename.ToLower().EndsWith(".csv"))
                             {
                                 CSVWriter writer = new CSVWriter(filename);
                                 CSVHelper helper = new CSVHelper();
@@ -741,7 +741,7 @@ namespace DriveAssistant_1_9_0
 
         public void setupAssistandEnded()
         {
-            OnToolbarSelectionChanged(null, null);
+            switchTo(toolbar.selectedData as PageInterface);
         }
 
         void OnModeMenuSelection(Object sender, PopupMenu.MainMenuEventArgs e)
