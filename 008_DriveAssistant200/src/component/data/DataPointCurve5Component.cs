@@ -78,12 +78,16 @@ namespace DriveAssistant_2_0_0.component.data
         
         private void OnLoaded(object sender, System.Windows.RoutedEventArgs e) {
             if (communicationValueAvailableRegistered) {
+                communicationProvider.ValueAvailable -= new System.EventHandler(this.OnSystemConfiguration);
                 communicationProvider.ValueAvailable += new System.EventHandler(this.OnSystemConfiguration);
             }
             if (communicationValueChangeRegistered) {
+                communicationProvider.ValueChange -= new System.EventHandler(this.OnSystemConfiguration);
                 communicationProvider.ValueChange += new System.EventHandler(this.OnSystemConfiguration);
             }
             if (communicationSmoothRegistered) {
+                communicationProvider.ValueAvailable -= new System.EventHandler(this.OnConfigurationChangeSmooth);
+                communicationProvider.ValueChange -= new System.EventHandler(this.OnConfigurationChangeSmooth);
                 communicationProvider.ValueAvailable += new System.EventHandler(this.OnConfigurationChangeSmooth);
                 communicationProvider.ValueChange += new System.EventHandler(this.OnConfigurationChangeSmooth);
             }
