@@ -95,6 +95,7 @@ namespace DriveAssistant_2_0_1
             // Pincode
             showInfo("Sende Pinabfrage");
             string pin = sendBTCommand("AT+PASS?").Trim();
+            if (pin.StartsWith("OK+PASS:")) pin = pin.Substring("OK+PASS:".Length);
             if (pin.StartsWith("OK+Get:")) pin = pin.Substring("OK+Get:".Length);
 
 			showInfo("");
