@@ -37,7 +37,7 @@ namespace DriveAssistant_2_0_1.communication.messages
         public DeviceTextMessage(DeviceTextMessage obj)
         {
             configsize = obj.configsize;
-            config = obj.config;
+            config = obj.config == null ? null : (byte[])obj.config.Clone();
         }
 
         public int getSize()
