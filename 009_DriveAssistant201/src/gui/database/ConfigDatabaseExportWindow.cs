@@ -96,6 +96,7 @@ namespace DriveAssistant_2_0_1.gui.database
             {
                 base.Close();
                 this.filename = dialog.FileName;
+                this.comment = commentInput.Text;
 
                 if (File.Exists(System.IO.Path.Combine(DeviceInterface.userDataPath, "comment.template")))
                 {
