@@ -126,7 +126,15 @@ namespace DriveAssistant_2_0_1.gui.database
             {
                 // Overwrite is true because SaveFileDialog has already asked the user about
                 // replacing an existing file.
-                File.Copy(e.filename, dlg.FileName, true);
+                try
+                {
+                    File.Copy(e.filename, dlg.FileName, true);
+                }
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                {
+                    MessageToast toast = new MessageToast((String)FindResource("EXPORT_CONFIG_FAILED"), this, true);
+                    toast.Show();
+                }
             }
         }
 
