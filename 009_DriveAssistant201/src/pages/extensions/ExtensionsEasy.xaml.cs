@@ -34,7 +34,7 @@ namespace DriveAssistant_2_0_1.pages.extensions
         /// </summary>
         private void OnSetMotorRPMMaxForward(object sender, RoutedEventArgs e)
         {
-            if (communication.DriveAssistantDevice.getInstance().statusData.motor_rpm_valid!=0)
+            if (communication.DriveAssistantDevice.getInstance().statusData != null && communication.DriveAssistantDevice.getInstance().statusData.motor_rpm_valid!=0)
             {
                 communication.DriveAssistantDevice.getInstance().setConfigValue("system.motor_rpm_maxforward", communication.DriveAssistantDevice.getInstance().statusData.motor_rpm);
                 // Raised so listeners of the system config pick up the changed value.
@@ -46,7 +46,7 @@ namespace DriveAssistant_2_0_1.pages.extensions
         /// </summary>
         private void OnSetMotorRPMMaxReward(object sender, RoutedEventArgs e)
         {
-            if (communication.DriveAssistantDevice.getInstance().statusData.motor_rpm_valid != 0)
+            if (communication.DriveAssistantDevice.getInstance().statusData != null && communication.DriveAssistantDevice.getInstance().statusData.motor_rpm_valid != 0)
             {
                 communication.DriveAssistantDevice.getInstance().setConfigValue("system.motor_rpm_maxreward", communication.DriveAssistantDevice.getInstance().statusData.motor_rpm);
                 communication.DriveAssistantDevice.getInstance().fireSystemConfigAvailable();
