@@ -167,6 +167,9 @@ namespace DriveAssistant_2_0_1.pages.mode
         private void updateValue()
         {
             gain_fromrc.updateValue();
+            gain_type.updateValue();
+            gain_minspeed.updateValue();
+            gain_minspeed_enable.updateValue();
             gain.updateValue();
             suppression.updateValue();
             dualrate.updateValue();
