@@ -39,7 +39,7 @@ namespace DriveAssistant_2_0_1.pages.receiver
                 if(input != null)
                 {
                     // Index 18 has no input channel, so no level is shown for it.
-                    if(this.SelectedIndex != 18)
+                    if(this.SelectedIndex < 18)
                     {
                         this.progress.Value = input.channels[SelectedIndex];
                     }
