@@ -77,6 +77,10 @@ namespace DriveAssistant_2_0_1.util
                         throw ex;
                     }
                 }
+                else if (devicetext == null)
+                {
+                    throw new Exception("NO_RESPONSE");
+                }
                 else if (devicetext.messageID != 9)
                 {
                     throw new Exception("Device communication version mismatch");
