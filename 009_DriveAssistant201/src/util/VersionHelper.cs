@@ -204,7 +204,7 @@ namespace DriveAssistant_2_0_1.util
 
         /// <summary>
         /// Compares dotted numeric parts left to right and returns 1, -1 or 0, e.g. "1.10" against
-        /// "1.9" gives 1. Only as many parts as v1 has are compared.
+        /// "1.9" gives 1. Only as many parts as v1 has are compared; a part that v2 lacks counts as 0.
         /// </summary>
         public static int compareVersion(string v1, string v2)
         {
@@ -219,7 +219,7 @@ namespace DriveAssistant_2_0_1.util
             for (int i = 0; i < v1_parts.Length; i++)
             {
                 int p1 = Convert.ToInt32(v1_parts[i]);
-                int p2 = Convert.ToInt32(v2_parts[i]);
+                int p2 = i < v2_parts.Length ? Convert.ToInt32(v2_parts[i]) : 0;
                 if (p1 > p2)
                 {
                     return 1;
