@@ -35,7 +35,7 @@ namespace DriveAssistant_2_0_1.communication.messages
         public DeviceTextMessage(DeviceTextMessage obj)
         {
             this.configsize = obj.configsize;
-            this.config = obj.config;
+            this.config = obj.config == null ? null : (byte[])obj.config.Clone();
         }
 
 
