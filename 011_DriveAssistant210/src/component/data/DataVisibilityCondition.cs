@@ -74,7 +74,8 @@ namespace DriveAssistant_2_1_0.component.data
                 foreach (String var in variableList)
                 {
                     // Each variable name is replaced by the provider's current value as text.
-                    currentCondition = currentCondition.Replace(var, dataProvider.getValue(var).ToString());
+                    String value = dataProvider.getValue(var).ToString();
+                    currentCondition = Regex.Replace(currentCondition, @"(?<![^ ()=!|&<>])" + Regex.Escape(var) + @"(?![^ ()=!|&<>])", m => value);
                 }
                 //evaluate the resulting condition
                 ExpressionToken result = engine.Evaluate(currentCondition, false);
