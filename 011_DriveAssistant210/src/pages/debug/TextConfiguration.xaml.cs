@@ -113,7 +113,7 @@ namespace DriveAssistant_2_1_0.pages.debug {
                 nInput.Content = (string)FindResource("TEXTCONFIG_INPUT_TEXT_DEFAULT") + " " + value;
             } catch { }
 
-            Point relativeLocation = this.TranslatePoint(new Point(0, 0), item);
+            Point relativeLocation = item.TranslatePoint(new Point(0, 0), this);
             Point p = this.PointToScreen(relativeLocation);
             nInput.Left = p.X;
             nInput.Top = p.Y;
