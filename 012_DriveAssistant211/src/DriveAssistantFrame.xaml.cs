@@ -745,7 +745,7 @@ namespace DriveAssistant_2_0_1
 
         public void setupAssistandEnded()
         {
-            OnToolbarSelectionChanged(null, null);
+            switchTo((PageInterface)toolbar.selectedData);
         }
 
         /// <summary>
@@ -827,9 +827,13 @@ namespace DriveAssistant_2_0_1
                             deviceDescription = DriveAssistantDevice.getInstance().deviceInfo.description;
                         }
                         ConfigHelper.saveToFile(fileName, modeConfig, DriveAssistantDevice.getInstance().versionInfo, deviceName, deviceDescription, DeviceInterface.regkey.GetValue("Username", "").ToString(), comment);
+                        MessageToast toast = new MessageToast((string)FindResource("EXPORT_CONFIG_SUCCESSFUL"), Window.GetWindow(this), false);
+                        toast.Show();
                     }
                     catch
                     {
+                        MessageToast toast = new MessageToast((string)FindResource("EXPORT_CONFIG_FAILED"), Window.GetWindow(this), true);
+                        toast.Show();
                     }
                 }
             }
