@@ -192,7 +192,7 @@ namespace DriveAssistant_2_0_1.pages.debug
             }
 
             // Open that popup at exactly the position where the user has clicked into this box.
-            Point local = TranslatePoint(new Point(0, 0), item);
+            Point local = item.TranslatePoint(new Point(0, 0), this);
             Point global = PointToScreen(local);
 
             numberInput.Left = global.X;
