@@ -97,10 +97,11 @@ namespace DriveIllumination_Dispatcher.pages
         }
 
         // start update thread
+        String noCloseText = (String)FindResource("FIRMWAREUPDATE_RUNNING_NOCLOSE");
         var thread = new Thread(() => {
           // Closing is blocked from here until allowClose below; exceptions from the update are
           // swallowed, so allowClose is reached even when flashing throws.
-          DeviceDispatcher.launcher.preventClose((String)FindResource("FIRMWAREUPDATE_RUNNING_NOCLOSE"));
+          DeviceDispatcher.launcher.preventClose(noCloseText);
           // Set before updateFromFile, which reads this static page size.
           FirmwareUpdater.PAGESIZE = VersionHelper.getDeviceFirmwarePageSize(deviceVersion);
           bool success = false;
