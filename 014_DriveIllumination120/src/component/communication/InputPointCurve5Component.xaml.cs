@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -125,7 +126,16 @@ namespace DriveIllumination_1_2_0.component.communication
                         break;
                     }
                 }
-                long defaultValue = ConfigurationDefaultValues.getDefaults()[communicationName + ".point" + point];
+                long defaultValue = 0;
+                bool hasDefault = true;
+                try
+                {
+                    defaultValue = ConfigurationDefaultValues.getDefaults()[communicationName + ".point" + point];
+                }
+                catch (KeyNotFoundException)
+                {
+                    hasDefault = false;
+                }
                 string infoName = communicationName;
                 // Only "<name>.info" is looked up, with the generic missing-tooltip text as
                 // fallback; unlike the three-point editor there is no per-point text.
@@ -145,7 +155,7 @@ namespace DriveIllumination_1_2_0.component.communication
                 // the box under the pointer.
                 for (int i = 0; i < numerbox.Length; i++)
                 {
-                    numerbox[i].setToolTip(info, StringResource.getString(infoName), StringResource.getResourceString("TOOLTIP_DEFAULT") + " " + defaultValueText + "\r");
+                    numerbox[i].setToolTip(info, StringResource.getString(infoName), hasDefault ? StringResource.getResourceString("TOOLTIP_DEFAULT") + " " + defaultValueText + "\r" : "");
                 }
             }
         }
