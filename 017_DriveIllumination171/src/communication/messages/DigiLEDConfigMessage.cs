@@ -72,7 +72,7 @@ namespace DriveIllumination_1_7_1.communication.messages
             profile[8] = new DigiLEDConfigProfile(obj.profile[8]);
             profile[9] = new DigiLEDConfigProfile(obj.profile[9]);
             configsize = obj.configsize;
-            config = obj.config;
+            config = (byte[])obj.config.Clone();
 		}
 		
 		public int getSize() { return SIZE; }
