@@ -157,8 +157,8 @@ namespace DriveManager.communication
         }
         
         /// <summary>
-        /// The disabled entry, if present, is added first; OnComportSelectionChanged treats index 0
-        /// as "disabled".
+        /// The disabled entry, if present, is added first; OnComportSelectionChanged recognises the
+        /// special entries by their display text.
         /// </summary>
         protected override void OnDropDownOpened(EventArgs e)
         {
@@ -240,7 +240,7 @@ namespace DriveManager.communication
         }
 
         /// <summary>
-        /// Index 0 counts as disabled, even when that item is the automatic entry or a port. Port
+        /// The disabled and automatic entries are stored by their display text. Port
         /// items "COMn (desc)" are reduced to "COMn".
         /// </summary>
         private void OnComportSelectionChanged(Object sender, EventArgs e)
@@ -249,9 +249,9 @@ namespace DriveManager.communication
             if (this.SelectedItem != null)
             {
                 String name = this.SelectedItem.ToString();
-                if (this.SelectedIndex == 0) // DISABLED
+                if (name == this.DisabledPortName || name == this.AutomaticName) // DISABLED or AUTO
                 {
-                    SelectedComport = "";
+                    SelectedComport = name;
                     if (this.PortChanged != null)
                     {
                         this.PortChanged(this, new EventArgs());
@@ -262,7 +262,7 @@ namespace DriveManager.communication
                     {
                         noSelectionEvent = true;
                         this.Items.Clear();
-                        name = name.Substring(0, name.IndexOf('('));
+                        name = name.Substring(0, name.IndexOf('(')).Trim();
                         this.SelectedComport = name;
                         this.Items.Add(name.Trim());
                         this.SelectedIndex = 0;
