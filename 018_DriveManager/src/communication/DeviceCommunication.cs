@@ -158,6 +158,7 @@ namespace DriveManager.communication
             }
             catch
             {
+                throw;
             }
         }
     }
