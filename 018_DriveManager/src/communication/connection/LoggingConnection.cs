@@ -64,6 +64,7 @@ namespace DriveManager.communication.connection
         public void close()
         {
             logwriter.WriteLine("Connection closed");
+            logwriter.Dispose();
             connection.close();
         }
 
