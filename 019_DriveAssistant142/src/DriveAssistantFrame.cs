@@ -678,7 +678,7 @@ namespace DriveAssistant_1_4_2
 
         public void setupAssistandEnded()
         {
-            OnToolbarSelectionChanged(null, null);
+            switchTo((PageInterface)toolbar.selectedData);
         }
 
         private void OnModeMenuSelection( Object sender, PopupMenu.MainMenuEventArgs e)
