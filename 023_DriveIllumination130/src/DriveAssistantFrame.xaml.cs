@@ -548,7 +548,7 @@ namespace DriveIllumination_1_7_1
 
 		public void setupAssistandEnded()
 		{
-			OnToolbarSelectionChanged(null, null);
+			switchTo((PageInterface)toolbar.selectedData);
 		}
 
 		void OnModeMenuSelection(object sender, FenroNor.component.PopupMenu.MainMenuEventArgs e)
