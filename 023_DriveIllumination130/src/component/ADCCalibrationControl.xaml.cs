@@ -123,6 +123,7 @@ namespace DriveIllumination_1_7_1.component
         /// </summary>
         private class TransmitThread
         {
+            private readonly object sync = new object();
             private Thread thread;
             private int bec;
             private int drive;
@@ -132,42 +133,59 @@ namespace DriveIllumination_1_7_1.component
 
             public void transmit(int bec, int drive, bool forced = false)
             {
-                if (((bec != lastTransmitted_bec) || (drive != lastTransmitted_drive)) | forced)
+                lock (sync)
                 {
-                    this.bec = bec;
-                    this.drive = drive;
-                    this.forced = forced;
-
-                    // A running worker picks up new values at its next loop check.
-                    if (thread == null)
+                    if (((bec != lastTransmitted_bec) || (drive != lastTransmitted_drive)) | forced)
                     {
-                        thread = new Thread(worker);
-                        thread.Start();
+                        this.bec = bec;
+                        this.drive = drive;
+                        this.forced = forced;
+
+                        // A running worker picks up new values at its next loop check.
+                        if (thread == null)
+                        {
+                            thread = new Thread(worker);
+                            thread.Start();
+                        }
                     }
                 }
             }
 
             public void worker()
             {
-                while ((bec != lastTransmitted_bec) || (drive != lastTransmitted_drive) || forced)
+                while (true)
                 {
+                    int sendBec;
+                    int sendDrive;
+                    lock (sync)
+                    {
+                        if (!((bec != lastTransmitted_bec) || (drive != lastTransmitted_drive) || forced))
+                        {
+                            thread = null;
+                            drive = 0;
+                            break;
+                        }
+                        sendBec = bec;
+                        sendDrive = drive;
+                        forced = false;
+                    }
+
                     ADCCalibrationMessage ret = new ADCCalibrationMessage();
                     ret.function = 1;
-                    ret.drive = drive;
-                    ret.bec = bec;
+                    ret.drive = sendDrive;
+                    ret.bec = sendBec;
 
                     DriveIlluminationDevice.getInstance().sendMessageAndReceive(ADCCalibrationMessage.CALIBRATEADC, ret.getBuffer());
 
-                    lastTransmitted_bec = bec;
-                    lastTransmitted_drive = drive;
-                    forced = false;
+                    lock (sync)
+                    {
+                        lastTransmitted_bec = sendBec;
+                        lastTransmitted_drive = sendDrive;
+                    }
 
                     // Limits sending to at most about 50 messages per second.
                     Thread.Sleep(20);
                 }
-
-                thread = null;
-                drive = 0;
             }
         }
 
