@@ -354,7 +354,7 @@ namespace DriveAssistant_1_3_0
 
             // This check runs only until the first status with connection_id 0. After that the
             // Bluetooth tab is never hidden again for the life of this frame.
-            if (!firstStatusInfoReceived)
+            if (!firstStatusInfoReceived && status != null)
             {
                 if (status.connection_id == 0)
                 {
@@ -748,6 +748,12 @@ namespace DriveAssistant_1_3_0
                 {
                 statusTimer.Stop();
                 blinkTimer.Stop();
+
+                DriveAssistantDevice.getInstance().ConnectionStateChanged -= OnConnectionStateChanged;
+                DriveAssistantDevice.getInstance().SystemConfigChanged -= OnSystemConfigurationChanged;
+                DriveAssistantDevice.getInstance().SystemConfigAvailable -= OnSystemConfigurationAvailable;
+                DriveAssistantDevice.getInstance().StatusDataAvailable -= OnStatusDataAvailable;
+                WingstabiInterface.launcher.MainMenuSelection -= OnMainMenuSelection;
 
                 if (this.Parent is Grid)
                     ((Grid)this.Parent).Children.Remove(this);
