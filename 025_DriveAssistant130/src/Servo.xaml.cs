@@ -101,6 +101,7 @@ namespace DriveAssistant_1_3_0
             int servo;
             bool forced;
             int lastTransmitted = 0;
+            readonly object sync = new object();
 
             /// <summary>
             /// forced sends even an unchanged value, as the deactivation command on collapse needs.
@@ -111,13 +112,16 @@ namespace DriveAssistant_1_3_0
                 {
                     return;
                 }
-                this.value = value;
-                this.servo = servo;
-                this.forced = forced;
-                if (thread == null)
+                lock (sync)
                 {
-                    thread = new Thread(this.worker);
-                    thread.Start();
+                    this.value = value;
+                    this.servo = servo;
+                    this.forced = forced;
+                    if (thread == null)
+                    {
+                        thread = new Thread(this.worker);
+                        thread.Start();
+                    }
                 }
             }
 
@@ -135,8 +139,18 @@ namespace DriveAssistant_1_3_0
                     forced = false;
                     Thread.Sleep(20);
                 }
-                this.thread = null;
-                this.servo = 0;
+                lock (sync)
+                {
+                    // A request that arrived while the loop was ending gets a new worker.
+                    if (this.value != lastTransmitted || forced)
+                    {
+                        thread = new Thread(this.worker);
+                        thread.Start();
+                        return;
+                    }
+                    this.thread = null;
+                    this.servo = 0;
+                }
 
             }
 
