@@ -75,7 +75,14 @@ namespace DriveAssistantViewer
             if (Environment.GetCommandLineArgs().Length == 2)
             {
                 String filename = Environment.GetCommandLineArgs()[1];
-                openFile(filename);
+                try
+                {
+                    openFile(filename);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message, Title, MessageBoxButton.OK, MessageBoxImage.Error);
+                }
             }
 
             new FramePositionSaver(this, "SOFTWARE\\VALLATEC-Tech\\Drive Assistant Viewer", true, "");
@@ -113,8 +120,9 @@ namespace DriveAssistantViewer
                 {
                     saveFile(fileDlg.FileName);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    MessageBox.Show(ex.Message, Title, MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
 
