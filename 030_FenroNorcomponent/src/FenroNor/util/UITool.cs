@@ -246,14 +246,31 @@ namespace FenroNor.util
 		{
 			int width = bitmapSource.PixelWidth;
 			int height = bitmapSource.PixelHeight;
+			bitmapSource = new FormatConvertedBitmap(bitmapSource, PixelFormats.Pbgra32, null, 0);
 			// Bytes per pixel are rounded up to whole bytes; at 32 bpp a 100-pixel row takes 400
 			// bytes.
 			int stride = width * ((bitmapSource.Format.BitsPerPixel + 7) / 8);
 			IntPtr ptr = System.Runtime.InteropServices.Marshal.AllocHGlobal(height * stride);
-			bitmapSource.CopyPixels(new System.Windows.Int32Rect(0, 0, width, height), ptr, height * stride, stride);
-			// The bitmap reads pixels straight from the unmanaged buffer, so that buffer has to
-			// stay alive as long as the bitmap does.
-			System.Drawing.Bitmap btmp = new System.Drawing.Bitmap(width, height, stride, System.Drawing.Imaging.PixelFormat.Format32bppPArgb, ptr);
+			System.Drawing.Bitmap btmp;
+			try
+			{
+				bitmapSource.CopyPixels(new System.Windows.Int32Rect(0, 0, width, height), ptr, height * stride, stride);
+				// The wrapper reads pixels straight from the unmanaged buffer, so they are copied
+				// into a bitmap of its own before the buffer is freed.
+				using (System.Drawing.Bitmap view = new System.Drawing.Bitmap(width, height, stride, System.Drawing.Imaging.PixelFormat.Format32bppPArgb, ptr))
+				{
+					btmp = new System.Drawing.Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
+					using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(btmp))
+					{
+						g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
+						g.DrawImage(view, new System.Drawing.Rectangle(0, 0, width, height), 0, 0, width, height, System.Drawing.GraphicsUnit.Pixel);
+					}
+				}
+			}
+			finally
+			{
+				System.Runtime.InteropServices.Marshal.FreeHGlobal(ptr);
+			}
 			return btmp;
 		}
 
@@ -297,8 +314,9 @@ namespace FenroNor.util
 			imageAttributes.SetColorMatrix(new System.Drawing.Imaging.ColorMatrix(ptsArray), System.Drawing.Imaging.ColorMatrixFlag.Default, System.Drawing.Imaging.ColorAdjustType.Bitmap);
 			imageAttributes.SetGamma(gammaCorrection, System.Drawing.Imaging.ColorAdjustType.Bitmap);
 			System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(newImage);
-			// Draws the original over its clone through the matrix, so the result keeps the source
-			// size and pixel format.
+			g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
+			// Replaces the clone's pixels with the original drawn through the matrix, so the result
+			// keeps the source size and pixel format.
 			g.DrawImage(originalImage, new System.Drawing.Rectangle(0, 0, newImage.Width, newImage.Height), 0, 0, rect.Width, rect.Height, System.Drawing.GraphicsUnit.Pixel, imageAttributes);
 			g.Flush();
 			return newImage;
