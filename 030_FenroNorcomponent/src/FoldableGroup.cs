@@ -214,6 +214,12 @@ namespace FenroNor.component
         /// </summary>
         public void convertDescriptors()
         {
+            // Once the template parts exist, Expand has set each child's Visibility from the fold
+            // state, so the children are shown while the descriptors record their visibility, then
+            // the fold state is restored. Nested groups do the same in the recursion below.
+            Boolean expandState = Expand;
+            Boolean hasHandles = this.contentExpand != null;
+            if (hasHandles) Expand = true;
             // Iterate through the children, i f we find a FrameworkElement set the according tag descriptor
             // Also ensure that all children are visited that are sub items
             foreach ( UIElement element in ((StackPanel)Content).Children)                
@@ -252,6 +258,7 @@ namespace FenroNor.component
                     ((FoldableGroup)element).convertDescriptors();
                 }
             }
+            if (hasHandles) Expand = expandState;
         }
 
         // sets the element to visible or hidden
