@@ -47,6 +47,12 @@ namespace FenroNor.component
 
         public void onTimerClose(Object sender, EventArgs args)
         {
+            DispatcherTimer timer = sender as DispatcherTimer;
+            if (timer != null)
+            {
+                timer.Stop();
+                timer.Tick -= onTimerClose;
+            }
             this.Close();
         }
 
