@@ -20,9 +20,9 @@ namespace FenroNor.component
 		  switch (reader.NodeType)
 		  {
 			case XmlNodeType.Element:
-			  // Every element sets the key, so text belongs to the nearest preceding element that
-			  // has a name attribute.
-			  key = reader.GetAttribute("name");
+			  // Only elements with a name attribute set the key, so text belongs to the nearest
+			  // preceding element that has a name attribute.
+			  key = reader.GetAttribute("name") ?? key;
 			  break;
 			case XmlNodeType.Text:
 			  // A duplicate name throws on Add. The literal two-character sequence backslash-n
