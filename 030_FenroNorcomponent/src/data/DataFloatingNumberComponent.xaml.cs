@@ -52,9 +52,11 @@ namespace FenroNor.component.data
 		private void OnLoaded(object sender, System.Windows.RoutedEventArgs e) {
 			// Unloaded keeps the flags, so a control that is loaded again resubscribes here.
 			if ( communicationValueAvailableRegistered ) { // reset after Unloaded
+				communicationProvider.ValueAvailable -= OnSystemConfiguration;
 				communicationProvider.ValueAvailable += OnSystemConfiguration;
 			}
 			if ( communicationValueChangeRegistered ) { // reset after Unloaded
+				communicationProvider.ValueChange -= OnSystemConfiguration;
 				communicationProvider.ValueChange += OnSystemConfiguration;
 			}
 
