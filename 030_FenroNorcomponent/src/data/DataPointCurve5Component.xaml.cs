@@ -80,16 +80,20 @@ namespace FenroNor.component.data {
             if (communicationValueAvailableRegistered) {
                 // Loaded can follow an Unloaded that removed these handlers; without reattaching,
                 // the control would stop following provider updates after being reparented.
+                communicationProvider.ValueAvailable -= OnSystemConfiguration;
                 communicationProvider.ValueAvailable += OnSystemConfiguration;
             }
 
             if (communicationValueChangeRegistered)
             {
+                communicationProvider.ValueChange -= OnSystemConfiguration;
                 communicationProvider.ValueChange += OnSystemConfiguration;
             }
 
             if (communicationSmoothRegistered)
             {
+                communicationProvider.ValueAvailable -= OnConfigurationChangeSmooth;
+                communicationProvider.ValueChange -= OnConfigurationChangeSmooth;
                 communicationProvider.ValueAvailable += OnConfigurationChangeSmooth;
                 communicationProvider.ValueChange += OnConfigurationChangeSmooth;
             }
