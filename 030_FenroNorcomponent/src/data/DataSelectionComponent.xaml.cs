@@ -47,10 +47,12 @@ namespace FenroNor.component.data {
             {
                 // Reattaches handlers removed by OnUnloaded so the control keeps following the
                 // provider after being reparented.
+                communicationProvider.ValueAvailable -= OnSystemConfiguration;
                 communicationProvider.ValueAvailable += OnSystemConfiguration;
             }
             if (communicationValueChangeRegistered)
             {
+                communicationProvider.ValueChange -= OnSystemConfiguration;
                 communicationProvider.ValueChange += OnSystemConfiguration;
             }
 
@@ -132,7 +134,7 @@ namespace FenroNor.component.data {
                         // special AUTO: get CommunicationName
                         if (value.ToUpper() == "AUTO" && CommunicationName != null && CommunicationName != "")
                         {
-                            LookupName = CommunicationName;
+                            LookupName = itsa[0];
                         }
                         string[] ida = itsa[1].Split(',');
                         foreach (string itid in ida)
