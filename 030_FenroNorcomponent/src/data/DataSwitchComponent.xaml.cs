@@ -52,9 +52,15 @@ namespace FenroNor.component.data
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
             if (communicationValueAvailableRegistered)
+            {
+                communicationProvider.ValueAvailable -= OnSystemConfiguration;
                 communicationProvider.ValueAvailable += OnSystemConfiguration;
+            }
             if (communicationValueChangeRegistered)
+            {
+                communicationProvider.ValueChange -= OnSystemConfiguration;
                 communicationProvider.ValueChange += OnSystemConfiguration;
+            }
             if (AutoUpdateOnLoad)
             {
                 updateValue();
