@@ -18,10 +18,10 @@ namespace FenroNor.component.data
 		if(condition != null && condition != "")
 	  {
 		// replace operands
-		  condition = condition.Replace("BITAND", "&");
-		  condition = condition.Replace("BITOR", "|");
-		  condition = condition.Replace("AND", "&&");
-		  condition = condition.Replace("OR", "||");
+		  condition = Regex.Replace(condition, @"\bBITAND\b", "&");
+		  condition = Regex.Replace(condition, @"\bBITOR\b", "|");
+		  condition = Regex.Replace(condition, @"\bAND\b", "&&");
+		  condition = Regex.Replace(condition, @"\bOR\b", "||");
 
 		  this.condition = condition;
 
@@ -57,9 +57,11 @@ namespace FenroNor.component.data
 		string local_condition = condition;
 		foreach (string s in variableList)
 		{
-		  // Plain text replacement, so a variable name inside another name or inside a value is
+		  // Only whole tokens are replaced, but a variable name inside an already inserted value is
 		  // replaced too.
-		  local_condition = local_condition.Replace(s, dataProvider.getValue(s).ToString());
+		  string value = dataProvider.getValue(s).ToString();
+		  local_condition = Regex.Replace(local_condition,
+			  @"(?<![^ ()=!|&<>])" + Regex.Escape(s) + @"(?![^ ()=!|&<>])", m => value);
 		}
 
 		var v = eval.Evaluate(local_condition, false);
