@@ -52,14 +52,16 @@ namespace FenroNor.component.data
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
-            // Loaded also fires the first time after the setters already subscribed, so that first
-            // load adds the handler a second time and each event then triggers two refreshes.
+            // Loaded also fires the first time after the setters already subscribed, so any existing
+            // handler is removed before it is added again.
             if( communicationValueAvailableRegistered )
             {
+                this.communicationProvider.ValueAvailable -= OnSystemConfiguration;
                 this.communicationProvider.ValueAvailable += OnSystemConfiguration;
             }
             if( communicationValueChangeRegistered)
             {
+                this.communicationProvider.ValueChange -= OnSystemConfiguration;
                 this.communicationProvider.ValueChange += OnSystemConfiguration;
             }
             if( AutoUpdateOnLoad )
