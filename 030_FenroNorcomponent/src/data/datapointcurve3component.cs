@@ -66,21 +66,25 @@ namespace FenroNor.component.data
         private bool communicationValueChangeRegistered = false;
         private bool communicationSmoothRegistered = false;
         /// <summary>
-        /// Loaded also fires the first time after the setters already subscribed, so that first
-        /// load adds the handlers a second time.
+        /// Loaded also fires the first time after the setters already subscribed, so each handler
+        /// is removed before it is added again.
         /// </summary>
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
             if (communicationValueAvailableRegistered)
             {
+                this.communicationProvider.ValueAvailable -= OnSystemConfiguration;
                 this.communicationProvider.ValueAvailable += OnSystemConfiguration;
             }
             if (communicationValueChangeRegistered)
             {
+                this.communicationProvider.ValueChange -= OnSystemConfiguration;
                 this.communicationProvider.ValueChange += OnSystemConfiguration;
             }
             if( communicationSmoothRegistered)
             {
+                this.communicationProvider.ValueAvailable -= OnConfigurationChangeSmooth;
+                this.communicationProvider.ValueChange -= OnConfigurationChangeSmooth;
                 this.communicationProvider.ValueAvailable += OnConfigurationChangeSmooth;
                 this.communicationProvider.ValueChange += OnConfigurationChangeSmooth;
             }
