@@ -90,7 +90,7 @@ namespace DriveAssistant_2_0_1.pages.extensions
         private void OnSetMotorRPMMaxForward(object sender, RoutedEventArgs e)
         {
             // The rpm is only copied while the device flags it as valid.
-            if (DriveAssistantDevice.getInstance().statusData.motor_rpm_valid != 0)
+            if (DriveAssistantDevice.getInstance().statusData != null && DriveAssistantDevice.getInstance().statusData.motor_rpm_valid != 0)
             {
                 DriveAssistantDevice.getInstance().setConfigValue("system.motor_rpm_maxforward",
                     DriveAssistantDevice.getInstance().statusData.motor_rpm);
@@ -107,7 +107,7 @@ namespace DriveAssistant_2_0_1.pages.extensions
         /// <param name="e"></param>
         private void OnSetMotorRPMMaxReward(object sender, RoutedEventArgs e)
         {
-            if (DriveAssistantDevice.getInstance().statusData.motor_rpm_valid != 0)
+            if (DriveAssistantDevice.getInstance().statusData != null && DriveAssistantDevice.getInstance().statusData.motor_rpm_valid != 0)
             {
                 DriveAssistantDevice.getInstance().setConfigValue("system.motor_rpm_maxreward",
                     DriveAssistantDevice.getInstance().statusData.motor_rpm);
