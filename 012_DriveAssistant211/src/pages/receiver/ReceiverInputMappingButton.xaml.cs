@@ -50,8 +50,8 @@ namespace DriveAssistant_2_0_1.pages.receiver
                 RAWRCInputMessage input = DriveAssistantDevice.getInstance().rcInput;
                 if (input != null)
                 {
-                    // Index 18 is "not assigned" and has no input value to show.
-                    if (SelectedIndex != 18) {
+                    // Index 18 ("not assigned") and above have no input value to show.
+                    if (SelectedIndex < 18) {
                         progress.Value = input.channels[SelectedIndex];
                     }
 
