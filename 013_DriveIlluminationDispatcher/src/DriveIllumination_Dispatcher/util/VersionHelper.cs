@@ -155,7 +155,7 @@ namespace DriveIllumination_Dispatcher.util
 
         /// <summary>
         /// Compares part by part as numbers, so "1.10" is greater than "1.9". Only v1's parts are
-        /// walked, so v2 needs at least as many parts. "1.2" against "1.2.3" gives 0. Non-numeric
+        /// walked; missing parts of v2 count as 0. "1.2" against "1.2.3" gives 0. Non-numeric
         /// parts such as "empty" or "Testing 1" make Convert.ToInt32 throw FormatException.
         /// </summary>
         public static int compareVersion(string v1, string v2) 
@@ -169,7 +169,7 @@ namespace DriveIllumination_Dispatcher.util
             for (int i = 0; i < digit1.Length; i++)
             {
                 int d1 = Convert.ToInt32(digit1[i]);
-                int d2 = Convert.ToInt32(digit2[i]);
+                int d2 = i < digit2.Length ? Convert.ToInt32(digit2[i]) : 0;
                 if (d1 > d2)
                     return 1;
                 else if (d1 < d2)
