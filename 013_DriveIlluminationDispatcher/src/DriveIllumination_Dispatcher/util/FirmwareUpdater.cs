@@ -61,7 +61,7 @@ namespace DriveIllumination_Dispatcher.util
             {
                 this.page = obj.page;
                 this.flags = obj.flags;
-                this.data = obj.data;
+                this.data = (byte[])obj.data.Clone();
             }
 
             public int getSize()

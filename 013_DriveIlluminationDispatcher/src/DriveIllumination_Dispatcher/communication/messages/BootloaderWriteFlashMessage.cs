@@ -33,7 +33,7 @@ namespace DriveIllumination_Dispatcher.communication.messages
     		{
     			page=obj.page;
     			flags=obj.flags;
-    			data=obj.data;
+    			data=(byte[])obj.data.Clone();
     		}
     		
     		public static int getSize()
