@@ -63,9 +63,11 @@ namespace FenroNor.component.data
 			// Unloaded removes the handlers but keeps the flags, so a control that is loaded again
 			// resubscribes here.
 			if ( communicationValueAvailableRegistered ) { // reset after Unloaded
+				communicationProvider.ValueAvailable -= OnSystemConfiguration;
 				communicationProvider.ValueAvailable += OnSystemConfiguration;
 			}
 			if ( communicationValueChangeRegistered ) { // reset after Unloaded
+				communicationProvider.ValueChange -= OnSystemConfiguration;
 				communicationProvider.ValueChange += OnSystemConfiguration;
 			}
 
