@@ -53,22 +53,26 @@ namespace DriveAssistant_2_0_1
         {
             private Thread thread;
             private int value, servo, type, lastTransmitted;
+            private readonly object sync = new object();
 
             public void transmit(int servo, int type, int value)
             {
                 if (value != this.lastTransmitted)
                 {
-                    // While the worker sends one type, values of another type are dropped. type
-                    // returns to 0 only when the worker ends.
-                    if (type == this.type || this.type == 0)
+                    lock (sync)
                     {
-                        this.value = value;
-                        this.type = type;
-                        this.servo = servo;
-                        if (this.thread == null)
+                        // While the worker sends one type, values of another type are dropped.
+                        // type returns to 0 only when the worker ends.
+                        if (type == this.type || this.type == 0)
                         {
-                            this.thread = new Thread(this.worker);
-                            this.thread.Start();
+                            this.value = value;
+                            this.type = type;
+                            this.servo = servo;
+                            if (this.thread == null)
+                            {
+                                this.thread = new Thread(this.worker);
+                                this.thread.Start();
+                            }
                         }
                     }
                 }
@@ -93,10 +97,20 @@ namespace DriveAssistant_2_0_1
                     // Wait some time to prevent device from jamming
                     Thread.Sleep(100);
                 }
-                // Clearing the thread lets the next transmit start a new worker.
-                this.thread = null;
-                type = 0;
-                servo = 0;
+                lock (sync)
+                {
+                    // A value that arrived while the loop was ending gets a new worker.
+                    if (value != lastTransmitted)
+                    {
+                        this.thread = new Thread(this.worker);
+                        this.thread.Start();
+                        return;
+                    }
+                    // Clearing the thread lets the next transmit start a new worker.
+                    this.thread = null;
+                    type = 0;
+                    servo = 0;
+                }
             }
         }
 
