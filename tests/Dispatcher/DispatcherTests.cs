@@ -126,6 +126,13 @@ namespace Tests.Dispatcher
             }
         }
 
+        [Fact]
+        public void AVersionWithMorePartsComparesAsIfTheShorterOneEndedInZeros()
+        {
+            Assert.Equal(1, VersionHelper.compareVersion("1.7.1.1", "1.7.1"));
+            Assert.Equal(0, VersionHelper.compareVersion("1.7.1.0", "1.7.1"));
+        }
+
         private class BreakingConnection : DataConnectionInterface
         {
             public bool broken, closed;

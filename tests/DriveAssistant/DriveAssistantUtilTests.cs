@@ -121,5 +121,12 @@ namespace Tests.DriveAssistant
             }
             Assert.Empty(wrong);
         }
+
+        [Fact]
+        public void AVersionWithMorePartsComparesAsIfTheShorterOneEndedInZeros()
+        {
+            Assert.Equal(1, VersionHelper.compareVersion("2.1.1.1", "2.1.1"));
+            Assert.Equal(0, VersionHelper.compareVersion("2.1.1.0", "2.1.1"));
+        }
     }
 }

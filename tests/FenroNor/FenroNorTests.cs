@@ -75,6 +75,10 @@ namespace Tests.FenroNor
             Assert.Equal("Mode 1", strings.getString("MAIN_MODE1"));
             Assert.Equal("two\nlines", strings.getString("INFO"));
             Assert.Equal("", strings.getString("MAIN_MODE9"));
+
+            // text inside an unnamed child element belongs to the named element around it
+            strings.loadFromString("<resources><string name=\"BOLD\"><b>bold</b></string></resources>");
+            Assert.Equal("bold", strings.getString("BOLD"));
         }
     }
 }
