@@ -44,8 +44,8 @@ namespace DriveAssistant_2_0_1
             AppDomain.CurrentDomain.AssemblyResolve += (sender, args) =>
             {
                 Assembly dep = null;
-                var androidReferenceAssemblyName = new AssemblyName(args.Name).Name + ".dll";
-                var manifestResourceName = Array.Find(GetType().Assembly.GetManifestResourceNames(), element => element.EndsWith(androidReferenceAssemblyName));
+                var assemblyFileName = new AssemblyName(args.Name).Name + ".dll";
+                var manifestResourceName = Array.Find(GetType().Assembly.GetManifestResourceNames(), element => element.EndsWith(assemblyFileName));
                 if (manifestResourceName != null)
                 {
                     using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(manifestResourceName))

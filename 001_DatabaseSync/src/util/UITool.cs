@@ -215,9 +215,9 @@ namespace DatabaseSync.util {
 		}
 		//--------------------------------------------------------------------
 		public static Point realPixelsToWpf(Window w, Point p) {
-			var temp = PresentationSource.FromVisual(w);
+			var source = PresentationSource.FromVisual(w);
 			// Throws when the window has no presentation source yet.
-			return temp.CompositionTarget.TransformFromDevice.Transform(p);
+			return source.CompositionTarget.TransformFromDevice.Transform(p);
 		}
 
 		//http://stackoverflow.com/questions/3546242/how-to-create-an-icon-out-of-a-wpf-visual/25217860#25217860

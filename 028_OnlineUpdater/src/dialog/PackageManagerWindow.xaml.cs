@@ -22,7 +22,7 @@ namespace OnlineUpdater.dialog
         public PackageManagerWindow(string appDir, string locale)
         {
             this.InitializeComponent();
-            new NoBorderWindowMoveHandler((Window) this, (UIElement) this.header);
+            new NoBorderWindowMoveHandler(this, this.header);
             base.KeyDown += new KeyEventHandler(this.OnKeyDown);
             this.packageManager = new PackageManager(appDir, locale);
             // Selection saved earlier; package names missing from it fall back to each
@@ -68,7 +68,7 @@ namespace OnlineUpdater.dialog
                 }
                 // Children are added in sorted order and getSelection reads them back in that
                 // order.
-                this.packageList.Children.Add((UIElement) element);
+                this.packageList.Children.Add(element);
             }
         }
 
@@ -107,12 +107,12 @@ namespace OnlineUpdater.dialog
             if (base.Owner != null)
             {
                 Point displayScaling = UITool.getDisplayScaling(base.Owner);
-                Point point2 = base.Owner.PointToScreen(new Point(0.0, 0.0));
+                Point ownerOrigin = base.Owner.PointToScreen(new Point(0.0, 0.0));
                 // Screen coordinates are divided by display scaling to get device-independent
                 // units, then the window is centred horizontally on the owner and placed 50 units
                 // below its top.
-                base.Left = ((point2.X / displayScaling.X) + (base.Owner.ActualWidth / 2.0)) - (base.ActualWidth / 2.0);
-                base.Top = (point2.Y / displayScaling.Y) + 50.0;
+                base.Left = ((ownerOrigin.X / displayScaling.X) + (base.Owner.ActualWidth / 2.0)) - (base.ActualWidth / 2.0);
+                base.Top = (ownerOrigin.Y / displayScaling.Y) + 50.0;
             }
             // Runs only on first activation; without the unsubscribe every refocus would scale the
             // size again.

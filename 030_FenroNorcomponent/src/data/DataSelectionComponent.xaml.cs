@@ -125,38 +125,38 @@ namespace FenroNor.component.data {
                     // complex case (Multi ID) ( Basename:1,5-7 )
                     if (LookupName.Contains(':'))
                     {
-                        String[] itsa = LookupName.Split(':');
-                        if (itsa.Length != 2)
+                        String[] nameAndIds = LookupName.Split(':');
+                        if (nameAndIds.Length != 2)
                         {
                             throw new Exception("Unknown format: " + LookupName);
                         }
-                        LookupName = itsa[0];
+                        LookupName = nameAndIds[0];
                         // special AUTO: get CommunicationName
                         if (value.ToUpper() == "AUTO" && CommunicationName != null && CommunicationName != "")
                         {
-                            LookupName = itsa[0];
+                            LookupName = nameAndIds[0];
                         }
-                        string[] ida = itsa[1].Split(',');
-                        foreach (string itid in ida)
+                        string[] idSpecs = nameAndIds[1].Split(',');
+                        foreach (string idSpec in idSpecs)
                         {
                             // multi id
-                            if (itid.Contains('-'))
+                            if (idSpec.Contains('-'))
                             {
-                                string[] mitid = itid.Split('-');
-                                if (mitid.Length != 2)
+                                string[] bounds = idSpec.Split('-');
+                                if (bounds.Length != 2)
                                 {
-                                    throw new Exception("Unknown format: " + itid); 
+                                    throw new Exception("Unknown format: " + idSpec); 
                                 }
-                                for (int itidx = Convert.ToInt32(mitid[0]); itidx <= Convert.ToInt32(mitid[1]); itidx++)
+                                for (int id = Convert.ToInt32(bounds[0]); id <= Convert.ToInt32(bounds[1]); id++)
                                 {
                                     // Ids whose provider name is empty are skipped, so a range can
                                     // yield fewer items than it spans.
-                                    addSelectionItem(LookupName, Convert.ToInt32(itidx));
+                                    addSelectionItem(LookupName, id);
                                 }
                             }
                             else
                             {
-                                addSelectionItem(LookupName, Convert.ToInt32(itid));
+                                addSelectionItem(LookupName, Convert.ToInt32(idSpec));
                             }
                         }
                         return;

@@ -34,17 +34,17 @@ namespace DriveAssistant.util
             {
                 if (theEntry.IsFile)
                 {
-                    MemoryStream baP = new MemoryStream();
+                    MemoryStream entryData = new MemoryStream();
                     // copy stream to byte array
-                    s.CopyTo(baP);
+                    s.CopyTo(entryData);
                     // Only the first Length bytes of GetBuffer() are valid, since the buffer can
                     // be larger than the data.
-                    baP.Flush();
+                    entryData.Flush();
 
                     // process comment
                     if (theEntry.Name == "Comment.txt")
                     {
-                        comment = Encoding.UTF8.GetString(baP.GetBuffer(), 0, (int)baP.Length);
+                        comment = Encoding.UTF8.GetString(entryData.GetBuffer(), 0, (int)entryData.Length);
                     }
 
                     // process setup
@@ -52,16 +52,16 @@ namespace DriveAssistant.util
                     {
                         // ASCII decoding turns any byte above 127 into '?', so keys and values
                         // must be plain ASCII.
-                        setup = (new ASCIIEncoding()).GetString(baP.GetBuffer(), 0, (int)baP.Length);
+                        setup = (new ASCIIEncoding()).GetString(entryData.GetBuffer(), 0, (int)entryData.Length);
                     }
 
                     // process device info
                     if (theEntry.Name == "DeviceInfo.txt")
                     {
-                        deviceInfo = (new ASCIIEncoding()).GetString(baP.GetBuffer(), 0, (int)baP.Length);
+                        deviceInfo = (new ASCIIEncoding()).GetString(entryData.GetBuffer(), 0, (int)entryData.Length);
                     }
 
-                    baP.Close();
+                    entryData.Close();
                 }
             }
             s.Close();

@@ -238,8 +238,8 @@ namespace FenroNor.util
 		public static Point realPixelsToWpf(Window w, Point p)
 		{
 			PresentationSource source = PresentationSource.FromVisual(w);
-			Matrix transformToDevice = source.CompositionTarget.TransformFromDevice;
-			return transformToDevice.Transform(p);
+			Matrix transformFromDevice = source.CompositionTarget.TransformFromDevice;
+			return transformFromDevice.Transform(p);
 		}
 
 		public static System.Drawing.Bitmap convertToBitmap(BitmapSource bitmapSource)
@@ -404,8 +404,8 @@ namespace FenroNor.util
 
 		public static Size measureString(string text, System.Windows.Media.FontFamily fontFamily, FontStyle fontStyle, FontWeight fontWeight, FontStretch fontStretch, double fontSize)
 		{
-			FormattedText text2 = new FormattedText(text, System.Globalization.CultureInfo.CurrentCulture, System.Windows.FlowDirection.LeftToRight, new Typeface(fontFamily, fontStyle, fontWeight, fontStretch), fontSize, Brushes.Black);
-			return new Size(text2.Width, text2.Height);
+			FormattedText formattedText = new FormattedText(text, System.Globalization.CultureInfo.CurrentCulture, System.Windows.FlowDirection.LeftToRight, new Typeface(fontFamily, fontStyle, fontWeight, fontStretch), fontSize, Brushes.Black);
+			return new Size(formattedText.Width, formattedText.Height);
 		}
 
 		/// <summary>
