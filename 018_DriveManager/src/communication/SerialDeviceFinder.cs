@@ -49,8 +49,7 @@ namespace DriveManager.communication
 
             if (searchThread == null)
             {
-                ThreadStart method = search;
-                searchThread = new Thread(method);
+                searchThread = new Thread(search);
 
                 searchThread.Start();
             }

@@ -123,8 +123,7 @@ namespace DriveAssistant_2_0_1.pages.debug
         {
             // A new instance is created on every press, so its list is rebuilt from the current
             // configuration each time.
-            TextConfiguration ttt = new TextConfiguration();
-            pageSwitch.switchTo(ttt);
+            pageSwitch.switchTo(new TextConfiguration());
         }
 
         /// <summary>

@@ -40,8 +40,7 @@ namespace DriveManager.communication.connection
             messageCoder = new MessageCoder(this);
 
             // The send thread runs until close sets device to null and signals it.
-            Thread sendThread2 = new Thread(sendThread);
-            sendThread2.Start();
+            new Thread(sendThread).Start();
         }
 
         public int getBaseReadTimeOut()
