@@ -38,7 +38,7 @@ namespace DriveAssistant_2_0_1.communication.messages
 
         public int getSize()
         {
-            return 6;
+            return SIZE;
         }
         public string getName()
         {

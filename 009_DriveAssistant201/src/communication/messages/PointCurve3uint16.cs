@@ -36,12 +36,9 @@ namespace DriveAssistant_2_0_1.communication.messages
             this.point3 = obj.point3;
         }
 
-        /// <summary>
-        /// Must stay 6 and equal to SIZE; the two length checks depend on it.
-        /// </summary>
         public int getSize()
         {
-            return 6;
+            return SIZE;
         }
         public string getName()
         {

@@ -36,13 +36,9 @@ namespace DriveAssistant_2_0_1.communication.messages
             this.point3 = obj.point3;
         }
 
-        /// <summary>
-        /// Keep this equal to SIZE, because the length checks call this method rather than reading
-        /// the constant.
-        /// </summary>
         public int getSize()
         {
-            return 3;
+            return SIZE;
         }
         public string getName()
         {

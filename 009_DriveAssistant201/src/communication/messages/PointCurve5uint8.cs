@@ -43,7 +43,7 @@ namespace DriveAssistant_2_0_1.communication.messages
 
         public int getSize()
         {
-            return 5;
+            return SIZE;
         }
         public string getName()
         {

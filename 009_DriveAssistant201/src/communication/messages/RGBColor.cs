@@ -39,7 +39,7 @@ namespace DriveAssistant_2_0_1.communication.messages
 
         public int getSize()
         {
-            return 3;
+            return SIZE;
         }
         public string getName()
         {

@@ -57,8 +57,7 @@ namespace DriveAssistant_2_0_1.communication.messages
         // total message size
         public int getSize()
         {
-            // Must stay equal to SIZE and to the four bytes getBuffer writes.
-            return 4;
+            return SIZE;
         }
 
         // get message type

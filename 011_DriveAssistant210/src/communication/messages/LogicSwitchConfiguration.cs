@@ -62,8 +62,7 @@ namespace DriveAssistant_2_0_1.communication.messages
         // total message size
         public int getSize()
         {
-            // Must stay equal to SIZE and to the bytes getBuffer writes (1+1+2+2 = 6).
-            return 6;
+            return SIZE;
         }
 
         // get message type

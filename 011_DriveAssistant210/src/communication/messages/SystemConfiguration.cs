@@ -279,15 +279,13 @@ namespace DriveAssistant_2_0_1.communication.messages
             position += 1;
             mode1_visible = NumberConvert.getUInt8(buffer, position);
             position += 1;
-            // Offset 7. Three servo blocks at a fixed 12 bytes each, ending at 43. The stride is
-            // set here, not taken from ServoConfiguration, so it must match what its getBuffer
-            // produces.
+            // Offset 7. Three servo blocks at 12 bytes each, ending at 43.
             rcout[0].fromBuffer(buffer, position);
-            position += 12;
+            position += ServoConfiguration.SIZE;
             rcout[1].fromBuffer(buffer, position);
-            position += 12;
+            position += ServoConfiguration.SIZE;
             rcout[2].fromBuffer(buffer, position);
-            position += 12;
+            position += ServoConfiguration.SIZE;
 
             // Offset 43. The gyro settings take 5 bytes because sensor_deadband is 2 bytes wide.
             sensor_orientation = NumberConvert.getUInt8(buffer, position);
@@ -310,7 +308,7 @@ namespace DriveAssistant_2_0_1.communication.messages
             // Offset 51. The channel mapping is 4 bytes. setDefaultValues sets four members of it:
             // stear, throttle, mode and gain.
             rcin_channelmapping.fromBuffer(buffer, position);
-            position += 4;
+            position += ChannelMapping.SIZE;
             rcin_deadband = NumberConvert.getUInt8(buffer, position);
             position += 1;
             rcin_startup_delay = NumberConvert.getUInt8(buffer, position);
@@ -349,11 +347,11 @@ namespace DriveAssistant_2_0_1.communication.messages
 
             // Offset 71. Three colours at 3 bytes each, ending at 80.
             modecolor[0].fromBuffer(buffer, position);
-            position += 3;
+            position += RGBColor.SIZE;
             modecolor[1].fromBuffer(buffer, position);
-            position += 3;
+            position += RGBColor.SIZE;
             modecolor[2].fromBuffer(buffer, position);
-            position += 3;
+            position += RGBColor.SIZE;
 
             // Offset 80. The brightness byte plus six rotary-switch bytes end at 87.
             ledbrightness = NumberConvert.getUInt8(buffer, position);
@@ -373,69 +371,69 @@ namespace DriveAssistant_2_0_1.communication.messages
 
             // Offset 87. 32 logic switches at a fixed 6 bytes each, so 192 bytes ending at 279.
             logicswitch[0].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[1].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[2].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[3].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[4].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[5].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[6].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[7].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[8].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[9].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[10].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[11].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[12].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[13].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[14].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[15].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[16].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[17].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[18].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[19].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[20].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[21].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[22].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[23].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[24].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[25].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[26].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[27].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[28].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[29].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[30].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
             logicswitch[31].fromBuffer(buffer, position);
-            position += 6;
+            position += LogicSwitchConfiguration.SIZE;
 
             // Offset 279. Poles (1), two 4-byte rpm limits and the invert flag end at 289.
             motor_rpm_poles = NumberConvert.getUInt8(buffer, position);
@@ -956,7 +954,7 @@ namespace DriveAssistant_2_0_1.communication.messages
             motor_start_detection_idletime_stop = 10 ;
 
             // Set last, but no other field depends on this order.
-            nogainchannel_defaultmode = (int)ModeConfiguration.MODE.OFF;
+            nogainchannel_defaultmode = ModeConfiguration.MODE.OFF;
         }
     }
 }

@@ -86,21 +86,20 @@ namespace DriveIllumination_1_7_1.communication.messages
             // Field order must match getBuffer exactly. The layout carries no tags, so swapping
             // two lines silently shifts every later field.
             activation = NumberConvert.getUInt8(buffer, position); position += 1;
-            // The 28-byte stride assumes each LEDConfiguration reads exactly 28 bytes. If that
-            // changes, this stride, SIZE and all later offsets must change with it. LED n starts
-            // at position + 1 + 28*n, so led[11] starts at position + 309.
-            led[0].fromBuffer(buffer, position); position += 28;
-            led[1].fromBuffer(buffer, position); position += 28;
-            led[2].fromBuffer(buffer, position); position += 28;
-            led[3].fromBuffer(buffer, position); position += 28;
-            led[4].fromBuffer(buffer, position); position += 28;
-            led[5].fromBuffer(buffer, position); position += 28;
-            led[6].fromBuffer(buffer, position); position += 28;
-            led[7].fromBuffer(buffer, position); position += 28;
-            led[8].fromBuffer(buffer, position); position += 28;
-            led[9].fromBuffer(buffer, position); position += 28;
-            led[10].fromBuffer(buffer, position); position += 28;
-            led[11].fromBuffer(buffer, position); position += 28;
+            // Each LEDConfiguration takes 28 bytes, so LED n starts at position + 1 + 28*n and
+            // led[11] at position + 309.
+            led[0].fromBuffer(buffer, position); position += LEDConfiguration.SIZE;
+            led[1].fromBuffer(buffer, position); position += LEDConfiguration.SIZE;
+            led[2].fromBuffer(buffer, position); position += LEDConfiguration.SIZE;
+            led[3].fromBuffer(buffer, position); position += LEDConfiguration.SIZE;
+            led[4].fromBuffer(buffer, position); position += LEDConfiguration.SIZE;
+            led[5].fromBuffer(buffer, position); position += LEDConfiguration.SIZE;
+            led[6].fromBuffer(buffer, position); position += LEDConfiguration.SIZE;
+            led[7].fromBuffer(buffer, position); position += LEDConfiguration.SIZE;
+            led[8].fromBuffer(buffer, position); position += LEDConfiguration.SIZE;
+            led[9].fromBuffer(buffer, position); position += LEDConfiguration.SIZE;
+            led[10].fromBuffer(buffer, position); position += LEDConfiguration.SIZE;
+            led[11].fromBuffer(buffer, position); position += LEDConfiguration.SIZE;
         }
 
         public byte[] getBuffer()

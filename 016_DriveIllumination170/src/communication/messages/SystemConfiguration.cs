@@ -81,17 +81,16 @@ namespace DriveIllumination_1_7_1.communication.messages
             version = NumberConvert.getUInt16(buffer, position); position += 2;
             is_default = NumberConvert.getUInt8(buffer, position); position++;
             expert = NumberConvert.getUInt8(buffer, position); position++;
-            // The nested blocks use fixed strides: blinker 11, brake 6, each flashlight 8, exhaust
-            // 7. If a nested class changes its length, these strides and SIZE must change
-            // together. Offsets from position: blinker 4, brake 15, flashlights 21/29/37/45,
-            // exhaust 53, alarm 60.
-            blinker.fromBuffer(buffer, position); position += 11;
-            brake.fromBuffer(buffer, position); position += 6;
-            flashlight[0].fromBuffer(buffer, position); position += 8;
-            flashlight[1].fromBuffer(buffer, position); position += 8;
-            flashlight[2].fromBuffer(buffer, position); position += 8;
-            flashlight[3].fromBuffer(buffer, position); position += 8;
-            exhaust.fromBuffer(buffer, position); position += 7;
+            // The nested blocks take blinker 11, brake 6, each flashlight 8 and exhaust 7 bytes.
+            // Offsets from position: blinker 4, brake 15, flashlights 21/29/37/45, exhaust 53,
+            // alarm 60.
+            blinker.fromBuffer(buffer, position); position += BlinkerConfiguration.SIZE;
+            brake.fromBuffer(buffer, position); position += BrakeConfiguration.SIZE;
+            flashlight[0].fromBuffer(buffer, position); position += FlashlightConfiguration.SIZE;
+            flashlight[1].fromBuffer(buffer, position); position += FlashlightConfiguration.SIZE;
+            flashlight[2].fromBuffer(buffer, position); position += FlashlightConfiguration.SIZE;
+            flashlight[3].fromBuffer(buffer, position); position += FlashlightConfiguration.SIZE;
+            exhaust.fromBuffer(buffer, position); position += ExhaustConfiguration.SIZE;
             voltage_alarm_flashall = NumberConvert.getUInt8(buffer, position); position++;
             // These two fields take two bytes each in the layout, so they must stay 16-bit on both
             // the read and write side.

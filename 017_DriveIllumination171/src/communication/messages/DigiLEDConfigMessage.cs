@@ -89,28 +89,28 @@ namespace DriveIllumination_1_7_1.communication.messages
 			position += 2;
 			ledcount = NumberConvert.getUInt16(buffer, position);
 			position += 2;
-			// Each step of 2 equals DigiLEDConfigProfile.SIZE. The bounds check above already
-			// covers all ten profiles, so their own checks cannot fail here.
+			// The bounds check above already covers all ten profiles, so their own checks cannot
+			// fail here.
 			profile[0].fromBuffer(buffer, position);
-			position += 2;
+			position += DigiLEDConfigProfile.SIZE;
 			profile[1].fromBuffer(buffer, position);
-			position += 2;
+			position += DigiLEDConfigProfile.SIZE;
 			profile[2].fromBuffer(buffer, position);
-			position += 2;
+			position += DigiLEDConfigProfile.SIZE;
 			profile[3].fromBuffer(buffer, position);
-			position += 2;
+			position += DigiLEDConfigProfile.SIZE;
 			profile[4].fromBuffer(buffer, position);
-			position += 2;
+			position += DigiLEDConfigProfile.SIZE;
 			profile[5].fromBuffer(buffer, position);
-			position += 2;
+			position += DigiLEDConfigProfile.SIZE;
 			profile[6].fromBuffer(buffer, position);
-			position += 2;
+			position += DigiLEDConfigProfile.SIZE;
 			profile[7].fromBuffer(buffer, position);
-			position += 2;
+			position += DigiLEDConfigProfile.SIZE;
 			profile[8].fromBuffer(buffer, position);
-			position += 2;
+			position += DigiLEDConfigProfile.SIZE;
 			profile[9].fromBuffer(buffer, position);
-			position += 2;
+			position += DigiLEDConfigProfile.SIZE;
 			configsize = NumberConvert.getUInt16(buffer, position);
 			position += 2;
 			config = NumberConvert.getBuffer(buffer, position, CONFIG_SIZE);

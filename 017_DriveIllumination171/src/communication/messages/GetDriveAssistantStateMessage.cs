@@ -39,9 +39,7 @@ namespace DriveIllumination_1_7_1.communication.messages
 
         public int getSize()
         {
-            // This returns a literal rather than SIZE. Keep the two equal, because both
-            // constructor checks depend on it.
-            return 1;
+            return SIZE;
         }
 
         public string getName()
@@ -116,8 +114,7 @@ namespace DriveIllumination_1_7_1.communication.messages
 
         public int getSize()
         {
-            // Literal size. It must stay equal to SIZE, which is 1 + 2.
-            return 3;
+            return SIZE;
         }
 
         public string getName()

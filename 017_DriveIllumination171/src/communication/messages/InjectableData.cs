@@ -46,8 +46,7 @@ namespace DriveIllumination_1_7_1.communication.messages
 
         public int getSize()
         {
-            // Literal size. It must stay equal to SIZE.
-            return 4;
+            return SIZE;
         }
 
         public string getName()
@@ -134,8 +133,7 @@ namespace DriveIllumination_1_7_1.communication.messages
 
         public int getSize()
         {
-            // Literal size. It must stay equal to SIZE.
-            return 9;
+            return SIZE;
         }
 
         public string getName()

@@ -73,15 +73,13 @@ namespace DriveIllumination_1_7_1.communication.messages
             }
             // Entries are read at offsets 0, 7, 14 and 21.
             this.config[0].fromBuffer(buffer, position);
-            // The step of 7 must equal LEDFunctionConfiguration.SIZE, or the later entries read
-            // shifted bytes.
-            position += 7;
+            position += LEDFunctionConfiguration.SIZE;
             this.config[1].fromBuffer(buffer, position);
-            position += 7;
+            position += LEDFunctionConfiguration.SIZE;
             this.config[2].fromBuffer(buffer, position);
-            position += 7;
+            position += LEDFunctionConfiguration.SIZE;
             this.config[3].fromBuffer(buffer, position);
-            position += 7;
+            position += LEDFunctionConfiguration.SIZE;
         }
 
         public Byte[] getBuffer()
