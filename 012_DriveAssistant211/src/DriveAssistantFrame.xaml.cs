@@ -437,7 +437,7 @@ namespace DriveAssistant_2_0_1
             }
             else if (e.selectedKey == "device_errorlog")
             {
-                InformationPage.pageSwitch.switchTo((UserControl)new pages.information.ErrorLog());
+                InformationPage.pageSwitch.switchTo(new pages.information.ErrorLog());
             }
             else if (e.selectedKey == "device_info")
             {
@@ -880,7 +880,7 @@ namespace DriveAssistant_2_0_1
                     {
                         debugInfo = new DebugInformation(this);
                     }
-                    switchTo((UserControl)debugInfo);
+                    switchTo(debugInfo);
                 }
             }
 

@@ -30,7 +30,7 @@ namespace OnlineUpdater
         public UpdateWindow(string appDir, string locale, string install, bool packageManager, string instance)
         {
             this.InitializeComponent();
-            new NoBorderWindowMoveHandler((Window) this, (UIElement) this.header);
+            new NoBorderWindowMoveHandler(this, this.header);
             this.appDir = appDir;
             this.locale = locale;
             this.install = install;

@@ -328,7 +328,7 @@ namespace FenroNor.component
 		  selectedID = it.id;
 		  fireSelectionEvent(SelectionChanged, it.id, it.data, cb, e.GetPosition(cb));
 		  dragAndDropActive = true;
-		  DataObject dragData = new DataObject("TOOLBAR_ITEM", (Object)it);
+		  DataObject dragData = new DataObject("TOOLBAR_ITEM", it);
 		  // DoDragDrop blocks until the drop ends, so the reset afterwards runs only then.
 		  DragDrop.DoDragDrop((UIElement)sender, dragData, DragDropEffects.Copy);
 		  dragStartPoint = null;

@@ -11,8 +11,8 @@ namespace DatabaseSync.component {
 
 		private bool ischecked;
 		private SolidColorBrush boxInnerFillInactive = new SolidColorBrush(
-			Color.FromRgb((byte) 224, (byte) 224, (byte) 224));
-		private SolidColorBrush boxInnerFillActive = new SolidColorBrush(Color.FromRgb((byte) 44, (byte) 90, (byte) 145));
+			Color.FromRgb(224, 224, 224));
+		private SolidColorBrush boxInnerFillActive = new SolidColorBrush(Color.FromRgb(44, 90, 145));
 
 		public SwitchBoxControl() {
 			InitializeComponent();

@@ -32,7 +32,7 @@ namespace Launcher.Communication
             int index = size;
             for (int i = 0; i < size; i++)
             {
-                if (bArray[i] == (byte)0)
+                if (bArray[i] == 0)
                 {
                     index = i;
                     break;
@@ -60,7 +60,7 @@ namespace Launcher.Communication
             int index = size;
             for (int i = 0; i < size; i++)
             {
-                if (bArray[i] == (byte)0)
+                if (bArray[i] == 0)
                 {
                     index = i;
                     break;
@@ -88,7 +88,7 @@ namespace Launcher.Communication
             for (int i = 0; i < size; i++)
             {
                 index = i;
-                if (bArray[i] == (byte)0)
+                if (bArray[i] == 0)
                 {
                     break;
                 }
@@ -125,7 +125,7 @@ namespace Launcher.Communication
         public static int getUInt8(byte[] buffer, int position)
         {
             // The result is always in the range 0..255.
-            return (int)(buffer[position] & 255);
+            return buffer[position] & 255;
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace Launcher.Communication
         public static int getInt8(byte[] buffer, int position)
         {
             // The cast through sbyte sign-extends: 0xFF gives -1 and 0x80 gives -128.
-            return (int)((sbyte)buffer[position]);
+            return (sbyte)buffer[position];
         }
 
         /// <summary>
@@ -211,11 +211,11 @@ namespace Launcher.Communication
             if (NumberConvert.little_endian)
             {
                 // Parsing base 16 into Int16 treats the top bit as the sign: 0xFF, 0xFF gives -1.
-                return (int)Convert.ToInt16(buffer[position + 1].ToString("X2") + buffer[position].ToString("X2"), 16);
+                return Convert.ToInt16(buffer[position + 1].ToString("X2") + buffer[position].ToString("X2"), 16);
             }
             else
             {
-                return (int)Convert.ToInt16(buffer[position].ToString("X2") + buffer[position + 1].ToString("X2"), 16);
+                return Convert.ToInt16(buffer[position].ToString("X2") + buffer[position + 1].ToString("X2"), 16);
             }
         }
 
@@ -536,7 +536,7 @@ namespace Launcher.Communication
 
             while (buffer.Count < size)
             {
-                buffer.Add((byte)0);
+                buffer.Add(0);
             }
 
             return buffer.ToArray();

@@ -409,7 +409,7 @@ namespace FenroNor.component.data {
             {
                 for (int i = 0; i < numerbox.Length; i++)
                 {
-                    numerbox[i].MaxValue = (int)value;
+                    numerbox[i].MaxValue = value;
                 }
             }
         }

@@ -60,11 +60,11 @@ namespace DriveAssistant_2_0_1.gui.database
             // Flags are read into plain fields, which remain readable after the window closes.
             DialogResult = true;
 
-            this.importSystemConfig = (bool)cbSystemData.IsChecked;
+            this.importSystemConfig = cbSystemData.IsChecked;
 
-            this.importMode1 = (bool)cbMode1.IsChecked;
-            this.importMode2 = (bool)cbMode2.IsChecked;
-            this.importMode3 = (bool)cbMode3.IsChecked;
+            this.importMode1 = cbMode1.IsChecked;
+            this.importMode2 = cbMode2.IsChecked;
+            this.importMode3 = cbMode3.IsChecked;
 
             Close();
         }

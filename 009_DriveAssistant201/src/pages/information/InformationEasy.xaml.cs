@@ -180,8 +180,8 @@ namespace DriveAssistant_2_0_1.pages.information
                         this.uptime.Content = this.calculate_uptime(status.uptime);
                         this.temperature.Content = status.temperature.ToString() + "°";
                         this.gain.Value = status.gain;
-                        this.rcinputStear.setValue((int)status.rcin_stear_processed, (int)status.rcin_stear_processed * 2);
-                        this.rcinputThrottle.setValue((int)status.rcin_throttle, (int)status.rcin_throttle_processed * 2);
+                        this.rcinputStear.setValue(status.rcin_stear_processed, status.rcin_stear_processed * 2);
+                        this.rcinputThrottle.setValue(status.rcin_throttle, status.rcin_throttle_processed * 2);
 
                         // The same gyro sample goes to all three traces.
                         this.diagramSensorAileron.data.Add(status.gyro);

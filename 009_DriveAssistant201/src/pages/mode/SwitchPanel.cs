@@ -149,7 +149,7 @@ namespace DriveAssistant_2_0_1.pages.mode
             {
                 StatusMessage data = DriveAssistantDevice.getInstance().statusData;
                 if (data != null)
-                    if (data.rcin_mode == (byte)0)
+                    if (data.rcin_mode == 0)
                         modeSwitchButton.Visibility = Visibility.Visible;
             }));
             // One-shot handler: the first status message alone decides whether the button is

@@ -93,7 +93,7 @@ namespace DriveAssistant_2_0_1.pages.receiver
                         int tag = (int)component.Tag;
                         if (tag < 18)
                         {
-                            component.ChannelValue = (int)input.channels[tag];
+                            component.ChannelValue = input.channels[tag];
 
                             // A reading of 0 counts as an absent channel and loses its highlight.
                             // Hidden keeps its slot, so rows do not shift.

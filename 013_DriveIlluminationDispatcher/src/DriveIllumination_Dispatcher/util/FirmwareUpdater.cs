@@ -88,7 +88,7 @@ namespace DriveIllumination_Dispatcher.util
                 var _buffer = new List<byte>();
                 _buffer.AddRange(NumberConvert.toBufferUInt16(this.page));
                 _buffer.AddRange(NumberConvert.toBufferUInt8(this.flags));
-                _buffer.AddRange(NumberConvert.toBuffer(this.data, (int)datasize));
+                _buffer.AddRange(NumberConvert.toBuffer(this.data, datasize));
 
                 return _buffer.ToArray();
             }

@@ -117,7 +117,7 @@ namespace DriveIllumination_1_7_1.pages.led
         /// </summary>
         private void addFunction(int id)
         {
-            ledfunction.addItem((long)id, StringResource.getString("system.led.function_" + id));
+            ledfunction.addItem(id, StringResource.getString("system.led.function_" + id));
         }
 
     }
