@@ -131,11 +131,6 @@ namespace FenroNor.component.data {
                             throw new Exception("Unknown format: " + LookupName);
                         }
                         LookupName = nameAndIds[0];
-                        // special AUTO: get CommunicationName
-                        if (value.ToUpper() == "AUTO" && CommunicationName != null && CommunicationName != "")
-                        {
-                            LookupName = nameAndIds[0];
-                        }
                         string[] idSpecs = nameAndIds[1].Split(',');
                         foreach (string idSpec in idSpecs)
                         {
