@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -126,16 +125,8 @@ namespace DriveIllumination_1_2_0.component.communication
                         break;
                     }
                 }
-                long defaultValue = 0;
-                bool hasDefault = true;
-                try
-                {
-                    defaultValue = ConfigurationDefaultValues.getDefaults()[communicationName + ".point" + point];
-                }
-                catch (KeyNotFoundException)
-                {
-                    hasDefault = false;
-                }
+                long defaultValue;
+                bool hasDefault = ConfigurationDefaultValues.getDefaults().TryGetValue(communicationName + ".point" + point, out defaultValue);
                 string infoName = communicationName;
                 // Only "<name>.info" is looked up, with the generic missing-tooltip text as
                 // fallback; unlike the three-point editor there is no per-point text.
