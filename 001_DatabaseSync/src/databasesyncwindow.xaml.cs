@@ -50,7 +50,7 @@ namespace DatabaseSync
 					resultList.Items.Add(lbl);
 
 				}));
-				syncDatabase("DriveAssistant", new List<String>() {".daconf", ".daprofile"}, username, password);
+				if (!syncDatabase("DriveAssistant", new List<String>() {".daconf", ".daprofile"}, username, password)) return;
 
 				this.Dispatcher.Invoke(new Action(() =>
 				{
@@ -62,7 +62,7 @@ namespace DatabaseSync
 					lbl.Padding = new Thickness(0);
 					resultList.Items.Add(lbl);
 				}));
-				syncDatabase("DriveIllumination", new List<String>() { ".diconf" }, username, password);
+				if (!syncDatabase("DriveIllumination", new List<String>() { ".diconf" }, username, password)) return;
 
 				this.Dispatcher.Invoke(new Action(() =>
 				{
@@ -74,7 +74,7 @@ namespace DatabaseSync
 					lbl.Padding = new Thickness(0);
 					resultList.Items.Add(lbl);
 				}));
-				syncDatabase("DriveSound", new List<String>() { ".dssconf" }, username, password);
+				if (!syncDatabase("DriveSound", new List<String>() { ".dssconf" }, username, password)) return;
 
 				this.Dispatcher.BeginInvoke(new Action(() =>
 				{
@@ -95,7 +95,10 @@ namespace DatabaseSync
 			}
 		}
 
-		private void syncDatabase(String deviceType, List<String> fileExtensions, String username, String password)
+		/// <summary>
+		/// Returns false when the server needs a newer client; the caller then stops, so the notice stays shown.
+		/// </summary>
+		private Boolean syncDatabase(String deviceType, List<String> fileExtensions, String username, String password)
 		{
 
 			this.Dispatcher.BeginInvoke(new Action(() =>
@@ -116,7 +119,7 @@ namespace DatabaseSync
 					{
 						currentState.Content = FindResource("DATABASESYNC_NEEDUPDATE").ToString();
 					}));
-					return;
+					return false;
 				}
 			}
 			catch (Exception)
@@ -199,6 +202,7 @@ namespace DatabaseSync
 
 				throw ex;
 			}
+			return true;
 		}
 
 		private void OnOKClick(object sender, RoutedEventArgs e)
