@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -28,7 +30,9 @@ namespace DatabaseSync
 
 			username.Text = DatabaseSyncInterface.regkey.GetValue("Username", "").ToString();
 			userlogin.Visibility = Visibility.Visible;
-			password.Password = DatabaseSyncInterface.regkey.GetValue("Password", "").ToString();
+			// The password is kept encrypted for this Windows user; one stored as text before is read as it is.
+			Object storedPassword = DatabaseSyncInterface.regkey.GetValue("Password", "");
+			password.Password = storedPassword is Byte[] encrypted ? Encoding.UTF8.GetString(ProtectedData.Unprotect(encrypted, null, DataProtectionScope.CurrentUser)) : storedPassword.ToString();
 			userlogin.Visibility = Visibility.Visible;
 
 			btnClose.Visibility = Visibility.Hidden;
@@ -210,7 +214,7 @@ namespace DatabaseSync
 			String serverUsername = username.Text;
 			String serverPassword = password.Password;
 			DatabaseSyncInterface.regkey.SetValue("Username", username.Text);
-			DatabaseSyncInterface.regkey.SetValue("Password", password.Password);
+			DatabaseSyncInterface.regkey.SetValue("Password", ProtectedData.Protect(Encoding.UTF8.GetBytes(password.Password), null, DataProtectionScope.CurrentUser));
 
 			new Thread(() =>
 			{

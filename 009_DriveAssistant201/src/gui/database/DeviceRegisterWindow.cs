@@ -11,6 +11,7 @@ using System.Net;
 using System.Collections.Specialized;
 using System.Text;
 using System.IO;
+using System.Security.Cryptography;
 using FenroNor.util;
 
 namespace DriveAssistant_2_0_1.gui.database
@@ -41,7 +42,9 @@ namespace DriveAssistant_2_0_1.gui.database
             
             // Load database account from registry
             username.Text = DeviceInterface.regkey.GetValue("Username", "").ToString();
-            password.Password = DeviceInterface.regkey.GetValue("Password", "").ToString();
+            // The password is kept encrypted for this Windows user; one stored as text before is read as it is.
+            Object storedPassword = DeviceInterface.regkey.GetValue("Password", "");
+            password.Password = storedPassword is Byte[] encrypted ? Encoding.UTF8.GetString(ProtectedData.Unprotect(encrypted, null, DataProtectionScope.CurrentUser)) : storedPassword.ToString();
         }
 
         private void OnLoaded(object sender, EventArgs e)
@@ -116,7 +119,7 @@ namespace DriveAssistant_2_0_1.gui.database
                 }
             }
             DeviceInterface.regkey.SetValue("Username", username.Text);
-            DeviceInterface.regkey.SetValue("Password", password.Password);
+            DeviceInterface.regkey.SetValue("Password", ProtectedData.Protect(Encoding.UTF8.GetBytes(password.Password), null, DataProtectionScope.CurrentUser));
             this.DialogResult = true;
             this.Close();
         }
