@@ -130,8 +130,8 @@ namespace FenroNor.component.data
 		public string CommunicationName1 {
 			set {
 				communicationName1 = value;
-				// Each non-empty assignment adds one more ValueAvailable handler, so setting this
-				// twice makes one event trigger two refreshes.
+				// Both names share one ValueAvailable handler, so it is removed before it is added and
+				// Unloaded's single removal releases the control.
 				if ( communicationName1 != null && communicationName1 != "" && communicationProvider != null ) {
 					long min = communicationProvider.getMinValue(communicationName1);
 					long max = communicationProvider.getMaxValue(communicationName1);
@@ -139,7 +139,8 @@ namespace FenroNor.component.data
 					value1.MaxValue = (int)max;
 
 					// register on change
-					communicationProvider.ValueAvailable += OnSystemConfiguration; // may be called more the once (after each ValueAvailable)!
+					communicationProvider.ValueAvailable -= OnSystemConfiguration;
+					communicationProvider.ValueAvailable += OnSystemConfiguration;
 					communicationValueAvailableRegistered = true;
 					// preserve visibility condition in case property is set after the visibility condition was set
 					VisibilityCondition = visibilityCondition;
@@ -162,7 +163,8 @@ namespace FenroNor.component.data
 					value2.MaxValue = (int)max;
 
 					// register on change
-					communicationProvider.ValueAvailable += OnSystemConfiguration; // may be called more the once (after each ValueAvailable)!
+					communicationProvider.ValueAvailable -= OnSystemConfiguration;
+					communicationProvider.ValueAvailable += OnSystemConfiguration;
 					communicationValueAvailableRegistered = true;
 					// preserve visibility condition in case property is set after the visibility condition was set
 					VisibilityCondition = visibilityCondition;
