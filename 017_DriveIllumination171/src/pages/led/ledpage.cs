@@ -119,11 +119,12 @@ namespace DriveIllumination_1_7_1.pages.led
         }
 
         /// <summary>
-        /// Whenever a system config arrives, the mode returns to profile 1.
+        /// A system config that arrives drops the views built from the old values; the mode stays
+        /// the profile the panel shows.
         /// </summary>
         private void OnSystemConfigAvailable(Object sender, EventArgs e)
         {
-            setMode(1);
+            setMode(currentMode);
         }
     }
 }
