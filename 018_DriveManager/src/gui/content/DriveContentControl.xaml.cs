@@ -553,8 +553,8 @@ namespace DriveManager.gui.content
                         this.finder.closePort();
                     }
                     TransportserverConnection connection = new TransportserverConnection(e.trsID, e.trsName);
-                    // A failed search here throws nothing, so the connect window stays open and
-                    // the device list stays hidden; only exceptions reset the UI.
+                    // A failed search closes the connection and goes through the catch, which
+                    // brings the device list back.
                     if (deviceDetection.search(connection))
                     {
                         this.Dispatcher.BeginInvoke(new Action(() =>
@@ -565,6 +565,11 @@ namespace DriveManager.gui.content
                             this.showDeviceWindow(DeviceWindowState.STATE_HIDDEN);
                             this.startDeviceConfig(connection, deviceDetection.getDeviceTypeInfo(), deviceDetection.deviceInfo);
                         }));
+                    }
+                    else
+                    {
+                        connection.close();
+                        throw new Exception("Connection error!");
                     }
                 }
                 catch (Exception ex)
@@ -641,7 +646,7 @@ namespace DriveManager.gui.content
                     string typeString = device.Type;
                     // With connect_daisychain set, the device at that chain position is detected
                     // through the hardware connection and replaces the type and info passed in; if
-                    // it is not found the thread returns with the connect window still open.
+                    // it is not found the position is forgotten and the error path below runs.
                     if (getData().ContainsKey("connect_daisychain"))
                     {
                         int daisyChain = Convert.ToInt32(getData()["connect_daisychain"]);
@@ -653,7 +658,8 @@ namespace DriveManager.gui.content
                         }
                         else
                         {
-                            return;
+                            launcherData.Remove("connect_daisychain");
+                            throw new Exception("No device found at daisy chain position " + daisyChain);
                         }
                     }
 
